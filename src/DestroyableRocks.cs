@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyableRocks : MonoBehaviour {
+
+	void OnDestroy()
+	{
+	}
+
+}
