@@ -58,6 +58,7 @@ public class ArtilleryManager : MonoBehaviour
     //1 - Is rotating
     //2 - Is shooting
     //3 - Is reloading
+    public static class TowerState { public const int Ready = 0; }
 
     
     public void InitArtillery(TowerManager tower)

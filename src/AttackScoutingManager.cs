@@ -1361,7 +1361,7 @@ public class AttackScoutingManager : MonoBehaviour
 		// The scouts sent out are restored before the outcome is known, so every outcome returns
 		// them.
 		GameDataManager._gm.GetProvince(thisAction.sourceProvince).RestoreEspionage(thisAction);
-		if (HardCodeLab.TutorialMaster.tutorial.isPlaying)
+		if (HardCodeLab.TutorialMaster.TutorialMaster.tutorial.isPlaying)
 			margin = -100;
 		// The first scouting always fully succeeds. The easy-scouting bonus is used only when this
 		// is not the first scouting, and each flag is consumed once.

@@ -831,7 +831,7 @@ public class ItemAudioSlider
     /// <summary>
     /// The second argument sets isMute, so false means audible.
     /// </summary>
-    public ItemAudioSlider(float linearValue, bool on)
+    public ItemAudioSlider(float linearValue, bool on = false)
     {
         myLinearValue = linearValue;
         isMute = on;

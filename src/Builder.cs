@@ -280,7 +280,7 @@ public class Builder : MonoBehaviour
 
 		//Make sure the unit is walking on top of the town building, to prevent vehicles from passige on that cells and avoiding enemies from
 		//hitting buildings when they are in process of being built
-		CellGrid currentCell = path[currentCellIndex];
+		currentCell = path[currentCellIndex];
 		if (MapManager.mm.buildingTower)
 		{
 			GridManager.gm.DrawGridPositionsLand();

@@ -194,7 +194,7 @@ public class DialogueUIManager : MonoBehaviour
     int letKrovansWinValue;
 
     public int activeNotifications;
-    public void OpenDialogue(string dialogueName, int mode)
+    public void OpenDialogue(string dialogueName, int mode = 0)
     {
         content.SetActive(true);
         if (TacticalGUIManager.tgm != null) TacticalGUIManager.tgm.mmttp.HideTooltip();

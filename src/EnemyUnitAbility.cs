@@ -1000,7 +1000,7 @@ public class EnemyUnitAbility : MonoBehaviour
 
             UnityEngine.GameObject fx = UnityEngine.GameObject.Instantiate(EnemyUnitAbilitiesManager._manager.ravensSummoning, tower.towerCenter + fxPosition, Quaternion.identity);
             fx.transform.localRotation = UnityEngine.Quaternion.AngleAxis(127f, new UnityEngine.Vector3(1f, 0f, 0f));
-            UnityEngine.Destroy(fx, 1f);
+            UnityEngine.Object.Destroy(fx, 1f);
 
             // The raven visual plays even against magic protection; only the blocking effect is
             // skipped.

@@ -778,14 +778,14 @@ public class FullBattlePanel : MonoBehaviour
                     // Rebel ownership picks the rebel tooltip.
                     if (thisBattle.hostile)
                     {
-                        if (ProvinceAccess.pa.GetOwner(thisBattle.attackingProvince) == Faction.REBELS)
+                        if (ProvinceAccess.pa.GetOwner(thisBattle.attackingProvince) == (int)Faction.REBELS)
                         {
                             TacticalGUIManager.tgm.mmttp.SetTooltip("Rebel forces");
                         }else{
                             TacticalGUIManager.tgm.mmttp.SetTooltip("Krovan Kingdom");
                         }
                     }else{
-                        if (ProvinceAccess.pa.GetOwner(thisBattle.defendingProvince) == Faction.REBELS)
+                        if (ProvinceAccess.pa.GetOwner(thisBattle.defendingProvince) == (int)Faction.REBELS)
                         {
                             TacticalGUIManager.tgm.mmttp.SetTooltip("Rebel forces");
                         }else{

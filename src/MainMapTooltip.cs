@@ -176,7 +176,7 @@ public class MainMapTooltip : MonoBehaviour
         }
 
     }
-    public void SetTooltip(string text, string[] values)
+    public void SetTooltip(string text, params string[] values)
     {
         alwaysBelow = false;
         HideTooltip();
@@ -228,7 +228,7 @@ public class MainMapTooltip : MonoBehaviour
     /// {"X has #A", " and #B"} with values {"3","5"} gives "X has 3 and 5". translate must be at
     /// least as long as values.
     /// </summary>
-    public void SetTooltip(string[] texts, bool[] translate, string[] values)
+    public void SetTooltip(string[] texts, bool[] translate, params string[] values)
     {
         alwaysBelow = false;
         HideTooltip();

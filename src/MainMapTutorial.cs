@@ -68,7 +68,7 @@ public class MainMapTutorial : MonoBehaviour {
         
         ToggleTutorialCamera(true);
 
-        HardCodeLab.TutorialMaster.tutorial.Start(0, false);
+        HardCodeLab.TutorialMaster.TutorialMaster.tutorial.Start(0, false);
 
         tutorialActive = true;
     }
@@ -80,7 +80,7 @@ public class MainMapTutorial : MonoBehaviour {
 
         ToggleTutorialCamera(true);
 
-        HardCodeLab.TutorialMaster.tutorial.Start(1, false);
+        HardCodeLab.TutorialMaster.TutorialMaster.tutorial.Start(1, false);
 
         tutorialActive = true;
     }

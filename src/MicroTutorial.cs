@@ -48,7 +48,7 @@ public class MicroTutorial : MonoBehaviour
         confirmDisclaimer.onClick.AddListener(() => { CloseDisclaimer(); });
     }
 
-    public void Open(bool firstOpening, bool mainMap)
+    public void Open(bool firstOpening, bool mainMap = false)
     {
         isOpen = true;
         // Saved so Close can tell whether it must undo the pause that Open set.

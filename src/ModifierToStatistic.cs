@@ -29,7 +29,7 @@ public class ModifierToStatistic
     /// Every listed node type stores ID the same way, so modifierID equals ID for those types and
     /// stays 0 for any other type.
     /// </summary>
-    public ModifierToStatistic(int province, int category, int type, int ID)
+    public ModifierToStatistic(int province, int category, int type, int ID = 0)
     {
         provinceID = province;
         affectedProvince = province;

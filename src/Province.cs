@@ -1298,9 +1298,9 @@ public class Province
         modifiers.ModifyModifier(category, type, ID, newValue, newText);
     }
 
-    public void RemoveModifier(int category, int type, int ID)
+    public void RemoveModifier(int category, int type, int modifierID)
     {
-        modifiers.RemoveModifier(category, type, ID);
+        modifiers.RemoveModifier(category, type, modifierID);
     }
     public void RemoveModifier(int category, string name)
     {

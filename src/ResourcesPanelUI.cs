@@ -88,7 +88,7 @@ public class ResourcesPanelUI : MonoBehaviour
         updatedResources = false;
     }
 
-    public void UpdateTempCosts(int gold, int wood, int stone, int iron)
+    public void UpdateTempCosts(int gold, int wood = 0, int stone = 0, int iron = 0)
     {
         // While a tower is being placed, the pending cost already shown is kept and not
         // overwritten by hover previews.

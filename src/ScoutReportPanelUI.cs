@@ -168,10 +168,10 @@ public class ScoutReportPanelUI : MonoBehaviour
                     {
                         switch (ProvinceAccess.pa.GetOwner(provinceID))
                         {
-                            case Faction.REBELS:
+                            case (int)Faction.REBELS:
                                 TacticalGUIManager.tgm.mmttp.SetTooltip("Rebels");
                                 break;
-                            case Faction.KROVAN:
+                            case (int)Faction.KROVAN:
                                 TacticalGUIManager.tgm.mmttp.SetTooltip("Krovan");
                                 break;
                         }

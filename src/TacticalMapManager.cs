@@ -3217,7 +3217,7 @@ public class TacticalMapManager : MonoBehaviour
     }
 
     //NEW
-    public void AddNews(int cat, string title, string news, string[] newsValues)
+    public void AddNews(int cat, string title, string news, params string[] newsValues)
     {
         News nN = new News();
         nN.newsTitle = title;
@@ -3260,7 +3260,7 @@ public class TacticalMapManager : MonoBehaviour
     }
 
     //NEW
-    public void AddNews(int cat, string title, string[] titleValues, string news, string[] newsValues)
+    public void AddNews(int cat, string title, string[] titleValues, string news, params string[] newsValues)
     {
         News nN = new News();
 
@@ -3414,7 +3414,7 @@ public class TacticalMapManager : MonoBehaviour
     }
 
     //NEW
-    public void AddNews(int cat, string title, string news, int province, string[] newsValues)
+    public void AddNews(int cat, string title, string news, int province, params string[] newsValues)
     {
         News nN = new News();
         nN.newsTitle = title;
@@ -3610,7 +3610,7 @@ public class TacticalMapManager : MonoBehaviour
         TacticalGUIManager.tgm.BlinkingNews(true);
     }
     //NEW
-    public void AddNews(int cat, string title, string[] titleValues, string news, bool globaly, int province, RandomEvent rev, string[] newsValues)
+    public void AddNews(int cat, string title, string[] titleValues, string news, bool globaly, int province, RandomEvent rev, params string[] newsValues)
     {
         News nN = new News();
 

@@ -150,7 +150,7 @@ public class TacticalMouseManager : MonoBehaviour
     /// </summary>
     void ZoomWheel()
     {
-        if (HardCodeLab.TutorialMaster.tutorial.isPlaying == false && IsPointerOverUIObject() == false)
+        if (HardCodeLab.TutorialMaster.TutorialMaster.tutorial.isPlaying == false && IsPointerOverUIObject() == false)
         {
             if (Input.GetAxis("Mouse ScrollWheel") < 0)
             {
@@ -165,7 +165,7 @@ public class TacticalMouseManager : MonoBehaviour
 
     void DragMap()
     {
-        if (HardCodeLab.TutorialMaster.tutorial.isPlaying == false)
+        if (HardCodeLab.TutorialMaster.TutorialMaster.tutorial.isPlaying == false)
         {
             // Middle mouse button drags the map; unlike zoom, this runs even over UI.
             if (Input.GetMouseButton(2))
@@ -177,7 +177,7 @@ public class TacticalMouseManager : MonoBehaviour
 
     void MouseSelection()
     {
-        if (HardCodeLab.TutorialMaster.tutorial.isPlaying == false)
+        if (HardCodeLab.TutorialMaster.TutorialMaster.tutorial.isPlaying == false)
         {
             // Right click cancels the active marker and reopens the target province panel.
             if (Input.GetMouseButtonDown(1))

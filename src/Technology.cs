@@ -76,7 +76,7 @@ public class Technology
     }
 
     /// <summary>
-    /// Only value is stored; the cost arguments leave rpCost and starCost unchanged.
+    /// The single-cost form stores only value; the per-level form also keeps the cost arrays.
     /// </summary>
     public void SetValues(float value, int rpCost, int starCost)
     {
@@ -86,6 +86,8 @@ public class Technology
     public void SetValues(float value, int[] rpCosts, int[] starCosts)
     {
         this.value = value;
+        this.rpCosts = rpCosts;
+        this.starCosts = starCosts;
     }
 
     public void SetRequisite(string req)

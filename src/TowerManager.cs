@@ -110,6 +110,7 @@ public class TowerManager : MonoBehaviour
     /// numbers.
     /// </summary>
     public int towerState;
+    public enum towerStates { destroyed = 3 };
     public int towerDamage;
     public float towerFireRate;
     public float towerRange;
