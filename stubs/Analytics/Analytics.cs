@@ -9,10 +9,7 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult
     {
-        Ok,
-        NotInitialized,
-        AnalyticsDisabled,
-        InvalidData
+        Ok
     }
 
     public static class Analytics

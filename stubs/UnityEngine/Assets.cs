@@ -229,5 +229,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
+        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 }

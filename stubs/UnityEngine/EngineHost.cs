@@ -29,6 +29,8 @@ namespace UnityEngine
         public static Func<string, string, Type, Object> BundleAsset;
         /// <summary>Gives the asset names in the AssetBundle at a file path (for LoadAllAssetsAsync).</summary>
         public static Func<string, string[]> BundleAssetNames;
+        /// <summary>Asked by GetComponent&lt;T&gt; when the object has no such component (a scene's placeholder object may make it).</summary>
+        public static Func<GameObject, Type, Component> MissingComponent;
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
         /// <summary>Addresses passed to Application.OpenURL, in order.</summary>
@@ -422,7 +424,8 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             Exceptions.Add(e);
-            Console.Out.WriteLine(e.GetType().FullName + ": " + e.Message + Environment.NewLine + e.StackTrace);
+            string[] frames = (e.StackTrace ?? "").Split(Environment.NewLine);
+            Console.Out.WriteLine(e.GetType().FullName + ": " + e.Message + Environment.NewLine + string.Join(Environment.NewLine, Array.FindAll(frames, f => !f.Contains(" System.Reflection.") && !f.Contains("InvokeStub_"))));
         }
 
         private static void SendAll(string message)

@@ -74,6 +74,17 @@ namespace UnityEngine
             }
             go.scene = 0;
         }
+
+        // The first component of the type on an active object.
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (GameObject go in EngineHost.objects.ToArray())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.components)
+                        if (type.IsInstanceOfType(c) && !c.destroyed)
+                            return c;
+            return null;
+        }
     }
 
     public class Component : Object
@@ -198,7 +209,7 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (c is T t && !c.destroyed)
                     return t;
-            return default;
+            return EngineHost.MissingComponent?.Invoke(this, typeof(T)) is T made ? made : default;
         }
 
         public Component GetComponent(Type type)

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's Quaternion value type: unit quaternions for rotations, with the
 // constructors, products and Euler conversion that the game and the Transform stand-in use.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -106,15 +105,6 @@ namespace UnityEngine
             Vector3 u = new Vector3(rotation.x, rotation.y, rotation.z);
             Vector3 t = 2f * Vector3.Cross(u, point);
             return point + rotation.w * t + Vector3.Cross(u, t);
-        }
-
-        public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-        public override bool Equals(object obj) => obj is Quaternion other && Equals(other);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
         }
     }
 }

@@ -1,0 +1,134 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Fills what a scene's inspector would have set: each serialized field of a game component that is still unset
+/// gets that scene's component of its type (made in the scene when it has none), a blank placeholder for an engine
+/// object, an empty array or list, or a new serializable object.
+/// </summary>
+public static class SceneFiller
+{
+    static readonly Assembly game = typeof(MainMenuManager).Assembly;
+
+    /// <summary>Lists and arrays that a scene holds with a fixed number of entries ("Type.field"), made as placeholders.</summary>
+    public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
+
+    static readonly HashSet<GameObject> placeholders = new HashSet<GameObject>();
+
+    /// <summary>A placeholder stands for a scene object whose engine components are unknown: it has each one the code asks for.</summary>
+    public static Component MissingComponent(GameObject go, Type type)
+    {
+        if (!placeholders.Contains(go) || type.Assembly == game || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type))
+            return null;
+        if (typeof(UnityEngine.UI.Selectable).IsAssignableFrom(type) && go.GetComponent<UnityEngine.UI.Image>() == null)
+            go.AddComponent<UnityEngine.UI.Image>();
+        return go.AddComponent(type);
+    }
+
+    public static void Fill(IList<GameObject> roots)
+    {
+        placeholders.RemoveWhere(go => go == null);
+        var queue = new Queue<MonoBehaviour>(roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)));
+        var seen = new HashSet<MonoBehaviour>();
+        while (queue.Count > 0)
+        {
+            var component = queue.Dequeue();
+            if (component == null || !seen.Add(component))
+                continue;
+            FillObject(component, component.gameObject, queue, 0);
+        }
+    }
+
+    static IEnumerable<FieldInfo> SerializedFields(Type type)
+    {
+        for (var t = type; t != null && t.Assembly == game; t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)))
+                    yield return f;
+    }
+
+    static void FillObject(object target, GameObject owner, Queue<MonoBehaviour> queue, int depth)
+    {
+        foreach (var field in SerializedFields(target.GetType()))
+        {
+            var value = field.GetValue(target);
+            if (value is UnityEngine.Object o ? o != null : value != null)
+            {
+                if (value is not UnityEngine.Object && value is not string && field.FieldType.IsClass && IsSerializable(field.FieldType) && depth < 4)
+                    FillObject(value, owner, queue, depth + 1);
+                continue;
+            }
+            Sizes.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int size);
+            var made = Make(field.FieldType, field.Name, owner, queue, depth, size);
+            if (made != null)
+                field.SetValue(target, made);
+        }
+    }
+
+    static bool IsSerializable(Type type) => type.Assembly == game && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type);
+
+    static object Make(Type type, string name, GameObject owner, Queue<MonoBehaviour> queue, int depth, int size = 0)
+    {
+        if (type == typeof(string))
+            return "";
+        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var items = Array.CreateInstance(element, size);
+            for (int i = 0; i < size; i++)
+                items.SetValue(Make(element, name + "_" + i, owner, queue, depth), i);
+            return type.IsArray ? items : Activator.CreateInstance(type, items);
+        }
+        if (type == typeof(GameObject))
+            return Placeholder(name, owner);
+        if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly == game)
+        {
+            if (type.IsAbstract)
+                return null;
+            var found = UnityEngine.Object.FindObjectOfType(type);
+            if (found != null)
+                return found;
+            // Made under a canvas and a panel, where a scene keeps its UI, since the code reaches up to both.
+            var canvas = new GameObject(type.Name + "Canvas");
+            canvas.AddComponent<Canvas>();
+            placeholders.Add(canvas);
+            var go = new GameObject(type.Name);
+            go.transform.SetParent(Placeholder(type.Name + "Panel", canvas).transform, false);
+            var made = (MonoBehaviour)go.AddComponent(type);
+            queue.Enqueue(made);
+            return made;
+        }
+        if (type == typeof(Transform))
+            return Placeholder(name, owner).transform;
+        if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            return MissingComponent(Placeholder(name, owner), type);
+        if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+            return ScriptableObject.CreateInstance(type);
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+        {
+            var asset = (UnityEngine.Object)Activator.CreateInstance(type);
+            asset.name = name;
+            return asset;
+        }
+        if (IsSerializable(type) && type.IsClass && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && depth < 4)
+        {
+            var made = Activator.CreateInstance(type);
+            FillObject(made, owner, queue, depth + 1);
+            return made;
+        }
+        return null;
+    }
+
+    static GameObject Placeholder(string name, GameObject owner)
+    {
+        var placeholder = new GameObject(name);
+        placeholder.AddComponent<RectTransform>();
+        placeholder.transform.SetParent(owner.transform, false);
+        placeholders.Add(placeholder);
+        return placeholder;
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Boots the game through the start's own scene list into a fresh data folder, as the README's start command does.</summary>
+public static class Game
+{
+    public static string Boot()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Player.Start(data);
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        return data;
+    }
+
+    public static void NoErrors() => Assert.Empty(EngineHost.Exceptions);
+}
