@@ -92,12 +92,16 @@ public static class SceneFiller
             var found = UnityEngine.Object.FindObjectOfType(type);
             if (found != null)
                 return found;
-            // Made under a canvas and a panel, where a scene keeps its UI, since the code reaches up to both.
-            var canvas = new GameObject(type.Name + "Canvas");
-            canvas.AddComponent<Canvas>();
-            placeholders.Add(canvas);
             var go = new GameObject(type.Name);
-            go.transform.SetParent(Placeholder(type.Name + "Panel", canvas).transform, false);
+            // A singleton (a static field of its own type) stays a root object, as it may be kept across scenes;
+            // the rest are made under a canvas and a panel, where a scene keeps its UI, since the code reaches up to both.
+            if (!type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == type))
+            {
+                var canvas = new GameObject(type.Name + "Canvas");
+                canvas.AddComponent<Canvas>();
+                placeholders.Add(canvas);
+                go.transform.SetParent(Placeholder(type.Name + "Panel", canvas).transform, false);
+            }
             var made = (MonoBehaviour)go.AddComponent(type);
             queue.Enqueue(made);
             return made;

@@ -7,7 +7,7 @@ using UnityEngine;
 /// scene files are not here). Objects the code finds by tag or by name carry that tag or name; the rest of each
 /// scene's references are filled by SceneFiller.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public const string Boot = "00_Boot";
 
@@ -15,8 +15,6 @@ public static class Scenes
     {
         EngineHost.SceneBuilt = SceneFiller.Fill;
         EngineHost.MissingComponent = SceneFiller.MissingComponent;
-        foreach (string slots in new[] { "ResearchQueueUI.queuedResearchesIcons", "ResearchQueueUI.queuedResearchesTimes", "ResearchQueueUI.cancelQueuedResearchesButtons" })
-            SceneFiller.Sizes[slots] = 5;
         EngineHost.RegisterScene(Boot, () =>
         {
             // AlphaStarter first: its Start prepares the settings that SaveLoadManager.Start reads.
@@ -31,48 +29,11 @@ public static class Scenes
             Add("SettingsCanvas", typeof(GameSettingsPanelUI));
             Add("LeaderboardsCanvas", typeof(LeaderboardsUIs));
         });
-        EngineHost.RegisterScene("01_MainMenu", () =>
-        {
-            Camera();
-            var menu = Add("MainMenuManager", typeof(MainMenuManager)).GetComponent<MainMenuManager>();
-            menu.saveSlots = new List<SaveSlotUIElement>();
-            for (int i = 0; i < 3; i++)
-                menu.saveSlots.Add(Add("SaveSlot_" + i, typeof(SaveSlotUIElement)).GetComponent<SaveSlotUIElement>());
-        });
-        EngineHost.RegisterScene("02_ArcadeMenu", () =>
-        {
-            Camera();
-            Add("ArcadeUIManager", typeof(ArcadeUIManager));
-        });
-        EngineHost.RegisterScene("03_MainMap", () =>
-        {
-            Camera();
-            Add("MainMapScriptsManager", typeof(MainMapScriptsManager));
-            Add("ResearchQueue", typeof(ResearchQueueManager), typeof(ResearchQueueUI));
-        });
-        EngineHost.RegisterScene("04_BattleMap", () =>
-        {
-            Camera();
-            Add("MapManager", typeof(MapManager));
-            Add("TowerStatsPanel", typeof(TowerStatsPanel));
-            Add("BattleMapScriptsManager", typeof(BattleMapScriptsManager));
-        });
-        EngineHost.RegisterScene("05_Research", () =>
-        {
-            Camera();
-            Add("ResearchScriptsManager", typeof(ResearchScriptsManager));
-        });
-        EngineHost.RegisterScene("ProvinceHQ", () =>
-        {
-            Camera();
-            Add("ProvinceInputManager", typeof(ProvinceInputManager), typeof(ProvinceGUIManager));
-        });
-        foreach (string starter in new[] { "EGXBetaStarter", "NewBetaStarter" })
-            EngineHost.RegisterScene(starter, () =>
-            {
-                Camera();
-                Add("BetaStarter", typeof(BetaStarter));
-            });
+        MenuScenes();
+        CampaignScenes();
+        ResearchScenes();
+        BattleScenes();
+        ArcadeScenes();
     }
 
     /// <summary>The scene's cameras: the main one and the GUI camera that tooltips look up by name.</summary>

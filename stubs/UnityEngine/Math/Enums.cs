@@ -27,9 +27,7 @@ namespace UnityEngine
 
     public enum FullScreenMode
     {
-        ExclusiveFullScreen,
         FullScreenWindow,
-        MaximizedWindow,
         Windowed
     }
 
