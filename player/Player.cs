@@ -21,8 +21,8 @@ public static class Player
 {
     static string lastScene = "";
 
-    /// <summary>Boots into the boot scene with the saves and settings under dataFolder.</summary>
-    public static void Start(string dataFolder)
+    /// <summary>Boots into the boot scene (or the show build's, Scenes.ShowBoot) with the saves and settings under dataFolder.</summary>
+    public static void Start(string dataFolder, string boot = Scenes.Boot)
     {
         EngineHost.Reset();
         Directory.CreateDirectory(dataFolder);
@@ -31,7 +31,7 @@ public static class Player
         EngineHost.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         lastScene = "";
         Scenes.Register();
-        EngineHost.LoadScene(Scenes.Boot);
+        EngineHost.LoadScene(boot);
         ReportScene();
     }
 

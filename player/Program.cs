@@ -3,26 +3,33 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The start: plays the engine's part for the game. Usage: Player [--data DIR] [--frames N] [SCRIPT]
+/// The start: plays the engine's part for the game. Usage: Player [--data DIR] [--frames N] [--show [--egx]] [SCRIPT]
 /// Boots the boot scene (saves and settings under DIR, ./run/data by default), then plays the script's input,
-/// or idles N frames (600 by default) without one.
+/// or idles N frames (600 by default) without one. --show boots the show build's quick battle (PreStarter) instead,
+/// and --egx sets its EGX flag (Difficulty.isEGXBuild, off by default).
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
-        string data = Path.Combine("run", "data"), script = null;
+        string data = Path.Combine("run", "data"), script = null, boot = Scenes.Boot;
         int frames = 600;
+        bool egx = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data")
                 data = args[++i];
             else if (args[i] == "--frames")
                 frames = int.Parse(args[++i]);
+            else if (args[i] == "--show")
+                boot = Scenes.ShowBoot;
+            else if (args[i] == "--egx")
+                egx = true;
             else
                 script = args[i];
         }
-        Player.Start(data);
+        Player.Start(data, boot);
+        Difficulty.diff.isEGXBuild = egx;
         if (script != null)
             Player.Run(File.ReadAllLines(script));
         else

@@ -17,6 +17,12 @@ public static class SceneFiller
     /// <summary>Lists and arrays that a scene holds with a fixed number of entries ("Type.field"), made as placeholders.</summary>
     public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
 
+    /// <summary>Fields that the scene leaves unset ("Type.field"), for the code sets them at run time.</summary>
+    public static readonly HashSet<string> Unset = new HashSet<string>();
+
+    /// <summary>Game component types that the scenes hold only in prefabs (units, towers, sites): a scene's field of one is set at run time.</summary>
+    public static readonly HashSet<Type> Prefabs = new HashSet<Type>();
+
     static readonly HashSet<GameObject> placeholders = new HashSet<GameObject>();
 
     /// <summary>A placeholder stands for a scene object whose engine components are unknown: it has each one the code asks for.</summary>
@@ -43,6 +49,23 @@ public static class SceneFiller
         }
     }
 
+    static GameObject prefab;
+
+    /// <summary>Fills a prefab as a scene is filled, but its references to game components stay within it, else unset.</summary>
+    public static void FillPrefab(GameObject root)
+    {
+        var outer = prefab;
+        prefab = root;
+        try
+        {
+            Fill(new[] { root });
+        }
+        finally
+        {
+            prefab = outer;
+        }
+    }
+
     static IEnumerable<FieldInfo> SerializedFields(Type type)
     {
         for (var t = type; t != null && t.Assembly == game; t = t.BaseType)
@@ -62,6 +85,8 @@ public static class SceneFiller
                     FillObject(value, owner, queue, depth + 1);
                 continue;
             }
+            if (Unset.Contains(field.DeclaringType.Name + "." + field.Name))
+                continue;
             Sizes.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int size);
             var made = Make(field.FieldType, field.Name, owner, queue, depth, size);
             if (made != null)
@@ -75,6 +100,8 @@ public static class SceneFiller
     {
         if (type == typeof(string))
             return "";
+        if (type.IsArray && type.GetArrayRank() > 1)
+            return null; // not serialized
         if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
         {
             var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
@@ -84,10 +111,14 @@ public static class SceneFiller
             return type.IsArray ? items : Activator.CreateInstance(type, items);
         }
         if (type == typeof(GameObject))
-            return Placeholder(name, owner);
+            return Element(name, owner);
         if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly == game)
         {
             if (type.IsAbstract)
+                return null;
+            if (prefab != null)
+                return prefab.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(type.IsInstanceOfType);
+            if (Prefabs.Contains(type))
                 return null;
             var found = UnityEngine.Object.FindObjectOfType(type);
             if (found != null)
@@ -100,6 +131,7 @@ public static class SceneFiller
                 var canvas = new GameObject(type.Name + "Canvas");
                 canvas.AddComponent<Canvas>();
                 placeholders.Add(canvas);
+                go.AddComponent<RectTransform>();
                 go.transform.SetParent(Placeholder(type.Name + "Panel", canvas).transform, false);
             }
             var made = (MonoBehaviour)go.AddComponent(type);
@@ -107,9 +139,9 @@ public static class SceneFiller
             return made;
         }
         if (type == typeof(Transform))
-            return Placeholder(name, owner).transform;
+            return Element(name, owner).transform;
         if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-            return MissingComponent(Placeholder(name, owner), type);
+            return MissingComponent(Element(name, owner), type);
         if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
             return ScriptableObject.CreateInstance(type);
         if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
@@ -126,6 +158,9 @@ public static class SceneFiller
         }
         return null;
     }
+
+    /// <summary>A scene element the code refers to sits in a frame of its own (a label in its button, an icon in its slot), which code reaches through its parent.</summary>
+    static GameObject Element(string name, GameObject owner) => Placeholder(name, Placeholder(name + "Frame", owner));
 
     static GameObject Placeholder(string name, GameObject owner)
     {

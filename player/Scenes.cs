@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The scenes of the build, in build order, each as the list of game components its objects hold (the engine's
@@ -15,20 +16,11 @@ public static partial class Scenes
     {
         EngineHost.SceneBuilt = SceneFiller.Fill;
         EngineHost.MissingComponent = SceneFiller.MissingComponent;
-        EngineHost.RegisterScene(Boot, () =>
-        {
-            // AlphaStarter first: its Start prepares the settings that SaveLoadManager.Start reads.
-            Add("AlphaStarter", typeof(AlphaStarter));
-            Add("AudioManager", typeof(AudioManager)).tag = "AudioManager";
-            Add("Persistent", typeof(Persistent)).tag = "persistent";
-            Add("PersistentManagers", typeof(PersistentManagersHandler), typeof(GenericSingleton), typeof(ScenesManager),
-                typeof(SaveLoadManager), typeof(GameSettings), typeof(GlobalGameManager), typeof(Difficulty), typeof(XMLsManager),
-                typeof(LoadingScreensManager), typeof(TempLoadingScreen), typeof(MouserPointerHandler), typeof(LanguageManager),
-                typeof(SteamManager), typeof(SteamworksManager), typeof(SteamStuff), typeof(AchievementsManager),
-                typeof(LeaderboardsManager), typeof(CampaignScoreManager));
-            Add("SettingsCanvas", typeof(GameSettingsPanelUI));
-            Add("LeaderboardsCanvas", typeof(LeaderboardsUIs));
-        });
+        // The leaderboard screen's rows: the top five, a divider and five around the player.
+        foreach (string rows in new[] { "ranks", "users", "values" })
+            SceneFiller.Sizes["LeaderboardsUIs." + rows] = 11;
+        // AlphaStarter first: its Start prepares the settings that SaveLoadManager.Start reads.
+        EngineHost.RegisterScene(Boot, () => BootScene(typeof(AlphaStarter)));
         MenuScenes();
         CampaignScenes();
         ResearchScenes();
@@ -36,11 +28,46 @@ public static partial class Scenes
         ArcadeScenes();
     }
 
+    /// <summary>A boot scene: its starter, then the services that persist across scenes.</summary>
+    static void BootScene(Type starter)
+    {
+        Add(starter.Name, starter);
+        Add("AudioManager", typeof(AudioManager)).tag = "AudioManager";
+        Add("PersistentManagers", typeof(GenericSingleton), typeof(ScenesManager),
+            typeof(SaveLoadManager), typeof(GameSettings), typeof(GlobalGameManager), typeof(Difficulty), typeof(XMLsManager),
+            typeof(LoadingScreensManager), typeof(TempLoadingScreen), typeof(MouserPointerHandler), typeof(LanguageManager),
+            typeof(SteamManager), typeof(SteamworksManager), typeof(SteamStuff), typeof(AchievementsManager),
+            typeof(LeaderboardsManager), typeof(CampaignScoreManager));
+        // The settings' dropdowns show their choice in a caption label.
+        var settings = Add("SettingsCanvas", typeof(GameSettingsPanelUI)).GetComponent<GameSettingsPanelUI>();
+        settings.resolutionDropDown = Dropdown(settings.gameObject, "resolutionDropDown");
+        settings.languageDropdown = Dropdown(settings.gameObject, "languageDropdown");
+        // Each key binding's button shows its key in a label.
+        foreach (string key in new[] { "upKey", "leftKey", "downKey", "rightKey", "zoomInKey", "zoomOutKey", "pauseKey", "speed1Key", "speed2Key", "speed3Key" })
+        {
+            var button = new GameObject(key).AddComponent<Image>().gameObject.AddComponent<Button>();
+            button.transform.SetParent(settings.transform, false);
+            new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>().transform.SetParent(button.transform, false);
+            typeof(GameSettingsPanelUI).GetField(key).SetValue(settings, button);
+        }
+        Add("LeaderboardsCanvas", typeof(LeaderboardsUIs));
+    }
+
     /// <summary>The scene's cameras: the main one and the GUI camera that tooltips look up by name.</summary>
     static void Camera()
     {
         Add("Main Camera", typeof(Camera)).tag = "MainCamera";
         Add("GUICamera", typeof(Camera));
+    }
+
+    static TMPro.TMP_Dropdown Dropdown(GameObject parent, string name)
+    {
+        var dropdown = new GameObject(name).AddComponent<TMPro.TMP_Dropdown>();
+        dropdown.transform.SetParent(parent.transform, false);
+        var caption = new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>();
+        caption.transform.SetParent(dropdown.transform, false);
+        dropdown.captionText = caption;
+        return dropdown;
     }
 
     public static GameObject Add(string name, params Type[] components)

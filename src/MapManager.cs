@@ -198,10 +198,11 @@ public class MapManager : MonoBehaviour
         GameObject audioManagerObj = GameObject.FindGameObjectWithTag("AudioManager");
         audioManager = audioManagerObj.GetComponent<AudioManager>();
 
+        // The battle music picks from the track list; an arcade battle comes from no campaign map that loaded it.
+        audioManager.onGameLoad();
         // In the test map the audio settings are fixed here, because no saved settings are loaded.
         if (TestMap._tm != null)
         {
-            audioManager.onGameLoad();
             ItemAudioSlider mv = new ItemAudioSlider(1f);
             ItemAudioSlider muv = new ItemAudioSlider(0.3f);
             ItemAudioSlider sfxv = new ItemAudioSlider(1f);

@@ -556,14 +556,13 @@ public class XMLsManager : MonoBehaviour
     /// <summary>
     /// Adds every province to the game data. The terrain flags and settlement are set before
     /// InitProvince, which reads them for the food production and builds the empty lists that the
-    /// neighbours and natural resources then fill.
+    /// natural resources then fill; the neighbours come from the map's attack arcs.
     /// </summary>
     public void LoadXmlProvinces()
     {
         foreach (XmlNode record in LoadXML("Provinces"))
         {
             Province province = new Province();
-            List<int> neighbors = new List<int>();
             List<string> naturalResources = new List<string>();
 
             foreach (XmlNode field in record.ChildNodes)
@@ -576,7 +575,6 @@ public class XMLsManager : MonoBehaviour
                     case "cluster": province.cluster = int.Parse(field.InnerText); break;
                     case "settlement": province.settlementType = int.Parse(field.InnerText); break;
                     case "snow": province.snow = bool.Parse(field.InnerText); break;
-                    case "neighbors": neighbors = new List<int>(IntValues(field.InnerText)); break;
                     // The names the province panel shows: grasslands, stones, water bodies, ore
                     // deposits and forests.
                     case "resources": naturalResources = StringValues(field.InnerText); break;
@@ -591,7 +589,6 @@ public class XMLsManager : MonoBehaviour
             province.settlementClass = TacticalMapManager.tmm.settlementsStats[province.settlementType];
 
             province.InitProvince(province.provinceID);
-            province.neighbors.AddRange(neighbors);
             province.naturalResources.AddRange(naturalResources);
             GameDataManager._gm.AddProvince(province);
         }

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The battle's asset bundles (StreamingAssets): the engine's prefabs are not here, so each asset the game asks a
+/// bundle for is built as a prefab holding the game components the code reads from it. A map bundle is the plain
+/// file StreamingAssets/maps/&lt;id&gt;: lines "hq X Y" (the castle) and "path NAME X,Y X,Y ..." (an enemy path and
+/// its waypoints), then the grid that GridManager reads (a "#|height|width|cellHeight|cellWidth" header and rows).
+/// </summary>
+public static class Bundles
+{
+    static readonly string[] hqs = { "Village", "Fort", "Fortress" };
+
+    public static void Register()
+    {
+        EngineHost.BundleAsset = Asset;
+        EngineHost.BundleAssetNames = Names;
+    }
+
+    static string[] Names(string bundlePath)
+    {
+        string bundle = Path.GetFileName(bundlePath);
+        if (Map(bundlePath) != null)
+            return new[] { bundle };
+        if (hqs.Contains(bundle))
+            return new[] { bundle };
+        if (bundle.Contains("infomaps") && File.Exists(InMaps(bundle)))
+            return new[] { "MapsInfo" };
+        if (bundle == "mapspreview" && File.Exists(InMaps(bundle)))
+            return File.ReadAllLines(InMaps(bundle)).Where(l => l.Trim().Length > 0).ToArray();
+        string tower = Tower(bundle);
+        if (tower != null)
+            return new[] { PlaceHolder(tower), tower + "_Sprite", tower + "_Damaged_Sprite", tower + "_Ruins_Sprite" };
+        return new string[0];
+    }
+
+    static UnityEngine.Object Asset(string bundlePath, string name, Type type)
+    {
+        string bundle = Path.GetFileName(bundlePath);
+        string map = Map(bundlePath);
+        if (map != null && name == bundle)
+            return MapPrefab(name, File.ReadAllText(map));
+        if (hqs.Contains(bundle) && name == bundle)
+        {
+            // The castle's footprint: rows and columns on each side of its cell.
+            var hq = Prefab(name, typeof(HeadQuarter)).GetComponent<HeadQuarter>();
+            hq.height = 4;
+            hq.width = 3;
+            return hq.gameObject;
+        }
+        if (bundle.Contains("infomaps"))
+            return new TextAsset(File.ReadAllText(InMaps(bundle))) { name = name };
+        if (bundle == "mapspreview")
+            return new Sprite { name = name };
+        string tower = Tower(bundle);
+        if (tower != null && name == PlaceHolder(tower))
+            return Prefab(name, typeof(BuildPlaceHolder));
+        if (tower != null && name.StartsWith(tower + "_") && name.EndsWith("_Sprite"))
+            return Prefab(name, typeof(TowerSpriteManager));
+        if (bundle.EndsWith("artillery") && name.EndsWith("Manager"))
+            return Prefab(name, typeof(TowerSpriteManager), typeof(ArtilleryManager));
+        return null;
+    }
+
+    /// <summary>The tower whose bundle has that name (its name without spaces, in lower case).</summary>
+    static string Tower(string bundle) => MainBuildingManager._mbm?.buildingSpritesPrefabs?.Keys.FirstOrDefault(t => t.Replace(" ", "").ToLower() == bundle);
+
+    static string PlaceHolder(string tower) => tower == "Shrine" ? "ShrinePlaceHolder" : tower + "TowerPlaceHolder";
+
+    /// <summary>The map file of a bundle path StreamingAssets/Maps/&lt;id&gt; (the code writes both "maps" and "Maps").</summary>
+    static string Map(string bundlePath)
+    {
+        string folder = Path.Combine(EngineHost.StreamingAssetsPath, "maps");
+        if (!string.Equals(Path.GetFileName(Path.GetDirectoryName(bundlePath)), "maps", StringComparison.OrdinalIgnoreCase) || !Directory.Exists(folder))
+            return null;
+        string file = Path.Combine(folder, Path.GetFileName(bundlePath));
+        return int.TryParse(Path.GetFileName(bundlePath), out _) && File.Exists(file) ? file : null;
+    }
+
+    /// <summary>
+    /// The arcade's bundles beside the maps: "infomaps" is the maps' info XML (one text asset), "mapspreview" lists
+    /// the map IDs that have a preview sprite, one a line.
+    /// </summary>
+    static string InMaps(string bundle) => Path.Combine(EngineHost.StreamingAssetsPath, "maps", bundle);
+
+    /// <summary>A prefab holding the components, its other references filled as a scene's are.</summary>
+    public static GameObject Prefab(string name, params Type[] components)
+    {
+        var go = EngineHost.CreatePrefab(name);
+        foreach (var type in components)
+            go.AddComponent(type);
+        SceneFiller.FillPrefab(go);
+        return go;
+    }
+
+    static GameObject MapPrefab(string id, string text)
+    {
+        var go = EngineHost.CreatePrefab(id);
+        var map = go.AddComponent<MapAssetBundle>();
+        var lines = text.Replace("\r", "").Split('\n');
+        int grid = Array.FindIndex(lines, l => l.StartsWith("#|"));
+        map.mapGrid = new TextAsset(string.Join("\n", lines.Skip(grid)).TrimEnd('\n')) { name = id + "_grid" };
+        map.propsManager = EngineHost.CreatePrefab("Props", go.transform).AddComponent<PropsManager>();
+        map.headQuarterPosition = EngineHost.CreatePrefab("HeadQuarterPosition", go.transform).transform;
+        map.aStarManager = EngineHost.CreatePrefab("AStarManager", go.transform).AddComponent<AStarManager>();
+        map.paths = new List<PathDescriptor>();
+        foreach (var words in lines.Take(grid).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+        {
+            if (words.Length == 3 && words[0] == "hq")
+                map.headQuarterPosition.position = map.aStarManager.transform.position = new Vector3(Number(words[1]), Number(words[2]), 0);
+            else if (words.Length > 2 && words[0] == "path")
+            {
+                var path = EngineHost.CreatePrefab(words[1], go.transform).AddComponent<PathDescriptor>();
+                for (int i = 2; i < words.Length; i++)
+                {
+                    var point = EngineHost.CreatePrefab((i - 2).ToString("00"), path.transform);
+                    point.tag = "Waypoints";
+                    var xy = words[i].Split(',');
+                    point.transform.position = new Vector3(Number(xy[0]), Number(xy[1]), 0);
+                }
+                map.paths.Add(path);
+            }
+        }
+        SceneFiller.FillPrefab(go);
+        return go;
+    }
+
+    static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+}

@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The arcade's jobs, played from the main menu through the arcade screen's buttons and keys as a user gives them.</summary>
+public class ArcadeTests
+{
+    static ArcadeUIManager Arcade => ArcadeUIManager._manager;
+
+    static void Click(Component button)
+    {
+        Player.Click(button.gameObject);
+        Player.Frames(1);
+    }
+
+    static void Keys(params KeyCode[] keys)
+    {
+        foreach (var key in keys)
+            Input.SetKey(key, true);
+        Player.Frames(1);
+        foreach (var key in keys)
+            Input.SetKey(key, false);
+        Player.Frames(1);
+    }
+
+    /// <summary>The main menu's Arcade button, then the map list's frames.</summary>
+    static void OpenArcade()
+    {
+        Player.Frames(1);
+        Click(MainMenuManager._manager.arcadeModeButton);
+        Assert.True(Player.WaitForScene("02_ArcadeMenu"));
+        Player.Frames(30);
+    }
+
+    static ArcadeMapUIElement Element(int mapID) => Arcade.mapElements.Single(m => m.isActive && m.infoMap.mapID == mapID);
+
+    /// <summary>
+    /// Map 0 and easy, on to the battle; its victory (WinPanel, with the castle unharmed: 3 stars) goes back to the map
+    /// list, which shows the result; the game is started again and the arcade save still holds it, then the arcade closes.
+    /// </summary>
+    [Fact]
+    public void AWonMapUnlocksTheNextAndItsResultStaysInTheArcadeSave()
+    {
+        string data = Game.Boot();
+        OpenArcade();
+        Assert.Equal(27, Arcade.mapElements.Count(m => m.isActive));
+        Assert.Equal("Alderbrook", Element(0).mapName.text);
+        Assert.False(Element(0).lockedPanel.activeSelf);
+        Assert.True(Element(1).lockedPanel.activeSelf);
+        Game.NoErrors();
+
+        Click(Element(0).elementButton);
+        Assert.Equal("0", Arcade.mapImage.sprite.name);
+        Click(Arcade.fightButton);
+        Assert.True(Arcade.selector.activeSelf);
+        Click(Arcade.easyButton);
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Assert.Equal((0, 0), (Difficulty.diff.chosenMap, ArcadeManager._manager.mapInfo.mapID));
+        string score = Win();
+        Assert.True(Player.WaitForScene("02_ArcadeMenu"));
+        Player.Frames(30);
+        Assert.False(Element(1).lockedPanel.activeSelf);
+        Assert.True(Element(0).bronzeMedal.activeSelf);
+
+        Player.Start(data);
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        OpenArcade();
+        Assert.False(Element(1).lockedPanel.activeSelf);
+        Assert.Equal(3, ArcadeManager._manager._data.researchPoints);
+        Click(Element(0).elementButton);
+        Assert.Equal((score, "1", "1"), (Arcade.bestScore.text, Arcade.easyVictories.text, Arcade.totalFights.text));
+        Assert.True(Arcade.easyStars.All(star => star.activeSelf));
+        Click(Arcade.closeArcadeButton);
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        Assert.True(ArcadeManager._manager == null);
+        Game.NoErrors();
+    }
+
+    /// <summary>The battle ends as EnemiesManager ends it after the last wave; the victory panel's button leaves. Gives the score shown.</summary>
+    static string Win()
+    {
+        Player.Frames(10);
+        var panel = GUIManager.GUIMain.victoryPanel;
+        panel.Victory();
+        Player.Frames(1);
+        Click(panel.anotherMapButton);
+        return panel.total.text;
+    }
+
+    /// <summary>Points (both Shifts and 0), then Builders, two buildings upgrades and the Fort researched in the tree; the next battle has them.</summary>
+    [Fact]
+    public void ResearchSpendsPointsAndChangesTheNextBattle()
+    {
+        string data = Game.Boot();
+        OpenArcade();
+        var tree = TechTreeArcadeUIManager._ttUI;
+        Click(Arcade.researchButton);
+        Keys(KeyCode.LeftShift, KeyCode.RightShift, KeyCode.Alpha0);
+        Assert.Equal("5", tree.rpStored.text);
+        // Two tier 1 upgrades of the buildings open its tier 2, where the Fort is; the Fortress (tier 3) stays closed.
+        foreach (string id in new[] { "1051", "2001", "2011", "2202" })
+        {
+            Click(tree.techElements[id].thisButton);
+            Assert.True(tree.detailsPanel.panel.activeSelf);
+            Click(tree.detailsPanel.researchButton);
+            Assert.False(tree.detailsPanel.panel.activeSelf);
+        }
+        Click(tree.techElements["2203"].thisButton);
+        Assert.False(tree.detailsPanel.panel.activeSelf);
+        Assert.Equal("0", tree.rpStored.text);
+        Assert.Equal(1, ArcadeTechManager._atm.BuildersNumberBonus());
+        Assert.Equal(1, ArcadeTechManager._atm.CastleTierUnlocked());
+        Click(tree.leaveScreen);
+        Game.NoErrors();
+
+        Player.Start(data);
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        OpenArcade();
+        Assert.Equal(0, ArcadeManager._manager._data.researchPoints);
+        Assert.True(ArcadeTechManager._atm.IsResearched("2202"));
+        Assert.Equal(1, ArcadeTechManager._atm.WoodProductionBonus());
+        Click(Element(0).elementButton);
+        Click(Arcade.fightButton);
+        Click(Arcade.hardButton);
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Player.Frames(10);
+        Assert.Equal(3, MapManager.mm.freeBuilders);
+    }
+
+    /// <summary>A victory on map 0, back to the map list: the map's board and the arcade's board show the player's score.</summary>
+    [Fact]
+    public void TheMapsBoardShowsTheScoreTheArcadeUploaded()
+    {
+        SteamBackend.Reset();
+        Game.Boot();
+        OpenArcade();
+        Click(Element(0).elementButton);
+        Click(Arcade.fightButton);
+        Click(Arcade.intermediateButton);
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        string score = Win();
+        Assert.True(Player.WaitForScene("02_ArcadeMenu"));
+        Player.Frames(30);
+        Click(Element(0).elementButton);
+        Click(Arcade.leaderboardsButton);
+        Player.Frames(120);
+        var boards = Object.FindObjectOfType(typeof(LeaderboardsUIs)) as LeaderboardsUIs;
+        System.Console.WriteLine("SCORE " + score);
+        Assert.Equal(score, boards.values[0].text);
+        Assert.Equal(int.Parse(score), SteamBackend.Leaderboard("ARCADE_LDB").Single().m_nScore);
+    }
+
+    /// <summary>
+    /// The Steam side holds 99 battles from earlier sessions: an arcade victory on hard with 3 stars makes the hundredth
+    /// (A_35) and the first gold medal, and the stand-in keeps both after the game starts again.
+    /// </summary>
+    [Fact]
+    public void AchievementsCountTheArcadeBattleAndItsGoldMedal()
+    {
+        SteamBackend.Reset();
+        SteamBackend.Stats["numberOfBattles"] = 99;
+        string data = Game.Boot();
+        OpenArcade();
+        Click(Element(0).elementButton);
+        Click(Arcade.fightButton);
+        Click(Arcade.hardButton);
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Assert.False(SteamBackend.Achievements.GetValueOrDefault("A_35"));
+        Win();
+        Player.Frames(1);
+        Assert.True(SteamBackend.Achievements["A_35"]);
+        Assert.Equal(100, SteamBackend.Stats["numberOfBattles"]);
+
+        Player.Start(data);
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        OpenArcade();
+        Assert.Equal(1, SteamBackend.Stats["goldMedals"]);
+        Assert.True(SteamBackend.Achievements["A_35"]);
+        Assert.False(SteamBackend.Achievements.GetValueOrDefault("A_37"));
+    }
+
+    /// <summary>
+    /// The show build (--show): PreStarter loads NewBetaStarter with the EGX flag off; P opens Heimer's dialogue, a key after
+    /// a second starts the battle, and the battle's end returns to the starter. With --egx the EGX starter loads.
+    /// </summary>
+    [Fact]
+    public void ShowBuildStartsAQuickBattleFromTheStarter()
+    {
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        Player.Start(data, Scenes.ShowBoot);
+        Assert.True(Player.WaitForScene("NewBetaStarter"));
+        Assert.False(Difficulty.diff.isEGXBuild);
+        Keys(KeyCode.P);
+        Assert.True(BetaDialogueUIManager._manager.dialogueOpen);
+        Assert.Equal("HeimerTurg_01", BetaDialogueUIManager._manager.dialogName);
+        Player.Frames(60);
+        Keys(KeyCode.Space);
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Win();
+        Assert.True(Player.WaitForScene("NewBetaStarter"));
+
+        Program.Main(new[] { "--data", data, "--show", "--egx", "--frames", "120" });
+        Assert.Equal("EGXBetaStarter", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+}
+

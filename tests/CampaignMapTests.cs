@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The campaign map: a new campaign's start and the end of its turns.</summary>
+public class CampaignMapTests
+{
+    static void NewCampaign(int difficulty)
+    {
+        Game.Boot();
+        Player.Run(new[] { "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewCampaign",
+            "call CampaignDifficultyPicker.StartGame " + difficulty, "scene 03_MainMap", "seconds 3" });
+        Assert.Equal("03_MainMap", SceneManager.GetActiveScene().name);
+    }
+
+    [Theory]
+    [InlineData(0, 3)]
+    [InlineData(1, 2)]
+    [InlineData(2, 1)]
+    public void NewCampaignSetsUpTheMapAndSaves(int difficulty, int officers)
+    {
+        NewCampaign(difficulty);
+        var gm = GameDataManager._gm;
+        int hq = gm.GetHQProvince();
+        Assert.Equal(26, gm.Provinces().Count);
+        Assert.Contains(hq, gm.PlayerProvinces());
+        Assert.True(ProvinceAccess.pa.HasHQ(hq));
+        Assert.Equal(officers, gm.GetPlayerOfficers().Count);
+        Assert.Equal(26, TacticalMapManager.tmm.provincesSettlements.Count);
+        Assert.NotEmpty(ProvinceAccess.pa.GetNeighbors(hq));
+        using (var reader = ES3Reader.Create(SaveLoadManager._slm.selectedSlot.saveName + ".eir", new ES3Settings(ES3.EncryptionType.AES, "ENCRYPTION_PASSWORD_PLACEHOLDER")))
+        {
+            var saved = reader.Read<GameData>("GameData");
+            Assert.Equal(26, saved.provinces.Count);
+            Assert.Equal(hq, saved.HQProvince);
+        }
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void EndTurnAdvancesProducesAndReportsNews()
+    {
+        NewCampaign(1);
+        var gm = GameDataManager._gm;
+        var research = TechnologyManager.techCtrl._res;
+        var button = TacticalGUIManager.tgm.nextTurn;
+        int gold = gm.Gold(), wood = gm.Wood(), stone = gm.Stone(), iron = gm.Iron(), points = research.researchPoints;
+        bool news = false;
+        // Production comes by day and research by night; news (random events, food) come every few turns.
+        for (int turn = 1; turn <= 100 && !(news && turn > 4); turn++)
+        {
+            Assert.True(button.interactable);
+            button.onClick.Invoke();
+            Assert.False(button.interactable);
+            Assert.Equal(turn, gm.GetCurrentTurn());
+            Player.Frames(100);
+            news |= gm.GetNews().Count > 0;
+        }
+        Assert.True(news);
+        Assert.True(gm.Gold() > gold && gm.Wood() > wood && gm.Stone() > stone && gm.Iron() > iron);
+        Assert.True(research.researchPoints > points);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void FirstTurnOpensTheStoryAndLaunchesTheIntroBattle()
+    {
+        NewCampaign(1);
+        var dialogues = DialogueUIManager._manager;
+        Assert.True(NewChapterPanel._panel.panelOpen);
+        Input.SetMouseButton(0, true);
+        Player.Frames(1);
+        Input.SetMouseButton(0, false);
+        // The panel's closing animation ends with the StartChapter event.
+        Player.Run(new[] { "call NewChapterPanel.StartChapter", "seconds 1" });
+        Assert.Equal("Turg/1_0", dialogues.dialogName);
+        Player.Run(new[] { "key Return", "key Return", "key Return", "seconds 1", "key Return" });
+        Assert.Equal("Ludolf/1_1", dialogues.dialogName);
+        Assert.True(dialogues.multipleChoice);
+        Game.NoErrors();
+        dialogues.rightOpt1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Assert.True(GameDataManager._gm.IsFirstTutorial());
+        Assert.True(GameDataManager._gm.CurrentBattle().riot);
+    }
+}
