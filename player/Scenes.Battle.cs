@@ -14,6 +14,8 @@ public static partial class Scenes
             "MouseManager.pathfinderManager" })
             SceneFiller.Unset.Add(field);
         SceneFiller.Sizes["BuilderPanelManager.buildersIcons"] = 5;
+        // The rank icons up to the soldiers' rank 10.
+        SceneFiller.Sizes["GUIManager.rankIcons"] = 11;
         // The units, towers, sites and their parts are prefabs (most come from the bundles), never scene objects.
         foreach (var type in new[] { typeof(EnemyUnit), typeof(EnemyUnitAbility), typeof(EffectOnUnit), typeof(Glider), typeof(Hussar),
             typeof(Marauder), typeof(Medic), typeof(MedicBolt), typeof(Sapper), typeof(Skirmisher), typeof(Tank), typeof(Zeppelin),
@@ -37,7 +39,11 @@ public static partial class Scenes
             var tech = Add("TechnologyManager", typeof(TechnologyManager)).GetComponent<TechnologyManager>();
             Add("MapManager", typeof(MapManager));
             // The battle's GUI canvas, scaled against its reference resolution.
-            Add("GUIManager", typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler), typeof(GUIManager));
+            var gui = Add("GUIManager", typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler), typeof(GUIManager)).GetComponent<GUIManager>();
+            // Its icons of the towers, the towers' abilities and the temple's powers, by name.
+            Icons(gui.towerIconsSprites, "Towers");
+            Icons(gui.abilitiesIconsSprites, "TowerAbilities");
+            Icons(gui.templeIconSprites, "Temple");
             Add("TowerStatsPanel", typeof(TowerStatsPanel));
             Add("KeyboardManager", typeof(KeyboardManager));
             // The battles play the fixed waves (the pseudo-random ones have no loader).
@@ -52,6 +58,7 @@ public static partial class Scenes
             scripts._techManager = tech;
             // The scene's prefabs.
             units.builderObject = UnitPrefab("Builder", typeof(Builder));
+            units.builderObject.GetComponent<Builder>().builderTransform = units.builderObject.transform;
             units.corpsePrefab = Bundles.Prefab("Corpse", typeof(PlayerUnitsCorpse));
             units.soldierObject = Bundles.Prefab("Soldier", typeof(SoldierManager));
             buildings.constructionSite = SitePrefab("ConstructionSite");
@@ -59,6 +66,7 @@ public static partial class Scenes
             buildings.constructionSiteArtilleries = SitePrefab("ConstructionSiteArtilleries");
             buildings.constructionSiteMagic = SitePrefab("ConstructionSiteMagic");
             buildings.towerPrefab = TowerPrefab();
+            buildings.magicTowerModule = Bundles.Prefab("MagicTowerModule", typeof(MagicTowerManager));
         });
     }
 
@@ -81,6 +89,15 @@ public static partial class Scenes
         site.AddComponent<ConstructionSiteManager>();
         SceneFiller.FillPrefab(site);
         return site;
+    }
+
+    /// <summary>A blank icon for each record's name of the XML file.</summary>
+    static void Icons(SerializableDictionary<string, Sprite> icons, string xml)
+    {
+        var records = new System.Xml.XmlDocument();
+        records.LoadXml(Resources.Load<TextAsset>("XML/" + xml).text);
+        foreach (System.Xml.XmlNode name in records.SelectNodes("//name"))
+            icons.Add(name.InnerText, new Sprite { name = name.InnerText });
     }
 
     /// <summary>A unit: its components and its health bar above it.</summary>
@@ -112,12 +129,17 @@ public static partial class Scenes
         range.AddComponent<TowerRangeColliderManager>();
         EngineHost.CreatePrefab("Interaction", tower.transform).AddComponent<TowerInteractionHandler>();
         var manager = tower.AddComponent<TowerManager>();
+        manager.towerTransform = tower.transform;
         manager.areaOfEffectColliderTransform = range.transform;
         manager.areaOfEffectTransform = Part(tower, "AreaOfEffect").transform;
         manager.previewAreaOfEffectTransform = Part(tower, "PreviewAreaOfEffect").transform;
         manager.healthBarScript = EngineHost.CreatePrefab("HealthBar", tower.transform).AddComponent<HealthBar>();
         manager.healthBar = manager.healthBarScript.transform;
         manager.arrowPrefab = Bundles.Prefab("Arrow", typeof(Arrow));
+        manager.artilleryBulletPrefab = Bundles.Prefab("Boulder", typeof(AreaProjectile));
+        manager.cannonballPrefab = Bundles.Prefab("Cannonball", typeof(AreaProjectile));
+        manager.bombardBallPrefab = Bundles.Prefab("BombardBall", typeof(AreaProjectile));
+        manager.ballistaDart = Bundles.Prefab("BallistaDart", typeof(BallistaBolt));
         SceneFiller.FillPrefab(tower);
         return tower;
     }

@@ -32,6 +32,7 @@ public static partial class Scenes
             Add("TechnologyManager", typeof(TechnologyManager));
             var feedback = Add("FeedbackForm", typeof(EasyFeedback.FeedbackForm)).GetComponent<EasyFeedback.FeedbackForm>();
             feedback.F12toSubmit = Child(feedback.gameObject, "F12toSubmit");
+            Child(feedback.gameObject, "PlayerInfo").AddComponent(typeof(MainMenuManager).Assembly.GetType("EasyFeedback.PlayerInfoCollector"));
             var map = Add("TacticalMapManager", typeof(TacticalMapManager)).GetComponent<TacticalMapManager>();
             map.feedbackForm = feedback;
             // The campaign's managers that the battle reads sit under one kept object, and the UI kept with them under

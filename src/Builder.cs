@@ -432,7 +432,8 @@ public class Builder : MonoBehaviour
 				spriteTransform.position = new Vector3(builderTransform.position.x, builderTransform.position.y, -GridManager.gm.GetCellByY(builderTransform.position.y) * 2f - 4f);
 				if (!workInterrupted) //the dude has been killed, no need to keep him on site, just finish him
 				{
-					if (constructionSite != null)
+					// A finished site destroys itself, so its flag is read even once it is gone.
+					if ((object)constructionSite != null)
 					{
 						finished = constructionSite.buildingFinished;
 					}

@@ -159,6 +159,8 @@ public class EnemiesManager : MonoBehaviour {
         wavesTotalController = gameObject.AddComponent<WavesTotalManager>();
         wavesTotalController.InitWaves(diffLevel, wavesMode);
         wavesTotalController.InitPathsData(paths.Values.ToList());
+        scoutedWave = new HashSet<int>();
+        preparedWave = new HashSet<int>();
         if (Difficulty.diff.isEGXBuild) {
             if (Input.GetKey(KeyCode.I)) {
                 numberOfWaves = wavesTotalController.NumberOfWaves(wavesMode);
@@ -169,8 +171,6 @@ public class EnemiesManager : MonoBehaviour {
         }
         else {
             numberOfWaves = wavesTotalController.NumberOfWaves(wavesMode);
-            scoutedWave = new HashSet<int>();
-            preparedWave = new HashSet<int>();
             
         }
         waveTimer = timeBetweenWaves = wavesTotalController.timeBetweenWaves;

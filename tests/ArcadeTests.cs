@@ -78,10 +78,14 @@ public class ArcadeTests
         Game.NoErrors();
     }
 
-    /// <summary>The battle ends as EnemiesManager ends it after the last wave; the victory panel's button leaves. Gives the score shown.</summary>
+    /// <summary>
+    /// The battle runs, its enemies give 1000 experience (the fight itself is the battle's tests'), and it ends as EnemiesManager
+    /// ends it after the last wave; the victory panel's button leaves. Gives the score shown.
+    /// </summary>
     static string Win()
     {
         Player.Frames(10);
+        MapManager.mm.experience = 1000;
         var panel = GUIManager.GUIMain.victoryPanel;
         panel.Victory();
         Player.Frames(1);
@@ -126,7 +130,7 @@ public class ArcadeTests
         Click(Arcade.hardButton);
         Assert.True(Player.WaitForScene("04_BattleMap"));
         Player.Frames(10);
-        Assert.Equal(3, MapManager.mm.freeBuilders);
+        Assert.Equal((3, HQ.Fort), (MapManager.mm.freeBuilders, HQManager._manager.hqType));
     }
 
     /// <summary>A victory on map 0, back to the map list: the map's board and the arcade's board show the player's score.</summary>
@@ -147,7 +151,7 @@ public class ArcadeTests
         Click(Arcade.leaderboardsButton);
         Player.Frames(120);
         var boards = Object.FindObjectOfType(typeof(LeaderboardsUIs)) as LeaderboardsUIs;
-        System.Console.WriteLine("SCORE " + score);
+        Assert.NotEqual("0", score);
         Assert.Equal(score, boards.values[0].text);
         Assert.Equal(int.Parse(score), SteamBackend.Leaderboard("ARCADE_LDB").Single().m_nScore);
     }
@@ -182,8 +186,8 @@ public class ArcadeTests
     }
 
     /// <summary>
-    /// The show build (--show): PreStarter loads NewBetaStarter with the EGX flag off; P opens Heimer's dialogue, a key after
-    /// a second starts the battle, and the battle's end returns to the starter. With --egx the EGX starter loads.
+    /// The show build (--show): PreStarter loads NewBetaStarter, the EGX flag being off; with --egx it loads EGXBetaStarter,
+    /// where P opens Heimer's dialogue, a key after a second starts the battle, and the battle's end returns to the starter.
     /// </summary>
     [Fact]
     public void ShowBuildStartsAQuickBattleFromTheStarter()
@@ -192,6 +196,9 @@ public class ArcadeTests
         Player.Start(data, Scenes.ShowBoot);
         Assert.True(Player.WaitForScene("NewBetaStarter"));
         Assert.False(Difficulty.diff.isEGXBuild);
+
+        Program.Main(new[] { "--data", data, "--show", "--egx", "--frames", "70" });
+        Assert.Equal("EGXBetaStarter", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Keys(KeyCode.P);
         Assert.True(BetaDialogueUIManager._manager.dialogueOpen);
         Assert.Equal("HeimerTurg_01", BetaDialogueUIManager._manager.dialogName);
@@ -199,10 +206,7 @@ public class ArcadeTests
         Keys(KeyCode.Space);
         Assert.True(Player.WaitForScene("04_BattleMap"));
         Win();
-        Assert.True(Player.WaitForScene("NewBetaStarter"));
-
-        Program.Main(new[] { "--data", data, "--show", "--egx", "--frames", "120" });
-        Assert.Equal("EGXBetaStarter", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(Player.WaitForScene("EGXBetaStarter"));
     }
 }
 

@@ -14,6 +14,8 @@ public static class Game
         string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Player.Start(data);
         Assert.True(Player.WaitForScene("01_MainMenu"));
+        // The menu's first frame wires its buttons.
+        Player.Frames(1);
         return data;
     }
 

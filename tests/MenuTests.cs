@@ -11,14 +11,6 @@ public class MenuTests
 {
     static MainMenuManager Menu => MainMenuManager._manager;
 
-    /// <summary>Boots into the menu and lets its first frame run.</summary>
-    static string Boot()
-    {
-        string data = Game.Boot();
-        Player.Frames(1);
-        return data;
-    }
-
     static void Click(Component button)
     {
         Player.Click(button.gameObject);
@@ -41,7 +33,7 @@ public class MenuTests
     [Fact]
     public void NewCampaignMarksTheSlotAndLoadsTheMap()
     {
-        Boot();
+        Game.Boot();
         NewGame(false, 2);
         var slot = SaveLoadManager._slm.savesManager.slot1_game;
         Assert.True(slot.hasData);
@@ -56,7 +48,7 @@ public class MenuTests
     [Fact]
     public void NewSandboxMarksTheSlotAsSandbox()
     {
-        Boot();
+        Game.Boot();
         NewGame(true, 0);
         Assert.True(SaveLoadManager._slm.savesManager.slot1_game.isSandbox);
         Assert.True(GlobalGameManager._manager.isSandbox);
@@ -65,7 +57,7 @@ public class MenuTests
     [Fact]
     public void SettingsAreSavedAndReadBackAtTheNextStart()
     {
-        string data = Boot();
+        string data = Game.Boot();
         var ui = GameSettingsPanelUI._UI;
         Click(Menu.settingsButton);
         Assert.True(ui.panel.activeSelf);
@@ -139,7 +131,7 @@ public class MenuTests
     [Fact]
     public void LinksOpenTheirAddressesAndExitEndsTheRun()
     {
-        Boot();
+        Game.Boot();
         Click(Menu.discordButton);
         // The store link is the demo's: its button is hidden here.
         Click(Menu.steamButton);
@@ -155,7 +147,7 @@ public class MenuTests
     [Fact]
     public void DemoPanelAndStoreLinkShowOnlyInTheDemo()
     {
-        Boot();
+        Game.Boot();
         Assert.False(Menu.demoText.activeSelf);
         Assert.False(Menu.steamButton.gameObject.activeSelf);
         Assert.False(Menu.demoUI.panel.activeSelf);
@@ -178,7 +170,7 @@ public class MenuTests
     /// <summary>A new campaign on the first slot: one turn played on the map, then back to the menu and a second run of the game.</summary>
     static string PlayedGame()
     {
-        string data = Boot();
+        string data = Game.Boot();
         NewGame(false, 1);
         Player.Frames(120);
         Click(TacticalGUIManager.tgm.nextTurn);
@@ -238,5 +230,17 @@ public class MenuTests
         var slot = SaveLoadManager._slm.savesManager.slot1_game;
         Assert.Equal(("s1_h", false, 0), (slot.saveName, slot.hasData, slot.turn));
         Game.NoErrors();
+    }
+
+    [Fact]
+    public void FeedbackAddsTheActiveScenesSection()
+    {
+        Game.Boot();
+        NewGame(false, 1);
+        Player.Frames(120);
+        ((EasyFeedback.FeedbackForm)UnityEngine.Object.FindObjectOfType(typeof(EasyFeedback.FeedbackForm))).Submit();
+        string report = EasyFeedback.FeedbackForm.Submitted.Last().ToString();
+        Assert.Contains("### Main Map Info", report);
+        Assert.Contains("Current turn: 0", report);
     }
 }
