@@ -46,11 +46,17 @@ public static class Bundles
             return MapPrefab(name, File.ReadAllText(map));
         if (hqs.Contains(bundle) && name == bundle)
         {
-            // The castle's footprint: rows and columns on each side of its cell.
-            var hq = Prefab(name, typeof(HeadQuarter)).GetComponent<HeadQuarter>();
-            hq.height = 4;
-            hq.width = 3;
-            return hq.gameObject;
+            // The castle, its footprint (rows and columns on each side of its cell) and the trigger that meets the enemies at its gate.
+            var hq = EngineHost.CreatePrefab(name);
+            var gate = EngineHost.CreatePrefab("Collider", hq.transform);
+            gate.AddComponent<SphereCollider>().isTrigger = true;
+            gate.GetComponent<SphereCollider>().radius = 64f;
+            gate.AddComponent<HQCollider>();
+            var castle = hq.AddComponent<HeadQuarter>();
+            castle.height = 4;
+            castle.width = 3;
+            SceneFiller.FillPrefab(hq);
+            return hq;
         }
         if (bundle.Contains("infomaps"))
             return new TextAsset(File.ReadAllText(InMaps(bundle))) { name = name };

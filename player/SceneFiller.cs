@@ -106,8 +106,15 @@ public static class SceneFiller
         {
             var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
             var items = Array.CreateInstance(element, size);
+            // Each entry of a list of game components is an object of its own, in the owner's panel.
+            bool entries = prefab == null && typeof(MonoBehaviour).IsAssignableFrom(element) && element.Assembly == game && !element.IsAbstract && !Prefabs.Contains(element);
             for (int i = 0; i < size; i++)
-                items.SetValue(Make(element, name + "_" + i, owner, queue, depth), i);
+            {
+                var item = entries ? Element(name + "_" + i, owner).AddComponent(element) : Make(element, name + "_" + i, owner, queue, depth);
+                if (entries)
+                    queue.Enqueue((MonoBehaviour)item);
+                items.SetValue(item, i);
+            }
             return type.IsArray ? items : Activator.CreateInstance(type, items);
         }
         if (type == typeof(GameObject))

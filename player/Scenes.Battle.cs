@@ -16,7 +16,7 @@ public static partial class Scenes
         SceneFiller.Sizes["BuilderPanelManager.buildersIcons"] = 5;
         // The rank icons up to the soldiers' rank 10.
         SceneFiller.Sizes["GUIManager.rankIcons"] = 11;
-        // The units, towers, sites and their parts are prefabs (most come from the bundles), never scene objects.
+        // The units, towers, sites and their parts live in prefabs: a scene object's reference to one is set at run time.
         foreach (var type in new[] { typeof(EnemyUnit), typeof(EnemyUnitAbility), typeof(EffectOnUnit), typeof(Glider), typeof(Hussar),
             typeof(Marauder), typeof(Medic), typeof(MedicBolt), typeof(Sapper), typeof(Skirmisher), typeof(Tank), typeof(Zeppelin),
             typeof(ZeppelinBomb), typeof(SoldierManager), typeof(TowerManager), typeof(TowerNet), typeof(TowerSpriteManager),
@@ -30,7 +30,11 @@ public static partial class Scenes
         {
             Camera();
             // The camera shows the whole map (1024 by 512 around the origin).
-            GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>().orthographicSize = 256f;
+            var mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+            mainCamera.GetComponent<Camera>().orthographicSize = 256f;
+            var effects = mainCamera.AddComponent<CameraEffects>();
+            effects.mainCamera = mainCamera.GetComponent<Camera>();
+            effects.isBattleMap = true;
             // The scene's own copies of the kept services (each destroys itself, or is left out, when the kept one exists).
             var gs = Add("GameSettings", typeof(GameSettings)).GetComponent<GameSettings>();
             var difficulty = Add("Difficulty", typeof(Difficulty)).GetComponent<Difficulty>();
@@ -46,10 +50,29 @@ public static partial class Scenes
             Icons(gui.templeIconSprites, "Temple");
             Add("TowerStatsPanel", typeof(TowerStatsPanel));
             Add("KeyboardManager", typeof(KeyboardManager));
+            Add("ScoutingReportUI", typeof(ScoutingReportUI));
+            Add("CombatMapManager", typeof(CombatMapManager));
+            var scouting = Add("ScoutingManager", typeof(ScoutingManager)).GetComponent<ScoutingManager>();
+            // The hero's battle powers: each one's button, cooldown overlay, highlight and info, by name.
+            var powers = Add("CooldownAbilitiesPanelUI", typeof(CooldownAbilitiesPanelUI)).GetComponent<CooldownAbilitiesPanelUI>();
+            powers.iconsDictionary = new AbilitiesIcons();
+            powers.overlays = new OverlaysImages();
+            powers.highlights = new OverlaysImages();
+            powers.abilitiesButtons = new AbilitiesButtons();
+            powers.infoObjects = new InfoAbilitiesObjects();
+            foreach (string power in Names("CooldownAbilities"))
+            {
+                powers.iconsDictionary.Add(power, new Sprite { name = power });
+                powers.abilitiesButtons.Add(power, UI(powers, power, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>());
+                powers.overlays.Add(power, UI(powers, power + "Overlay").GetComponent<UnityEngine.UI.Image>());
+                powers.highlights.Add(power, UI(powers, power + "Highlight").GetComponent<UnityEngine.UI.Image>());
+                powers.infoObjects.Add(power, UI(powers, power + "Info"));
+            }
             // The battles play the fixed waves (the pseudo-random ones have no loader).
             Add("TempPlayerManager", typeof(TempPlayerManager)).GetComponent<TempPlayerManager>().pseudoRandom = false;
+            var enemies = Add("EnemiesManager", typeof(EnemiesManager)).GetComponent<EnemiesManager>();
             var buildings = Add("MainBuildingManager", typeof(MainBuildingManager)).GetComponent<MainBuildingManager>();
-            var units = Add("SoldierUnitsManager", typeof(SoldierUnitsManager)).GetComponent<SoldierUnitsManager>();
+            var soldiers = Add("SoldierUnitsManager", typeof(SoldierUnitsManager)).GetComponent<SoldierUnitsManager>();
             var scripts = Add("BattleMapScriptsManager", typeof(BattleMapScriptsManager)).GetComponent<BattleMapScriptsManager>();
             scripts._gs = gs;
             scripts._diffManager = difficulty;
@@ -57,16 +80,22 @@ public static partial class Scenes
             scripts._bmm = bmm;
             scripts._techManager = tech;
             // The scene's prefabs.
-            units.builderObject = UnitPrefab("Builder", typeof(Builder));
-            units.builderObject.GetComponent<Builder>().builderTransform = units.builderObject.transform;
-            units.corpsePrefab = Bundles.Prefab("Corpse", typeof(PlayerUnitsCorpse));
-            units.soldierObject = Bundles.Prefab("Soldier", typeof(SoldierManager));
+            soldiers.builderObject = UnitPrefab("Builder", typeof(Builder));
+            soldiers.builderObject.GetComponent<Builder>().builderTransform = soldiers.builderObject.transform;
+            soldiers.corpsePrefab = Bundles.Prefab("Corpse", typeof(PlayerUnitsCorpse));
+            soldiers.soldierObject = Bundles.Prefab("Soldier", typeof(SoldierManager));
             buildings.constructionSite = SitePrefab("ConstructionSite");
             buildings.constructionSiteScouts = SitePrefab("ConstructionSiteScouts");
             buildings.constructionSiteArtilleries = SitePrefab("ConstructionSiteArtilleries");
             buildings.constructionSiteMagic = SitePrefab("ConstructionSiteMagic");
             buildings.towerPrefab = TowerPrefab();
-            buildings.magicTowerModule = Bundles.Prefab("MagicTowerModule", typeof(MagicTowerManager));
+            buildings.magicTowerModule = MagicPrefab();
+            scouting.arrowPrefab = Bundles.Prefab("PathArrow", typeof(PathArrow));
+            scouting.markerPrefab = Bundles.Prefab("PathStartMarker", typeof(PathStartMarker));
+            enemies.coinOnDeathPrefab = Bundles.Prefab("Coin", typeof(MoneyOnDeath));
+            enemies.enemiesPrefabs = new EnemiesPrefabs();
+            foreach (string unit in Names("Units"))
+                enemies.enemiesPrefabs.Add(unit, EnemyPrefab(unit));
         });
     }
 
@@ -91,13 +120,32 @@ public static partial class Scenes
         return site;
     }
 
-    /// <summary>A blank icon for each record's name of the XML file.</summary>
-    static void Icons(SerializableDictionary<string, Sprite> icons, string xml)
+    /// <summary>The records' names in the XML file.</summary>
+    static IEnumerable<string> Names(string xml)
     {
         var records = new System.Xml.XmlDocument();
         records.LoadXml(Resources.Load<TextAsset>("XML/" + xml).text);
         foreach (System.Xml.XmlNode name in records.SelectNodes("//name"))
-            icons.Add(name.InnerText, new Sprite { name = name.InnerText });
+            yield return name.InnerText;
+    }
+
+    /// <summary>A blank icon for each record's name of the XML file.</summary>
+    static void Icons(SerializableDictionary<string, Sprite> icons, string xml)
+    {
+        foreach (string name in Names(xml))
+            icons.Add(name, new Sprite { name = name });
+    }
+
+    /// <summary>A UI element (an image, and more) in the panel.</summary>
+    static GameObject UI(Component panel, string name, params Type[] more)
+    {
+        var element = new GameObject(name);
+        element.AddComponent<RectTransform>();
+        element.AddComponent<UnityEngine.UI.Image>();
+        foreach (var type in more)
+            element.AddComponent(type);
+        element.transform.SetParent(panel.transform, false);
+        return element;
     }
 
     /// <summary>A unit: its components and its health bar above it.</summary>
@@ -107,6 +155,41 @@ public static partial class Scenes
         EngineHost.CreatePrefab("HealthBar", unit.transform).AddComponent<HealthBar>();
         foreach (var type in components)
             unit.AddComponent(type);
+        SceneFiller.FillPrefab(unit);
+        return unit;
+    }
+
+    /// <summary>A magic tower's module: its manager and its aura's trigger collider.</summary>
+    static GameObject MagicPrefab()
+    {
+        var module = EngineHost.CreatePrefab("MagicTowerModule");
+        var area = EngineHost.CreatePrefab("AreaOfEffect", module.transform);
+        area.AddComponent<SphereCollider>().isTrigger = true;
+        area.AddComponent<MagicRangeColliderManager>();
+        module.AddComponent<MagicTowerManager>().areaOfEffect = area.transform;
+        SceneFiller.FillPrefab(module);
+        return module;
+    }
+
+    /// <summary>The special units' own behaviour, by unit name.</summary>
+    static readonly Dictionary<string, Type> specialUnits = new Dictionary<string, Type> { { "Marauder", typeof(Marauder) },
+        { "Hussar", typeof(Hussar) }, { "Sapper", typeof(Sapper) }, { "Glider", typeof(Glider) }, { "Zeppelin", typeof(Zeppelin) },
+        { "Steam Carriage", typeof(Tank) } };
+
+    /// <summary>An enemy unit: its EnemyUnit (and its kind's behaviour), its health bar and its collider, which the towers' ranges meet.</summary>
+    static GameObject EnemyPrefab(string name)
+    {
+        var unit = EngineHost.CreatePrefab(name);
+        var collider = EngineHost.CreatePrefab("Collider", unit.transform);
+        collider.tag = "Enemy";
+        collider.AddComponent<SphereCollider>().radius = 8f;
+        EngineHost.CreatePrefab("HealthBar", unit.transform).AddComponent<HealthBar>();
+        var enemy = unit.AddComponent<EnemyUnit>();
+        if (specialUnits.TryGetValue(name, out var special))
+            unit.AddComponent(special);
+        enemy.unitTransform = unit.transform;
+        enemy.colliderTransform = collider.transform;
+        enemy.corpsePrefab = Bundles.Prefab("Corpse", typeof(CorpseManager));
         SceneFiller.FillPrefab(unit);
         return unit;
     }

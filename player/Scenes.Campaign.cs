@@ -102,6 +102,10 @@ public static partial class Scenes
                 Child(Child(arc, "Label"), "Value").AddComponent<TMPro.TextMeshProUGUI>().text = "1";
             }
             paths.AddComponent<AttackPathsManager>();
+            CampaignEvents();
+            CampaignProvince();
+            CampaignAttacks();
+            CampaignOfficers();
         });
         EngineHost.RegisterScene("ProvinceHQ", () =>
         {

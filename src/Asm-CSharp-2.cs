@@ -56,8 +56,8 @@ public class MainCharacterManager : MonoBehaviour
 	public void AddToEmpathy(int mod)
 	{
 		int value = Mathf.Clamp(GameDataManager._gm.Heimer().empathy + mod, 0, 100);
-		GameDataManager._gm.Heimer().RefreshEmpathyBonuses();
 		GameDataManager._gm.Heimer().empathy = value;
+		GameDataManager._gm.Heimer().RefreshEmpathyBonuses();
 	}
 
 	public int GetLeadership()
@@ -68,8 +68,8 @@ public class MainCharacterManager : MonoBehaviour
 	public void AddToLeadership(int mod)
 	{
 		int value = Mathf.Clamp(GameDataManager._gm.Heimer().leadership + mod, 0, 100);
-		GameDataManager._gm.Heimer().RefreshLeadershipBonuses();
 		GameDataManager._gm.Heimer().leadership = value;
+		GameDataManager._gm.Heimer().RefreshLeadershipBonuses();
 	}
 
 	public int GetTactics()
@@ -80,8 +80,8 @@ public class MainCharacterManager : MonoBehaviour
 	public void AddToTactics(int mod)
 	{
 		int value = Mathf.Clamp(GameDataManager._gm.Heimer().tactics + mod, 0, 100);
-		GameDataManager._gm.Heimer().RefreshTacticsBonuses();
 		GameDataManager._gm.Heimer().tactics = value;
+		GameDataManager._gm.Heimer().RefreshTacticsBonuses();
 	}
 
 	public int GetManagement()
@@ -92,8 +92,8 @@ public class MainCharacterManager : MonoBehaviour
 	public void AddToManagement(int mod)
 	{
 		int value = Mathf.Clamp(GameDataManager._gm.Heimer().management + mod, 0, 100);
-		GameDataManager._gm.Heimer().RefreshManagementBonuses();
 		GameDataManager._gm.Heimer().management = value;
+		GameDataManager._gm.Heimer().RefreshManagementBonuses();
 	}
 
 	public int GetLuck()

@@ -220,8 +220,8 @@ public class Officer
         // loyaltyModifier is only added when it is set; the else branch is the same sum without
         // it.
         if (loyaltyModifier != null)
-            return Mathf.Clamp(loyalty + loyaltyModifier.Value + loyaltyFromFear.Value + loyaltyFromBribe.Key + GameDataManager._gm.GovernorsLoyaltyModifierRE() + factionModifier + MainCharacterManager._mcm.LdLoyaltyMod() + MainCharacterManager._mcm.EmLoyaltyMod(),0,100);
-        else return Mathf.Clamp(loyalty + loyaltyFromFear.Value + loyaltyFromBribe.Key + GameDataManager._gm.GovernorsLoyaltyModifierRE() + factionModifier + MainCharacterManager._mcm.LdLoyaltyMod() + MainCharacterManager._mcm.EmLoyaltyMod(), 0, 100);
+            return Mathf.Clamp(loyalty + loyaltyModifier.Value + loyaltyFromFear.Key + loyaltyFromBribe.Key + GameDataManager._gm.GovernorsLoyaltyModifierRE() + factionModifier + MainCharacterManager._mcm.LdLoyaltyMod() + MainCharacterManager._mcm.EmLoyaltyMod(),0,100);
+        else return Mathf.Clamp(loyalty + loyaltyFromFear.Key + loyaltyFromBribe.Key + GameDataManager._gm.GovernorsLoyaltyModifierRE() + factionModifier + MainCharacterManager._mcm.LdLoyaltyMod() + MainCharacterManager._mcm.EmLoyaltyMod(), 0, 100);
     }
     /// <summary>
     /// Price is the difficulty percentage of the hiring cost, rounded up. For example, 250 at 30%

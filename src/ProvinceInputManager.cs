@@ -18,6 +18,7 @@ public class ProvinceInputManager : MonoBehaviour
         // lsm is used without a null check here, so a LoadingScreensManager must already exist
         // when this scene starts.
         LoadingScreensManager.lsm.PrepareScreenOff();
+        GetComponent<ProvinceGUIManager>().Init(TacticalMapManager.tmm.selectedProvince);
     }
 
 

@@ -1,0 +1,202 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The battle (04_BattleMap): its map from the map bundle, towers, waves, victory and defeat.</summary>
+public class BattleTests
+{
+    /// <summary>A battle on the map and at the difficulty the arcade menu picks, loaded as ArcadeUIManager.StartBattle loads it.</summary>
+    static void LoadBattle(int map, int difficulty)
+    {
+        Game.Boot();
+        Difficulty.diff.chosenDifficulty = difficulty;
+        Difficulty.diff.chosenMap = map;
+        Difficulty.diff.SelectDifficulty(difficulty);
+        ScenesManager._sm.Load("04_BattleMap");
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Player.Frames(180);
+    }
+
+    [Fact]
+    public void TheBattleLoadsItsMapCastleAndStartingResources()
+    {
+        LoadBattle(3, 2);
+        Assert.True(BattleMapScriptsManager._battleMapScriptsManager.mapDataInitialized);
+        Assert.Equal(3, LevelManager._manager.mapToLoad);
+        Assert.Equal("3(Clone)", LevelManager._manager.bundleMapInstance.name);
+        // The map's grid: its road, and the castle's cells walled around its marker.
+        Assert.Equal(64, GridManager.gm.height);
+        Assert.Equal(0, GridManager.gm.grid[23, 0]);
+        Assert.Equal(1, GridManager.gm.grid[10, 10]);
+        Assert.NotNull(HQManager._manager.hq);
+        Assert.Equal((int)GridPosition.WALL_BUILT, GridManager.gm.grid[36, 58]);
+        Assert.Equal(80, MapManager.mm.currentCastleHealth);
+        // Hard: 170 gold and 100 of each material, times 0.9 (gold also plus the battle's gold modifier).
+        Assert.Equal(Mathf.RoundToInt(170 * (0.9f + BattleModifiersManager._bmm.goldModifier)), MapManager.mm.gold);
+        Assert.Equal(90, MapManager.mm.wood);
+        Assert.Equal(90, MapManager.mm.iron);
+        Assert.Single(EnemiesManager._enemiesManager.paths);
+        Game.NoErrors();
+    }
+
+    /// <summary>Moves the mouse onto the world point and clicks there, as the player places a building.</summary>
+    static void ClickAt(float x, float y)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+        Player.Frames(10);
+        Input.SetMouseButton(0, true);
+        Player.Frames(1);
+        Input.SetMouseButton(0, false);
+        Player.Frames(1);
+    }
+
+    /// <summary>Opens the build menu (B) and places the tower at the world point.</summary>
+    static void PlaceTower(int button, float x, float y)
+    {
+        var menu = GUIManager.GUIMain.dynBuildMenu;
+        Player.Run(new[] { "key B" });
+        new[] { menu.towers0, menu.towers1, menu.towers2, menu.towers3 }[button].onClick.Invoke();
+        ClickAt(x, y);
+    }
+
+    [Fact]
+    public void BuildersBuildThePlacedTowersAndACancelledSiteRefundsPart()
+    {
+        LoadBattle(26, 0);
+        MapManager.mm.Gold(200);
+        MapManager.mm.Wood(100);
+        var names = new[] { "Scouts", "Guards", "Catapult", "Shrine" };
+        for (int i = 0; i < 4; i++)
+        {
+            int gold = MapManager.mm.gold, wood = MapManager.mm.wood;
+            int[] cost = MainBuildingManager._mbm.TowerCost(names[i]);
+            PlaceTower(i, -400 + 200 * i, 150);
+            Assert.Equal(gold - cost[0], MapManager.mm.gold);
+            Assert.Equal(wood - cost[1], MapManager.mm.wood);
+        }
+        // A site on the road is refused; a fifth site, waiting for a builder, is cancelled for three quarters of its cost.
+        int before = MapManager.mm.gold;
+        PlaceTower(1, -300, 64);
+        Assert.Equal(before, MapManager.mm.gold);
+        int fifth = MainBuildingManager._mbm.TowerCost("Guards")[0];
+        PlaceTower(1, -300, -150);
+        var site = MapManager.mm.site.GetComponent<ConstructionSiteManager>();
+        Assert.Contains(site, MapManager.mm.queuesSites);
+        MapManager.mm.SelectSite(site);
+        GUIManager.GUIMain.constructionSiteUIPanel.abortButton.onClick.Invoke();
+        GUIManager.GUIMain.constructionSiteUIPanel.confirmCancel.onClick.Invoke();
+        Assert.Equal(before - fifth + Mathf.CeilToInt(fifth * 0.75f), MapManager.mm.gold);
+
+        var builder = SoldierUnitsManager._sum.buildersPool[0];
+        Player.Frames(60);
+        Assert.True(builder.walking);
+        Assert.NotEqual(HQManager._manager.hqPositionMarker.position.x, builder.transform.position.x);
+        Player.Frames(60 * 120);
+        Assert.Equal(names.OrderBy(n => n), MapManager.mm.towersInMap.Select(t => t.towerName).OrderBy(n => n));
+        Assert.DoesNotContain(site, MapManager.mm.queuesSites);
+        Assert.All(MapManager.mm.towersInMap, t => Assert.All(t.gridPlacement, c => Assert.NotEqual(1, GridManager.gm.grid[c[0], c[1]])));
+        Assert.All(SoldierUnitsManager._sum.buildersPool, b => Assert.False(b.isActive));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void FightSpawnsTheWavesTowersShootAndEnemiesAtTheCastleDamageIt()
+    {
+        LoadBattle(26, 1);
+        PlaceTower(1, -150, 100);
+        Player.Frames(60 * 30);
+        var em = EnemiesManager._enemiesManager;
+        var tower = MapManager.mm.towersInMap.Single();
+        var ui = GUIManager.GUIMain.lowerRightUI;
+        int gold = MapManager.mm.gold;
+        ui.fightButton.onClick.Invoke();
+        Player.Frames(60 * 8);
+        // The first wave of the map's wave file walks in along the map's path.
+        Assert.Equal(5, em.numberOfWaves);
+        Assert.NotEmpty(em.enemiesInMap);
+        Assert.All(em.enemiesInMap.Values, e => Assert.True(e.unitTransform.position.x < -104 && e.unitTransform.position.y > 40));
+        for (int i = 0; i < 60 && MapManager.mm.currentCastleHealth == MapManager.mm.castleHealth; i++)
+            Player.Frames(60);
+        // The tower met the enemies in its range and killed some: gold and experience; the rest reached the castle.
+        Assert.True(tower.experience > 0);
+        Assert.True(MapManager.mm.totalKills > 0);
+        Assert.True(MapManager.mm.experience > 0);
+        Assert.True(MapManager.mm.gold > gold);
+        Assert.True(MapManager.mm.currentCastleHealth < MapManager.mm.castleHealth);
+        // Next, once offered, calls the next wave early and pays the time left times the skip bonus.
+        for (int i = 0; i < 120 && !em.newWaveUp; i++)
+            Player.Frames(60);
+        Assert.Equal(0, em.currWave);
+        gold = MapManager.mm.gold;
+        int bonus = Mathf.CeilToInt(em.waveTimer * em.bonusToSkipWaves);
+        ui.nextButton.onClick.Invoke();
+        Assert.True(bonus > 0);
+        Assert.Equal(gold + bonus, MapManager.mm.gold);
+        Player.Frames(60 * 3);
+        Assert.Equal(1, em.currWave);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void WhenTheCastleFallsTheGameOverPanelShowsTheBattle()
+    {
+        LoadBattle(26, 2);
+        var em = EnemiesManager._enemiesManager;
+        var ui = GUIManager.GUIMain.lowerRightUI;
+        ui.fightButton.onClick.Invoke();
+        // No towers: every wave, each called early, reaches the castle.
+        for (int i = 0; i < 600 && MapManager.mm.currentCastleHealth > 0; i++)
+        {
+            Player.Frames(60);
+            if (em.newWaveUp)
+                ui.nextButton.onClick.Invoke();
+        }
+        Assert.True(MapManager.mm.currentCastleHealth <= 0);
+        Player.Frames(60);
+        Assert.True(MapManager.mm.mapEnded);
+        var panel = GUIManager.GUIMain.gameOver;
+        Assert.Equal("0/80", panel.health.text);
+        Assert.Equal(em.currWave + "/5", panel.wavesSurvived.text);
+        Assert.True(em.currWave < 4);
+        Assert.True(panel.restartButton.gameObject.activeSelf);
+        Assert.Equal("Defeat", UnityEngine.Analytics.Analytics.Events.Last().Key);
+        Assert.False(GUIManager.GUIMain.victoryPanel.gameObject.activeSelf);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void AfterTheLastWaveTheWinPanelGivesStarsFromTheCastlesHealth()
+    {
+        LoadBattle(26, 0);
+        MapManager.mm.Gold(400);
+        MapManager.mm.Wood(300);
+        MapManager.mm.Stone(100);
+        PlaceTower(1, -150, 100);
+        PlaceTower(1, -150, 20);
+        PlaceTower(1, 0, 0);
+        PlaceTower(2, 100, -100);
+        Player.Frames(60 * 60);
+        var em = EnemiesManager._enemiesManager;
+        var ui = GUIManager.GUIMain.lowerRightUI;
+        ui.fightButton.onClick.Invoke();
+        for (int i = 0; i < 900 && !MapManager.mm.mapEnded; i++)
+        {
+            Player.Frames(60);
+            if (em.newWaveUp)
+                ui.nextButton.onClick.Invoke();
+        }
+        var win = GUIManager.GUIMain.victoryPanel;
+        Assert.True(MapManager.mm.mapEnded);
+        Assert.Equal(4, em.currWave);
+        Assert.True(win.gameObject.activeSelf);
+        int health = MapManager.mm.currentCastleHealth, full = MapManager.mm.castleHealth;
+        Assert.InRange(health, 1, full);
+        Assert.Equal(health == full ? 3 : health >= full / 2f ? 2 : 1, win.stars);
+        Assert.Equal(health + "/" + full, win.health.text);
+        Assert.True(int.Parse(win.total.text) > 0);
+        var victory = UnityEngine.Analytics.Analytics.Events.Last();
+        Assert.Equal("Victory", victory.Key);
+        Assert.Equal(health, victory.Value["Health left"]);
+        Game.NoErrors();
+    }
+}
