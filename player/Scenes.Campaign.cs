@@ -81,7 +81,9 @@ public static partial class Scenes
             var element = notification.AddComponent<NotificationElement>();
             element.icon = EngineHost.CreatePrefab("Icon", notification.transform).AddComponent<UnityEngine.UI.Image>();
             element.notification = EngineHost.CreatePrefab("Text", notification.transform).AddComponent<TMPro.TextMeshProUGUI>();
-            UI("DialogueUIManager", typeof(DialogueUIManager)).GetComponent<DialogueUIManager>().notificationPrefab = notification;
+            // The dialogues go on in the research scene, so their manager is kept with the map's persistent UI.
+            var dialogues = Child(map.persistentUIObjects, "DialogueUIManager").AddComponent<DialogueUIManager>();
+            dialogues.notificationPrefab = notification;
             Add("MissionManager", typeof(MissionManager));
             Icons(Add("Ico", typeof(Ico)).GetComponent<Ico>());
             var labels = Add("ProvincesLabels", typeof(ProvincesLabelsUI)).GetComponent<ProvincesLabelsUI>();
