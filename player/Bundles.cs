@@ -8,8 +8,10 @@ using UnityEngine;
 /// <summary>
 /// The battle's asset bundles (StreamingAssets): the engine's prefabs are not here, so each asset the game asks a
 /// bundle for is built as a prefab holding the game components the code reads from it. A map bundle is the plain
-/// file StreamingAssets/maps/&lt;id&gt;: lines "hq X Y" (the castle) and "path NAME X,Y X,Y ..." (an enemy path and
-/// its waypoints), then the grid that GridManager reads (a "#|height|width|cellHeight|cellWidth" header and rows).
+/// file StreamingAssets/maps/&lt;id&gt;: lines "hq X Y" (the castle), "builders X Y" (where builders set out, at its
+/// gate), "path NAME X,Y X,Y ..." (an enemy path and its waypoints), "tree X Y" and "rock X Y" (its props:
+/// lumberjacks stand by trees), then the grid that GridManager reads (a "#|height|width|cellHeight|cellWidth"
+/// header and rows).
 /// </summary>
 public static class Bundles
 {
@@ -32,9 +34,11 @@ public static class Bundles
             return new[] { "MapsInfo" };
         if (bundle == "mapspreview" && File.Exists(InMaps(bundle)))
             return File.ReadAllLines(InMaps(bundle)).Where(l => l.Trim().Length > 0).ToArray();
+        if (bundle == "bombardierartillery")
+            return new[] { "BombardierManager", "BalloonPositionMarker" };
         string tower = Tower(bundle);
         if (tower != null)
-            return new[] { PlaceHolder(tower), tower + "_Sprite", tower + "_Damaged_Sprite", tower + "_Ruins_Sprite" };
+            return new[] { PlaceHolder(tower), tower + "_Sprite", tower + "_Damaged_Sprite", tower + "_Ruins_Sprite" }.Concat(tower == "Bombardier" ? new[] { "AreaBombardier" } : new string[0]).ToArray();
         return new string[0];
     }
 
@@ -67,8 +71,12 @@ public static class Bundles
             return Prefab(name, typeof(BuildPlaceHolder));
         if (tower != null && name.StartsWith(tower + "_") && name.EndsWith("_Sprite"))
             return Prefab(name, typeof(TowerSpriteManager));
+        if (bundle == "bombardierartillery")
+            return name == "BombardierManager" ? Scenes.BalloonPrefab(name) : Scenes.BalloonMarkerPrefab(name);
+        if (tower == "Bombardier" && name == "AreaBombardier")
+            return Prefab(name, typeof(SpriteRenderer));
         if (bundle.EndsWith("artillery") && name.EndsWith("Manager"))
-            return Prefab(name, typeof(TowerSpriteManager), typeof(ArtilleryManager));
+            return Prefab(name, typeof(TowerSpriteManager), typeof(ArtilleryManager), typeof(CatapultActions), typeof(ArtilleryClips));
         return null;
     }
 
@@ -117,7 +125,12 @@ public static class Bundles
         foreach (var words in lines.Take(grid).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
         {
             if (words.Length == 3 && words[0] == "hq")
-                map.headQuarterPosition.position = map.aStarManager.transform.position = new Vector3(Number(words[1]), Number(words[2]), 0);
+                map.headQuarterPosition.position = new Vector3(Number(words[1]), Number(words[2]), 0);
+            else if (words.Length == 3 && words[0] == "builders")
+                map.aStarManager.transform.position = new Vector3(Number(words[1]), Number(words[2]), 0);
+            else if (words.Length == 3 && (words[0] == "tree" || words[0] == "rock"))
+                EngineHost.CreatePrefab(words[0], map.propsManager.transform).AddComponent(words[0] == "tree" ? typeof(Tree) : typeof(Rock))
+                    .transform.position = new Vector3(Number(words[1]), Number(words[2]), 0);
             else if (words.Length > 2 && words[0] == "path")
             {
                 var path = EngineHost.CreatePrefab(words[1], go.transform).AddComponent<PathDescriptor>();

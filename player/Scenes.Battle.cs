@@ -96,6 +96,9 @@ public static partial class Scenes
             enemies.enemiesPrefabs = new EnemiesPrefabs();
             foreach (string unit in Names("Units"))
                 enemies.enemiesPrefabs.Add(unit, EnemyPrefab(unit));
+            BattleBuildings();
+            BattleUnits();
+            BattleTowers();
         });
     }
 

@@ -162,7 +162,7 @@ public class EventPreventionPanelUI : MonoBehaviour
 	public void ClosePanel()
 	{
 		TacticalGUIManager.tgm.evPrevUIOpen = false;
-		GameDataManager._gm.RemoveDetectedEvent(this.rebEvID);
+		GameDataManager._gm.RemoveDetectedEvent(this.province);
 		this.darkPanel.Close();
 		TacticalGUIManager.tgm.mmttp.HideTooltip();
 		this.panel.SetActive(false);
@@ -175,7 +175,7 @@ public class EventPreventionPanelUI : MonoBehaviour
 	private void Approach00()
 	{
 		GameDataManager._gm.AddEventPrevention(this.province, new KeyValuePairStringInt("empathy", this.rebEvID));
-		GameDataManager._gm.RemoveDetectedEvent(this.rebEvID);
+		GameDataManager._gm.RemoveDetectedEvent(this.province);
 		this.ClosePanel();
 		TacticalGUIManager.tgm.mmttp.HideTooltip();
 		// Empathy trades relations: commoners +3, church -6.
@@ -186,7 +186,7 @@ public class EventPreventionPanelUI : MonoBehaviour
 	private void Approach01()
 	{
 		GameDataManager._gm.AddEventPrevention(this.province, new KeyValuePairStringInt("leadership", this.rebEvID));
-		GameDataManager._gm.RemoveDetectedEvent(this.rebEvID);
+		GameDataManager._gm.RemoveDetectedEvent(this.province);
 		this.ClosePanel();
 		TacticalGUIManager.tgm.mmttp.HideTooltip();
 		// Leadership is the mirror image: commoners -6, church +3.

@@ -201,7 +201,7 @@ public class Knight : MonoBehaviour
 	public void DealDamage(EnemyUnit target)
 	{
 		// A kill is counted only when the target reports it died from this hit.
-		if (target.DealDamage(damage, 0,0))
+		if (!target.DealDamage(damage, 0,0))
 		{
 			CooldownAbilitiesManager._manager.AddChargeKill();
 		}

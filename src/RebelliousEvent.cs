@@ -49,10 +49,11 @@ public class RebelliousEvent
 
     /// <summary>
     /// Copies fields from rev and appends its effects to this list without clearing it, so cloning
-    /// twice duplicates effects; eventID and ID are not copied.
+    /// twice duplicates effects; ID is not copied.
     /// </summary>
     public void Clone(RebelliousEvent rev)
     {
+        eventID = rev.eventID;
         name = rev.name;
         seriousness = rev.seriousness;
         description = rev.description;

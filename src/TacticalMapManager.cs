@@ -1084,6 +1084,7 @@ public class TacticalMapManager : MonoBehaviour
                     // for #A and the province for #B.
                     AddNews(1, "#A successfully avoided", new string[] { GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.name }, "#A has been successfully avoided in #B", new string[] { GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.name, ProvinceAccess.pa.GetName(preventions.Key) });
                     GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.isOver = true;
+                    GameDataManager._gm.GetProvince(preventions.Key).eventsHappening.Remove(GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.eventID);
                     // The event is removed from the province here, so any use of it after this
                     // line must come before.
                     GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents.Remove(preventions.Value.Value);
@@ -1141,6 +1142,7 @@ public class TacticalMapManager : MonoBehaviour
 
                     AddNews(1, "#A successfully avoided", new string[] { GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.name }, "#A has been successfully avoided in #B", new string[] { GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.name, GameDataManager._gm.GetProvince(preventions.Key).provinceName });
                     GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.isOver = true;
+                    GameDataManager._gm.GetProvince(preventions.Key).eventsHappening.Remove(GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents[preventions.Value.Value].rebEvent.eventID);
                     GameDataManager._gm.GetProvince(preventions.Key).rebelliousEvents.Remove(preventions.Value.Value);
 
                     espNews.notificationsEffects.Add(new KeyValuePair<string, int>("Happiness", 2));

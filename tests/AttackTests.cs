@@ -235,6 +235,7 @@ public class AttackTests
     [Fact]
     public void TheStoryGoesFromTurnDialoguesToTheNextChapter()
     {
+        Steamworks.SteamBackend.Reset();
         var gm = Campaign();
         var dialogue = DialogueUIManager._manager;
         EndTurn();
@@ -311,6 +312,7 @@ public class AttackTests
     [Fact]
     public void SandboxScoreScalesWithTheChallengesAndDifficulty()
     {
+        Steamworks.SteamBackend.Reset();
         var gm = Campaign(true, 2, "set optionalRiots on,set optionalTributes on,click startButton");
         AttackArrives(gm);
         var panel = TacticalGUIManager.tgm.fullBattlePanelUI;

@@ -44,10 +44,13 @@ public class EventsTests
         Player.Frames(100);
         Assert.False(TacticalGUIManager.tgm.nextTurn.interactable);
         int[] due = TributesManager._manager.Tribute(gm.TributeIndex(), 0);
+        // The crown's modifier to the authority of the player's provinces.
+        Func<int> crown = () => gm.GetProvince(hq).modifiers.GetModifiers(7)["6_25051982"].modifier;
         int gold = gm.Gold(), score = CampaignScoreManager._csm.Score(), authority = gm.GetProvince(hq).authorityModifier;
         Player.Click(tributes.payTribute.gameObject);
         Assert.Equal(gold - due[0], gm.Gold());
         Assert.Equal(authority + 5, gm.GetProvince(hq).authorityModifier);
+        Assert.Equal(5, crown());
         Assert.True(CampaignScoreManager._csm.Score() > score);
         Assert.False(gm.TurnBlockedByTribute());
         for (int refusals = 1; refusals <= 5; refusals++)
@@ -57,7 +60,7 @@ public class EventsTests
             score = CampaignScoreManager._csm.Score();
             Player.Click(tributes.dontPayTribute.gameObject);
             Assert.Equal(refusals, gm.FailedPayments());
-            Assert.Equal(authority - 5, gm.GetProvince(hq).authorityModifier);
+            Assert.Equal(-5, crown());
             Assert.True(CampaignScoreManager._csm.Score() < score || score == 0);
         }
         Assert.True(SaveLoadManager._slm.selectedSlot.gameFailed);
@@ -114,7 +117,7 @@ public class EventsTests
         MainCharacterManager._mcm.AddToEmpathy(100);
         MainCharacterManager._mcm.AddToLeadership(100);
         Assert.True(TurnsUntil(() => gm.GetDetectedEvents().ContainsKey(hq)));
-        int eventID = gm.GetDetectedEvents()[hq].Key;
+        int eventID = gm.GetDetectedEvents()[hq].Key, kind = gm.GetProvince(hq).rebelliousEvents[eventID].rebEvent.eventID;
         var espionage = TacticalGUIManager.tgm.espionageUI;
         TacticalGUIManager.tgm.turgButton.onClick.Invoke();
         var row = espionage.newsElements[0];
@@ -128,9 +131,16 @@ public class EventsTests
         (approach == 0 ? prevention.approach_00_button : prevention.approach_01_button).onClick.Invoke();
         Assert.False(prevention.panel.activeSelf);
         Assert.Equal(skill, gm.GetEventsPrevention()[hq].Key);
+        Assert.False(gm.GetDetectedEvents().ContainsKey(hq));
+        espionage.closeButton.onClick.Invoke();
         TacticalGUIManager.tgm.nextTurn.onClick.Invoke();
         Player.Frames(100);
+        // The next report tells of the prevention.
+        TacticalGUIManager.tgm.turgButton.onClick.Invoke();
+        Assert.Contains(espionage.newsElements, news => news.gameObject.activeSelf && !news.hasAction && news.newsText.text.Contains(ProvinceAccess.pa.GetName(hq)));
         Assert.False(gm.GetProvince(hq).rebelliousEvents.ContainsKey(eventID));
+        // Its kind may strike again: it counts as happening only while an event of that kind is under way.
+        Assert.Equal(gm.GetProvince(hq).rebelliousEvents.Values.Any(e => e.rebEvent.eventID == kind), gm.GetProvince(hq).eventsHappening.Contains(kind));
         Assert.Contains(MainMapData._dataStorage.espionageNews, news => news.province == hq && news.completed && news.success);
         Assert.True(Steamworks.SteamBackend.Achievements.GetValueOrDefault("A_38"));
         Game.NoErrors();
@@ -187,6 +197,8 @@ public class EventsTests
         Assert.Contains(gm.GetNews(), news => news.Key == 3 && news.Value.province == riot.targetProvince);
         Player.Frames(100);
         Assert.False(gui.nextTurn.interactable);
+        // Each kind of event counts as happening in the province only while one is under way.
+        Assert.All(gm.GetProvince(hq).eventsHappening, kind => Assert.Contains(gm.GetProvince(hq).rebelliousEvents.Values, e => e.rebEvent.eventID == kind));
         // The hard approach, for a province still in revolt: a battle against it.
         pa.AddToRebelliousActivity(hq, 75);
         approach(quell.approach_02_button);

@@ -1,0 +1,285 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The towers in battle (04_BattleMap): upgrades, repair, sale, abilities, artillery and the bombardier's balloon.</summary>
+public class TowerTests
+{
+    /// <summary>An easy battle on the default map, with the resources to build and upgrade.</summary>
+    static void LoadBattle()
+    {
+        Game.Boot();
+        Difficulty.diff.chosenDifficulty = 0;
+        Difficulty.diff.chosenMap = 26;
+        Difficulty.diff.SelectDifficulty(0);
+        ScenesManager._sm.Load("04_BattleMap");
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Player.Frames(180);
+        MapManager.mm.Gold(5000);
+        MapManager.mm.Wood(5000);
+        MapManager.mm.Stone(5000);
+        MapManager.mm.Iron(5000);
+    }
+
+    /// <summary>Moves the mouse onto the world point and clicks there.</summary>
+    static void ClickAt(Vector3 point)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(point);
+        Player.Frames(10);
+        Input.SetMouseButton(0, true);
+        Player.Frames(1);
+        Input.SetMouseButton(0, false);
+        Player.Frames(1);
+    }
+
+    /// <summary>Opens the build menu (B), places the tower at the world point with the mouse, and waits for the builders to build it.</summary>
+    static TowerManager Build(int button, float x, float y)
+    {
+        var menu = GUIManager.GUIMain.dynBuildMenu;
+        Player.Run(new[] { "key B" });
+        new[] { menu.towers0, menu.towers1, menu.towers2, menu.towers3 }[button].onClick.Invoke();
+        ClickAt(new Vector3(x, y, 0));
+        int count = MapManager.mm.towersInMap.Count;
+        for (int i = 0; i < 120 && MapManager.mm.towersInMap.Count == count; i++)
+            Player.Frames(60);
+        return MapManager.mm.towersInMap.Last();
+    }
+
+    /// <summary>Clicks on the tower: its panel opens.</summary>
+    static TowerUI Select(TowerManager tower)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(tower.towerCollider.position);
+        Player.Click(tower.towerCollider.gameObject);
+        Player.Frames(1);
+        return GUIManager.GUIMain.towerUI;
+    }
+
+    [Fact]
+    public void StatUpgradesStopAtTheirLimitAndAnUpgradeSiteMakesTheAdvancedTower()
+    {
+        LoadBattle();
+        var tower = Build(1, -150, 100);
+        var ui = Select(tower);
+        Assert.Same(tower, ui.ownerTower);
+        float damage = tower.GetDamage(), range = tower.GetRange();
+        for (int i = 0; i < 5; i++)
+        {
+            ui.damageUpgradeButton.onClick.Invoke();
+            ui.rangeUpgradeButton.onClick.Invoke();
+            ui.firerateUpgradeButton.onClick.Invoke();
+        }
+        Assert.Equal(3, tower.damageUpgradeLevel);
+        Assert.Equal(3, tower.rangeUpgradeLevel);
+        Assert.Equal(3, tower.firerateUpgradeLevel);
+        Assert.True(tower.GetDamage() > damage);
+        Assert.True(tower.GetRange() > range);
+        int gold = MapManager.mm.gold;
+        ui.upgradeToTowerButton_2.onClick.Invoke();
+        Assert.Equal(gold - MainBuildingManager._mbm.TowerCost("Crossbow")[0], MapManager.mm.gold);
+        Assert.True(tower.towerBeingUpgraded);
+        Assert.IsType<UpgradeRepairSiteManager>(tower.towerSite);
+        for (int i = 0; i < 120 && tower.towerBeingUpgraded; i++)
+            Player.Frames(60);
+        Assert.Equal("Crossbow", tower.towerName);
+        Assert.Equal(MainBuildingManager._mbm.towerStatistics["Crossbow"].towerHealth, tower.towerHealth);
+        Game.NoErrors();
+    }
+
+    /// <summary>Waits while the tower's repair runs.</summary>
+    static void WaitRepair(TowerManager tower)
+    {
+        for (int i = 0; i < 120 && tower.towerBeingRepaired; i++)
+            Player.Frames(60);
+    }
+
+    [Fact]
+    public void RepairsPayForTheHealthBackCancelStopsThemAndASaleRefundsHalf()
+    {
+        LoadBattle();
+        var first = Build(1, -150, 100);
+        var second = Build(1, -150, 136);
+        // Where the two towers overlap, a click offers both; the second one is picked.
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(first.towerCollider.position.x, (first.towerCollider.position.y + second.towerCollider.position.y) / 2, 0));
+        Player.Click(first.towerCollider.gameObject);
+        var stack = GUIManager.GUIMain.towerStackSelector;
+        var ui = GUIManager.GUIMain.towerUI;
+        Assert.True(GUIManager.GUIMain.towerStackSelectorOpen);
+        Assert.Equal(2, stack.towers.Count);
+        stack.T2.onClick.Invoke();
+        Assert.Same(stack.towers[1], ui.ownerTower);
+        ui.ClosePanel();
+        // A damaged tower, repaired from its panel: the builder comes and each tick is paid for.
+        first.TakeDamage(70, 0);
+        Assert.Equal(2, first.towerState);
+        Select(first);
+        int gold = MapManager.mm.gold, damage = first.towerHealth - first.currentHealth;
+        Assert.True(ui.repairTowerButton.gameObject.activeSelf);
+        ui.repairTowerButton.onClick.Invoke();
+        Assert.True(first.towerBeingRepaired);
+        WaitRepair(first);
+        Assert.Equal(first.towerHealth, first.currentHealth);
+        Assert.Equal(1, first.towerState);
+        Assert.True(MapManager.mm.gold < gold);
+        Assert.Equal(damage, MapManager.mm.totalDamageRepaired);
+        // Ruins, repaired with the repair tool: hovering shows the tower can be repaired, the click starts it; cancelling leaves them ruins.
+        second.TakeDamage(1000, 0);
+        Assert.Equal(3, second.towerState);
+        ui.ClosePanel();
+        GUIManager.GUIMain.dynBuildMenu.repairButton.onClick.Invoke();
+        Input.mousePosition = Camera.main.WorldToScreenPoint(second.towerCollider.position + new Vector3(0, 20, 0));
+        foreach (var handler in second.towerCollider.GetComponentsInChildren<MonoBehaviour>().OfType<UnityEngine.EventSystems.IPointerEnterHandler>())
+            handler.OnPointerEnter(null);
+        Player.Click(second.towerCollider.gameObject);
+        Assert.True(second.towerBeingRepaired);
+        Input.SetMouseButton(1, true);
+        Player.Frames(1);
+        Input.SetMouseButton(1, false);
+        Assert.False(MapManager.mm.hasRepairTool);
+        Player.Click(((UpgradeRepairSiteManager)second.towerSite).GetComponentInChildren<UpgradeRepairSiteInteractionHandler>().gameObject);
+        Player.Frames(1);
+        Assert.Same(second, ui.ownerTower);
+        ui.cancelWorkButton.onClick.Invoke();
+        Assert.False(second.towerBeingRepaired);
+        Assert.Equal(0, second.currentHealth);
+        // A sale refunds half the tower's value.
+        ui.ClosePanel();
+        Select(first);
+        gold = MapManager.mm.gold;
+        int refund = first.goldValue / 2;
+        ui.sellTowerButton.onClick.Invoke();
+        ui.confirmSellButton.onClick.Invoke();
+        Assert.Equal(gold + refund, MapManager.mm.gold);
+        Assert.DoesNotContain(first, MapManager.mm.towersInMap);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void AbilitiesAreBoughtAtTheirResearchLevelAndReachTheEnemies()
+    {
+        LoadBattle();
+        var guards = Build(1, -150, 100);
+        var catapult = Build(2, -60, 110);
+        var ui = Select(guards);
+        // Not researched: the slot stays locked.
+        int gold = MapManager.mm.gold;
+        ui.abilityButton_1.onClick.Invoke();
+        Assert.Equal(gold, MapManager.mm.gold);
+        Assert.Empty(guards.abilities);
+        foreach (var ability in TowerAbilitiesManager._manager.abilitiesStats)
+            TechnologyManager.techCtrl._res.unlockedAbilities[ability.abilityName] = 2;
+        // Flaming and poison arrows and iron discipline on the guards, boiling oil on the catapult, each for its cost.
+        ui.abilityButton_1.onClick.Invoke();
+        ui.abilityButton_2.onClick.Invoke();
+        ui.abilityButton_3.onClick.Invoke();
+        Select(catapult);
+        ui.abilityButton_1.onClick.Invoke();
+        var costs = new[] { TowerAbilityIDs.FLAMING_ARROW, TowerAbilityIDs.POISON_ARROW, TowerAbilityIDs.IRON_DISCIPLINE, TowerAbilityIDs.BOILING_OIL }
+            .Select(a => TowerAbilitiesManager._manager.abilitiesStats[(int)a].abilityCost);
+        Assert.Equal(gold - costs.Sum(), MapManager.mm.gold);
+        Assert.All(guards.abilities.Values.Concat(catapult.abilities.Values), a => Assert.Equal(2, a.level));
+        Assert.Equal(3, guards.abilities.Count);
+        Assert.True(guards.hasFlamingArrows && guards.hasPoisonArrows && guards.hasMoralProtection);
+        Assert.True(catapult.HasAbility(TowerAbilityIDs.BOILING_OIL));
+        // The enemies passing by burn, are poisoned and oiled.
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        bool burnt = false, poisoned = false, oiled = false;
+        for (int i = 0; i < 60 * 60 && !(burnt && poisoned && oiled); i++)
+        {
+            Player.Frames(1);
+            foreach (var enemy in EnemiesManager._enemiesManager.enemiesInMap.Values)
+            {
+                burnt |= enemy.isBurning;
+                poisoned |= enemy.isPoisoned;
+                oiled |= enemy.isOiled;
+            }
+        }
+        Assert.True(burnt);
+        Assert.True(poisoned);
+        Assert.True(oiled);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void TheCatapultTurnsToTheBarragePointSetWithTheMouseAndFiresThere()
+    {
+        LoadBattle();
+        var catapult = Build(2, -60, 110);
+        var gun = catapult.artilleryManager;
+        var ui = Select(catapult);
+        Assert.True(ui.barrageFireButton.gameObject.activeSelf);
+        ui.barrageFireButton.onClick.Invoke();
+        Assert.True(MapManager.mm.isPlacingFixedFire);
+        // A point out of the tower's range is refused; one on the road in range is taken.
+        ClickAt(new Vector3(400, -200, 0));
+        Assert.True(MapManager.mm.isPlacingFixedFire);
+        var point = new Vector3(-104, 56, 0);
+        ClickAt(point);
+        Assert.False(MapManager.mm.isPlacingFixedFire);
+        Assert.True(gun.fixedTargetMode);
+        Assert.Equal(point.x, gun.fixedTarget.x, 0);
+        Assert.Equal(gun.ReturnShootingDirection(point), gun.targetDirection);
+        Player.Frames(60);
+        Assert.Equal(gun.targetDirection, gun.facingDirection);
+        // The enemies walking through the point are shot at there.
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        for (int i = 0; i < 60 && catapult.kills == 0; i++)
+            Player.Frames(60);
+        Assert.True(catapult.kills > 0);
+        Assert.Equal(gun.targetDirection, gun.facingDirection);
+        Game.NoErrors();
+    }
+
+    /// <summary>Upgrades the selected tower through the upgrade slot and waits for the new tower.</summary>
+    static void Upgrade(TowerManager tower, UnityEngine.UI.Button slot)
+    {
+        Select(tower);
+        slot.onClick.Invoke();
+        for (int i = 0; i < 120 && tower.towerBeingUpgraded; i++)
+            Player.Frames(60);
+    }
+
+    [Fact]
+    public void TheBombardiersBalloonFliesToItsTargetBombsTheEnemiesAndRefillsAtItsTower()
+    {
+        LoadBattle();
+        var tower = Build(2, -60, 110);
+        var ui = GUIManager.GUIMain.towerUI;
+        Upgrade(tower, ui.upgradeToTowerButton_2);
+        Assert.Equal("Cannon", tower.towerName);
+        Upgrade(tower, ui.upgradeToTowerButton_2);
+        Assert.Equal("Bombardier", tower.towerName);
+        Player.Frames(120);
+        var balloon = tower.bombardierManager;
+        Assert.Equal(0, balloon.balloonState);
+        // Clicked, then sent with the mouse over the road inside the tower's area.
+        ui.ClosePanel();
+        Player.Click(balloon.selectionCollider.gameObject);
+        Assert.True(MapManager.mm.hasBalloonSelected);
+        var target = new Vector3(-104, 40, 0);
+        ClickAt(target);
+        for (int i = 0; i < 20 && Vector3.Distance(balloon.balloonTransform.position, target) > 1; i++)
+            Player.Frames(60);
+        Assert.Equal(0, balloon.balloonState);
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        for (int i = 0; i < 60 && tower.kills == 0; i++)
+            Player.Frames(60);
+        Assert.True(tower.kills > 0);
+        Assert.True(balloon.remainingBombs < balloon.maxBombs);
+        // Let go (right click) and sent back from its tower's panel: it lands, refills its bombs and flies back to where it was.
+        Input.SetMouseButton(1, true);
+        Player.Frames(1);
+        Input.SetMouseButton(1, false);
+        Assert.False(MapManager.mm.hasBalloonSelected);
+        Select(tower);
+        ui.repairRefillBalloon.onClick.Invoke();
+        Assert.Equal(9, balloon.balloonState);
+        for (int i = 0; i < 60 && balloon.balloonState != 3; i++)
+            Player.Frames(30);
+        Assert.Equal(3, balloon.balloonState);
+        for (int i = 0; i < 60 && balloon.balloonState != 0; i++)
+            Player.Frames(60);
+        Assert.Equal(balloon.maxBombs, balloon.remainingBombs);
+        Assert.True(Vector3.Distance(balloon.balloonTransform.position, target) <= 1);
+        Game.NoErrors();
+    }
+}
