@@ -2,12 +2,17 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    /// <summary>04_BattleMap: the towers' upgrade and repair sites, and the tower's click collider that the stack selector finds.</summary>
+    /// <summary>
+    /// 04_BattleMap: what the towers' work needs: the upgrade and repair sites, the abilities' prefabs, the artillery's
+    /// barrage marker and bursting projectiles, the effects' pools, and the tower's click collider that the stack selector finds.
+    /// </summary>
     static void BattleTowers()
     {
         // The panel's five pips of each stat's upgrade levels.
         foreach (string stat in new[] { "damage", "range", "fireRate" })
             SceneFiller.Sizes["TowerUI." + stat + "Upgrades"] = 5;
+        // The balloon's ten bomb icons.
+        SceneFiller.Sizes["BombardierManager.availableBombsUI"] = 10;
         // The explosions' and debris' effects, pooled by the VFX manager.
         var vfx = Add("VFXManager", typeof(VFXManager)).GetComponent<VFXManager>();
         vfx.e1_prefab = Bundles.Prefab("Explosion", typeof(VFX));
@@ -106,7 +111,6 @@ public static partial class Scenes
     /// </summary>
     internal static GameObject BalloonPrefab(string name)
     {
-        SceneFiller.Sizes["BombardierManager.availableBombsUI"] = 10;
         var prefab = EngineHost.CreatePrefab(name);
         var balloon = prefab.AddComponent<BombardierManager>();
         prefab.AddComponent<BombardierActionsManager>()._manager = balloon;

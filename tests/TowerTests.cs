@@ -259,6 +259,7 @@ public class TowerTests
         ClickAt(target);
         for (int i = 0; i < 20 && Vector3.Distance(balloon.balloonTransform.position, target) > 1; i++)
             Player.Frames(60);
+        Assert.True(Vector3.Distance(balloon.balloonTransform.position, target) <= 1);
         Assert.Equal(0, balloon.balloonState);
         GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
         for (int i = 0; i < 60 && tower.kills == 0; i++)
