@@ -1,84 +1,24 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Arcade save, stored whole under the key "ArcadeData": map unlocks and results, research points
-/// and the arcade technologies with the modifiers they grant.
+/// Arcade save, stored whole under the key "ArcadeData": map unlocks and results, and the arcade's
+/// research (points, technologies and the modifiers they grant), kept as the campaign's Research is.
 /// </summary>
 [System.Serializable]
-public class ArcadeData
+public class ArcadeData : Research
 {
     //MAPS
     public HashSet<int> unlockedMaps;
     public Dictionary<int, MapResults> mapsResults;
     public HashSet<string> unitsAlreadyMet;
     public bool tutorialDone;
-
     //RESEARCH
-    public int researchPoints;
-    public int unlocksToNextTier;
-    public List<int> categoryOneUnlocked;
-    public int unlockedTierCatOne;
-    public List<int> categoryTwoUnlocked;
-    public int unlockedTierCatTwo;
-    public List<int> categoryThreeUnlocked;
-    public int unlockedTierCatThree;
-    public HashSet<string> unlockedTechnologies;
-    public Dictionary<string, int> unlockedAbilities;
     public HashSet<string> unlockedCooldownAbilities;
-    public HashSet<string> unlockedTowers;
-    public HashSet<string> unlockedTowerAbilities;
-    //TOWER UPGRADES
-    public int damageUpgrades;
-    public float totalDamageMod;
-    public int fireRateUpgrades;
-    public float totalFireRateMod;
-    public int rangeUpgrades;
-    public float totalRangeMod;
-    public int armorUpgrades;
-    public int totalArmorMod;
-    public int healthUpgrades;
-    public float totalHealthMod;
-    public int buildingCostsUpgrades;
-    public float totalBuildingCostsMod;
-    //MEN UPGRADES
-    public int menDamageUpgrades;
-    public float menTotalDamageMod;
-    public int menHealthUpgrades;
-    public float menTotalHealthMod;
-    public int menSpeedUpgrades;
-    public float menTotalSpeedMod;
-    public int menArmorUpgrades;
-    public int menTotalArmorMod;
-    public int menBuildingSpeedUpgrades;
-    public float menTotalBuildingSpeedMod;
-    public int buildersNumbersUpgrades;
-    public int buildersNumbersMod;
-    public int buildersRespawnTimerUpgrades;
-    public float buildersRespawnTimerMod;
-    // BUILDINGS UPGRADES
-    public HashSet<string> unlockedBuildings;
-    public HashSet<string> unlockedCastle;
-    public HashSet<string> unlockedCastleAbilities;
-    public int woodProductionUpgrades;
-    public int totalWoodProductionMod;
-    public int stoneProductionUpgrades;
-    public int totalStoneProductionMod;
-    public int ironProductionUpgrades;
-    public int totalIronProductionMod;
-    public int resourcesTimerUpgrades;
-    public float totalResourcesTimerMod;
-    public int buildingsBuildingCostsUpgrades;
-    public float totalbuildingsBuildingCostsMod;
-    public int barracksMaxNumberUpgrades;
-    public int totalbarracksMaxNumbeMod;
-    public int castleHealthUpgrades;
-    public float totalCastleHealthMod;
-    public int castleArmorUpgrades;
-    public int totalCastleArmorMod;
 
     /// <summary>
     /// A new save has only the first map unlocked and the research starting state of
-    /// ArcadeTechManager.CleanUpResearch.
+    /// ArcadeTechManager.CleanUpResearch: the campaign's starting unlocks plus the Catapult and the
+    /// Lumberjack.
     /// </summary>
     public ArcadeData()
     {
@@ -87,31 +27,7 @@ public class ArcadeData
         unitsAlreadyMet = new HashSet<string>();
         tutorialDone = false;
 
-        // A tier opens after 2 upgrades in the tier below it, as in the campaign research.
-        researchPoints = 0;
-        unlocksToNextTier = 2;
-        categoryOneUnlocked = new List<int>(5) { 0, 0, 0, 0, 0 };
-        unlockedTierCatOne = 1;
-        categoryTwoUnlocked = new List<int>(5) { 0, 0, 0, 0, 0 };
-        unlockedTierCatTwo = 1;
-        categoryThreeUnlocked = new List<int>(5) { 0, 0, 0, 0, 0 };
-        unlockedTierCatThree = 1;
-
-        unlockedTechnologies = new HashSet<string>();
-        unlockedAbilities = new Dictionary<string, int>();
         unlockedCooldownAbilities = new HashSet<string>();
-        unlockedTowers = new HashSet<string>();
-        unlockedTowerAbilities = new HashSet<string>();
-        unlockedBuildings = new HashSet<string>();
-        unlockedCastle = new HashSet<string>();
-        unlockedCastleAbilities = new HashSet<string>();
-
-        unlockedTechnologies.Add("2201");
-        unlockedCastle.Add("Village");
-        unlockedTechnologies.Add("0131");
-        unlockedTowers.Add("Scouts");
-        unlockedTechnologies.Add("0201");
-        unlockedTowers.Add("Guards");
         unlockedTechnologies.Add("0101");
         unlockedTowers.Add("Catapult");
         unlockedTechnologies.Add("2101");

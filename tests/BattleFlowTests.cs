@@ -5,34 +5,10 @@ using Xunit;
 /// <summary>The battle's resource buildings, builders, speed and camera, its exit menu and the way back from its end.</summary>
 public class BattleFlowTests
 {
-    static void LoadBattle(int map, int difficulty)
-    {
-        Game.Boot();
-        Difficulty.diff.chosenDifficulty = difficulty;
-        Difficulty.diff.chosenMap = map;
-        Difficulty.diff.SelectDifficulty(difficulty);
-        ScenesManager._sm.Load("04_BattleMap");
-        Assert.True(Player.WaitForScene("04_BattleMap"));
-        Player.Frames(180);
-    }
-
-    /// <summary>Opens the build menu (B), picks the building and clicks on the world point.</summary>
-    static void Place(UnityEngine.UI.Button button, float x, float y)
-    {
-        Player.Run(new[] { "key B" });
-        button.onClick.Invoke();
-        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-        Player.Frames(10);
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
-        Player.Frames(1);
-    }
-
     [Fact]
     public void ResourceBuildingsAreBuiltByTheirCellsTheirResourcesTickInAndSellingRefunds()
     {
-        LoadBattle(26, 0);
+        Battle.Load(26, 0);
         var mm = MapManager.mm;
         mm.Gold(1000);
         mm.Wood(1000);
@@ -41,11 +17,11 @@ public class BattleFlowTests
         var menu = GUIManager.GUIMain.dynBuildMenu;
         int gold = mm.gold;
         // The lumberjack by the map's tree, the quarry and the mine by its ore, the barracks and the tent on free land.
-        Place(menu.buildings0, 216, -188);
-        Place(menu.buildings1, 88, 196);
-        Place(menu.buildings2, -392, -124);
-        Place(menu.buildings3, 0, -150);
-        Place(menu.buildings4, -300, -100);
+        Battle.Place(menu.buildings0, 216, -188);
+        Battle.Place(menu.buildings1, 88, 196);
+        Battle.Place(menu.buildings2, -392, -124);
+        Battle.Place(menu.buildings3, 0, -150);
+        Battle.Place(menu.buildings4, -300, -100);
         Assert.True(mm.gold < gold);
         Player.Frames(60 * 120);
         var built = MainBuildingManager._mbm.resourceBuildings;
@@ -84,12 +60,12 @@ public class BattleFlowTests
     [Fact]
     public void TheBuildersPoolWalksAStarPathsAndAKilledBuilderRespawnsAfterEightSeconds()
     {
-        LoadBattle(26, 0);
+        Battle.Load(26, 0);
         var mm = MapManager.mm;
         var pool = SoldierUnitsManager._sum.buildersPool;
         Assert.Equal(2 + TechnologyManager.techCtrl.BuildersNumberBonus(), pool.Count);
         Assert.Equal(pool.Count, mm.FreeBuildersCount());
-        Place(GUIManager.GUIMain.dynBuildMenu.towers1, -150, 100);
+        Battle.Place(GUIManager.GUIMain.dynBuildMenu.towers1, -150, 100);
         Player.Frames(30);
         // The first builder walks a path of free cells from the castle's gate to the site.
         var builder = pool[0];
@@ -118,7 +94,7 @@ public class BattleFlowTests
     [Fact]
     public void SpeedButtonsAndKeysSetTheTimeScalePauseStopsItAndTheCameraKeysMoveTheCamera()
     {
-        LoadBattle(26, 1);
+        Battle.Load(26, 1);
         var ui = GUIManager.GUIMain.speedUI;
         var keys = GameSettings.settings;
         ui.sp2Button.onClick.Invoke();
@@ -202,7 +178,7 @@ public class BattleFlowTests
     [Fact]
     public void EscOpensTheExitMenuToResumeChangeSettingsRestartOrQuit()
     {
-        LoadBattle(26, 1);
+        Battle.Load(26, 1);
         var exit = TempExitPanel._tep;
         Player.Run(new[] { "key Escape" });
         Assert.True(exit.content.activeSelf);
@@ -237,7 +213,7 @@ public class BattleFlowTests
     [Fact]
     public void AfterADefeatRestartPlaysTheBattleAgainAndAnotherMapGoesBackToTheStarter()
     {
-        LoadBattle(26, 1);
+        Battle.Load(26, 1);
         var mm = MapManager.mm;
         var panel = GUIManager.GUIMain.gameOver;
         panel.GameOver();

@@ -5,22 +5,10 @@ using Xunit;
 /// <summary>The battle (04_BattleMap): its map from the map bundle, towers, waves, victory and defeat.</summary>
 public class BattleTests
 {
-    /// <summary>A battle on the map and at the difficulty the arcade menu picks, loaded as ArcadeUIManager.StartBattle loads it.</summary>
-    static void LoadBattle(int map, int difficulty)
-    {
-        Game.Boot();
-        Difficulty.diff.chosenDifficulty = difficulty;
-        Difficulty.diff.chosenMap = map;
-        Difficulty.diff.SelectDifficulty(difficulty);
-        ScenesManager._sm.Load("04_BattleMap");
-        Assert.True(Player.WaitForScene("04_BattleMap"));
-        Player.Frames(180);
-    }
-
     [Fact]
     public void TheBattleLoadsItsMapCastleAndStartingResources()
     {
-        LoadBattle(3, 2);
+        Battle.Load(3, 2);
         Assert.True(BattleMapScriptsManager._battleMapScriptsManager.mapDataInitialized);
         Assert.Equal(3, LevelManager._manager.mapToLoad);
         Assert.Equal("3(Clone)", LevelManager._manager.bundleMapInstance.name);
@@ -39,30 +27,10 @@ public class BattleTests
         Game.NoErrors();
     }
 
-    /// <summary>Moves the mouse onto the world point and clicks there, as the player places a building.</summary>
-    static void ClickAt(float x, float y)
-    {
-        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-        Player.Frames(10);
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
-        Player.Frames(1);
-    }
-
-    /// <summary>Opens the build menu (B) and places the tower at the world point.</summary>
-    static void PlaceTower(int button, float x, float y)
-    {
-        var menu = GUIManager.GUIMain.dynBuildMenu;
-        Player.Run(new[] { "key B" });
-        new[] { menu.towers0, menu.towers1, menu.towers2, menu.towers3 }[button].onClick.Invoke();
-        ClickAt(x, y);
-    }
-
     [Fact]
     public void BuildersBuildThePlacedTowersAndACancelledSiteRefundsPart()
     {
-        LoadBattle(26, 0);
+        Battle.Load(26, 0);
         MapManager.mm.Gold(200);
         MapManager.mm.Wood(100);
         var names = new[] { "Scouts", "Guards", "Catapult", "Shrine" };
@@ -70,16 +38,16 @@ public class BattleTests
         {
             int gold = MapManager.mm.gold, wood = MapManager.mm.wood;
             int[] cost = MainBuildingManager._mbm.TowerCost(names[i]);
-            PlaceTower(i, -400 + 200 * i, 150);
+            Battle.PlaceTower(i, -400 + 200 * i, 150);
             Assert.Equal(gold - cost[0], MapManager.mm.gold);
             Assert.Equal(wood - cost[1], MapManager.mm.wood);
         }
         // A site on the road is refused; a fifth site, waiting for a builder, is cancelled for three quarters of its cost.
         int before = MapManager.mm.gold;
-        PlaceTower(1, -300, 64);
+        Battle.PlaceTower(1, -300, 64);
         Assert.Equal(before, MapManager.mm.gold);
         int fifth = MainBuildingManager._mbm.TowerCost("Guards")[0];
-        PlaceTower(1, -300, -150);
+        Battle.PlaceTower(1, -300, -150);
         var site = MapManager.mm.site.GetComponent<ConstructionSiteManager>();
         Assert.Contains(site, MapManager.mm.queuesSites);
         MapManager.mm.SelectSite(site);
@@ -102,8 +70,8 @@ public class BattleTests
     [Fact]
     public void FightSpawnsTheWavesTowersShootAndEnemiesAtTheCastleDamageIt()
     {
-        LoadBattle(26, 1);
-        PlaceTower(1, -150, 100);
+        Battle.Load(26, 1);
+        Battle.PlaceTower(1, -150, 100);
         Player.Frames(60 * 30);
         var em = EnemiesManager._enemiesManager;
         var tower = MapManager.mm.towersInMap.Single();
@@ -140,7 +108,7 @@ public class BattleTests
     [Fact]
     public void WhenTheCastleFallsTheGameOverPanelShowsTheBattle()
     {
-        LoadBattle(26, 2);
+        Battle.Load(26, 2);
         var em = EnemiesManager._enemiesManager;
         var ui = GUIManager.GUIMain.lowerRightUI;
         ui.fightButton.onClick.Invoke();
@@ -167,14 +135,14 @@ public class BattleTests
     [Fact]
     public void AfterTheLastWaveTheWinPanelGivesStarsFromTheCastlesHealth()
     {
-        LoadBattle(26, 0);
+        Battle.Load(26, 0);
         MapManager.mm.Gold(400);
         MapManager.mm.Wood(300);
         MapManager.mm.Stone(100);
-        PlaceTower(1, -150, 100);
-        PlaceTower(1, -150, 20);
-        PlaceTower(1, 0, 0);
-        PlaceTower(2, 100, -100);
+        Battle.PlaceTower(1, -150, 100);
+        Battle.PlaceTower(1, -150, 20);
+        Battle.PlaceTower(1, 0, 0);
+        Battle.PlaceTower(2, 100, -100);
         Player.Frames(60 * 60);
         var em = EnemiesManager._enemiesManager;
         var ui = GUIManager.GUIMain.lowerRightUI;

@@ -29,11 +29,7 @@ public class DataTests
     [Fact]
     public void TheBattlesFilesFillTheRecordsItsReadersIndex()
     {
-        Game.Boot();
-        Difficulty.diff.chosenMap = 26;
-        ScenesManager._sm.Load("04_BattleMap");
-        Assert.True(Player.WaitForScene("04_BattleMap"));
-        Player.Frames(120);
+        Battle.Load(26, 1);
         Game.NoErrors();
         Assert.Superset(new[] { "Scouts", "Guards", "Catapult", "Shrine" }.ToHashSet(), MainBuildingManager._mbm.towerStatistics.Keys.ToHashSet());
         Assert.Equal(Enum.GetValues(typeof(TowerAbilityIDs)).Length, TowerAbilitiesManager._manager.abilitiesStats.Count);

@@ -8,37 +8,17 @@ public class TowerTests
     /// <summary>An easy battle on the default map, with the resources to build and upgrade.</summary>
     static void LoadBattle()
     {
-        Game.Boot();
-        Difficulty.diff.chosenDifficulty = 0;
-        Difficulty.diff.chosenMap = 26;
-        Difficulty.diff.SelectDifficulty(0);
-        ScenesManager._sm.Load("04_BattleMap");
-        Assert.True(Player.WaitForScene("04_BattleMap"));
-        Player.Frames(180);
+        Battle.Load(26, 0);
         MapManager.mm.Gold(5000);
         MapManager.mm.Wood(5000);
         MapManager.mm.Stone(5000);
         MapManager.mm.Iron(5000);
     }
 
-    /// <summary>Moves the mouse onto the world point and clicks there.</summary>
-    static void ClickAt(Vector3 point)
-    {
-        Input.mousePosition = Camera.main.WorldToScreenPoint(point);
-        Player.Frames(10);
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
-        Player.Frames(1);
-    }
-
     /// <summary>Opens the build menu (B), places the tower at the world point with the mouse, and waits for the builders to build it.</summary>
     static TowerManager Build(int button, float x, float y)
     {
-        var menu = GUIManager.GUIMain.dynBuildMenu;
-        Player.Run(new[] { "key B" });
-        new[] { menu.towers0, menu.towers1, menu.towers2, menu.towers3 }[button].onClick.Invoke();
-        ClickAt(new Vector3(x, y, 0));
+        Battle.PlaceTower(button, x, y);
         int count = MapManager.mm.towersInMap.Count;
         for (int i = 0; i < 120 && MapManager.mm.towersInMap.Count == count; i++)
             Player.Frames(60);
@@ -210,10 +190,10 @@ public class TowerTests
         ui.barrageFireButton.onClick.Invoke();
         Assert.True(MapManager.mm.isPlacingFixedFire);
         // A point out of the tower's range is refused; one on the road in range is taken.
-        ClickAt(new Vector3(400, -200, 0));
+        Battle.ClickAt(new Vector3(400, -200, 0));
         Assert.True(MapManager.mm.isPlacingFixedFire);
         var point = new Vector3(-104, 56, 0);
-        ClickAt(point);
+        Battle.ClickAt(point);
         Assert.False(MapManager.mm.isPlacingFixedFire);
         Assert.True(gun.fixedTargetMode);
         Assert.Equal(point.x, gun.fixedTarget.x, 0);
@@ -256,7 +236,7 @@ public class TowerTests
         Player.Click(balloon.selectionCollider.gameObject);
         Assert.True(MapManager.mm.hasBalloonSelected);
         var target = new Vector3(-104, 40, 0);
-        ClickAt(target);
+        Battle.ClickAt(target);
         for (int i = 0; i < 20 && Vector3.Distance(balloon.balloonTransform.position, target) > 1; i++)
             Player.Frames(60);
         Assert.True(Vector3.Distance(balloon.balloonTransform.position, target) <= 1);

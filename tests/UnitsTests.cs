@@ -5,38 +5,6 @@ using Xunit;
 /// <summary>The battle's soldiers, temple magic, hero powers, scouting and encyclopedia, driven as the player gives them.</summary>
 public class UnitsTests
 {
-    /// <summary>A battle on the map and at the difficulty, loaded as ArcadeUIManager.StartBattle loads it.</summary>
-    static void LoadBattle(int map, int difficulty)
-    {
-        Game.Boot();
-        Difficulty.diff.chosenDifficulty = difficulty;
-        Difficulty.diff.chosenMap = map;
-        Difficulty.diff.SelectDifficulty(difficulty);
-        ScenesManager._sm.Load("04_BattleMap");
-        Assert.True(Player.WaitForScene("04_BattleMap"));
-        Player.Frames(180);
-    }
-
-    /// <summary>Moves the mouse onto the world point and clicks there.</summary>
-    static void ClickAt(float x, float y)
-    {
-        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-        Player.Frames(10);
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
-        Player.Frames(1);
-    }
-
-    /// <summary>Opens the build menu (B) and places the tower at the world point.</summary>
-    static void PlaceTower(int button, float x, float y)
-    {
-        var menu = GUIManager.GUIMain.dynBuildMenu;
-        Player.Run(new[] { "key B" });
-        new[] { menu.towers0, menu.towers1, menu.towers2, menu.towers3 }[button].onClick.Invoke();
-        ClickAt(x, y);
-    }
-
     /// <summary>A key pressed and released.</summary>
     static void Key(KeyCode key)
     {
@@ -61,7 +29,7 @@ public class UnitsTests
     [Fact]
     public void TheEncyclopediaAndTheStatsPanelShowATowersOrBuildingsData()
     {
-        LoadBattle(26, 0);
+        Battle.Load(26, 0);
         var menu = GUIManager.GUIMain.dynBuildMenu;
         var en = GUIManager.GUIMain.towerEnGUI;
         Player.Run(new[] { "key B" });
@@ -76,7 +44,7 @@ public class UnitsTests
             (building.buildingName.text, building.goldVar.text));
         building.ClosePanel();
 
-        PlaceTower(1, -150, 100);
+        Battle.PlaceTower(1, -150, 100);
         Player.Frames(60 * 30);
         var tower = MapManager.mm.towersInMap.Single();
         SelectionManager._sm.DeselectAll();
@@ -148,8 +116,8 @@ public class UnitsTests
     [Fact]
     public void ScoutsShowTheWavesPathsAndUnitsAndTheirStatistics()
     {
-        LoadBattle(26, 0);
-        PlaceTower(0, -150, 100);
+        Battle.Load(26, 0);
+        Battle.PlaceTower(0, -150, 100);
         Player.Frames(60 * 30);
         Assert.True(MapManager.mm.towersInMap.Single().isHunter);
         var scouting = ScoutingManager._sm;
@@ -184,11 +152,11 @@ public class UnitsTests
     [Fact]
     public void TheShrinesAuraBlessesTowersItsPowerCursesAndItsLightningSlowsEnemies()
     {
-        LoadBattle(26, 0);
+        Battle.Load(26, 0);
         MapManager.mm.Gold(400);
         MapManager.mm.Stone(100);
-        PlaceTower(3, -150, 100);
-        PlaceTower(1, -150, 20);
+        Battle.PlaceTower(3, -150, 100);
+        Battle.PlaceTower(1, -150, 20);
         Player.Frames(60 * 60);
         var shrine = MapManager.mm.towersInMap.Single(t => t.category == "Magic");
         var guards = MapManager.mm.towersInMap.Single(t => t.towerName == "Guards");
@@ -218,14 +186,14 @@ public class UnitsTests
     [Fact]
     public void ABarracksHiresASoldierWhoWalksToHisPostAndFightsAndSellingItDismissesHim()
     {
-        LoadBattle(26, 0);
+        Battle.Load(26, 0);
         MapManager.mm.Gold(1000);
         MapManager.mm.Wood(1000);
         MapManager.mm.Stone(1000);
         MapManager.mm.Iron(1000);
         Player.Run(new[] { "key B" });
         GUIManager.GUIMain.dynBuildMenu.buildings3.onClick.Invoke();
-        ClickAt(-150, -20);
+        Battle.ClickAt(-150, -20);
         Player.Frames(60 * 120);
         var building = MainBuildingManager._mbm.resourceBuildings.Single(b => b.buildingName == "Barracks");
         var barracks = building.barracks;
@@ -235,7 +203,7 @@ public class UnitsTests
         int gold = MapManager.mm.gold;
         panel.soldier1.respawnNowButton.onClick.Invoke();
         Assert.True(MapManager.mm.hiringSoldier);
-        ClickAt(-120, 56);
+        Battle.ClickAt(-120, 56);
         Assert.False(MapManager.mm.hiringSoldier);
         Assert.Equal(gold - SoldierUnitsManager._sum.soldiersStats["Spearman"].goldValue, MapManager.mm.gold);
         var soldier = barracks.soldiers[0];
