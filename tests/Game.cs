@@ -12,6 +12,8 @@ public static class Game
     public static string Boot()
     {
         string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        // The same random draws on every run, so that a test repeats itself.
+        EngineHost.RandomSeed = 1;
         Player.Start(data);
         Assert.True(Player.WaitForScene("01_MainMenu"));
         // The menu's first frame wires its buttons.

@@ -31,6 +31,8 @@ namespace UnityEngine
         public static Func<string, string[]> BundleAssetNames;
         /// <summary>Asked by GetComponent&lt;T&gt; when the object has no such component (a scene's placeholder object may make it).</summary>
         public static Func<GameObject, Type, Component> MissingComponent;
+        /// <summary>The seed that Reset gives Random: a fixed one makes a run repeat itself; null (the default) draws a new one.</summary>
+        public static int? RandomSeed;
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
         /// <summary>Addresses passed to Application.OpenURL, in order.</summary>
@@ -162,6 +164,7 @@ namespace UnityEngine
             sceneName = "";
             sceneHandle = ++lastHandle;
             Time.Reset();
+            Random.Seed(RandomSeed);
             Input.Reset();
             Screen.Reset();
             Collider.Reset();

@@ -4,7 +4,10 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random source = new System.Random();
+        private static System.Random source = new System.Random();
+
+        /// <summary>Starts the source again, from the seed when one is given (see EngineHost.RandomSeed).</summary>
+        internal static void Seed(int? seed) => source = seed.HasValue ? new System.Random(seed.Value) : new System.Random();
 
         /// <summary>
         /// Whole number from min up to but not including max; min itself when the two are equal.
