@@ -63,10 +63,11 @@ public static partial class Scenes
             projectile.projectileTransform = prefab.transform;
             projectile.bomb = bomb;
         }
-        // A click on a tower meets its click collider, a square around its base.
+        // A click on a tower meets its click collider, a unit square scaled to its base (the scouts' smaller tower sets its own scale).
         var click = tower.towerTransform.Find("Interaction").gameObject;
         click.name = "TowerClickCollider";
-        click.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-24, -24), new Vector2(24, -24), new Vector2(24, 24), new Vector2(-24, 24) };
+        click.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-1, -1), new Vector2(1, -1), new Vector2(1, 1), new Vector2(-1, 1) };
+        click.transform.localScale = new Vector3(24, 24, 5);
         tower.towerCollider = click.transform;
     }
 
@@ -185,6 +186,9 @@ public static partial class Scenes
         ability.areaCollider = EngineHost.CreatePrefab("AreaCollider", prefab.transform);
         ability.areaCollider.AddComponent<SphereCollider>().isTrigger = true;
         ability.areaCollider.AddComponent<TowerAbilityCollider>().ability = ability;
+        // The barrage's targets are met in the reach of the repeating crossbow, the tower that offers it (range 3 of the map's range
+        // reference); area abilities scale the collider to their own range.
+        ability.areaCollider.transform.localScale = new Vector3(3 * 130, 40, 3 * 100);
         ability.areaOfEffect = Part(prefab, "AreaOfEffect");
         ability.areaRenderer = ability.areaOfEffect.GetComponent<SpriteRenderer>();
         SceneFiller.FillPrefab(prefab);

@@ -180,6 +180,52 @@ public class TowerTests
     }
 
     [Fact]
+    public void TheScoutsNetAndCaltropTheEnemiesTheRepeatingCrossbowFiresVolleysAndCriticalHits()
+    {
+        LoadBattle();
+        foreach (var ability in TowerAbilitiesManager._manager.abilitiesStats)
+            TechnologyManager.techCtrl._res.unlockedAbilities[ability.abilityName] = 2;
+        var crossbow = Build(1, -60, 110);
+        var ui = GUIManager.GUIMain.towerUI;
+        Upgrade(crossbow, ui.upgradeToTowerButton_2);
+        Upgrade(crossbow, ui.upgradeToTowerButton_3);
+        Assert.Equal("Repeating Crossbow", crossbow.towerName);
+        var scouts = Build(0, -150, 100);
+        // Caltrops and nets on the scouts, barrage fire and critical hit on the repeating crossbow, each for its cost.
+        int gold = MapManager.mm.gold;
+        Select(scouts);
+        ui.abilityButton_1.onClick.Invoke();
+        ui.abilityButton_2.onClick.Invoke();
+        Select(crossbow);
+        ui.abilityButton_1.onClick.Invoke();
+        ui.abilityButton_4.onClick.Invoke();
+        var bought = new[] { TowerAbilityIDs.CALTROPS, TowerAbilityIDs.NETS, TowerAbilityIDs.BARRAGE_FIRE, TowerAbilityIDs.CRITICAL_HIT };
+        Assert.Equal(gold - bought.Sum(a => TowerAbilitiesManager._manager.abilitiesStats[(int)a].abilityCost), MapManager.mm.gold);
+        Assert.True(scouts.HasAbility(TowerAbilityIDs.CALTROPS) && scouts.HasAbility(TowerAbilityIDs.NETS));
+        Assert.True(crossbow.HasAbility(TowerAbilityIDs.BARRAGE_FIRE) && crossbow.hasCriticalHit);
+        // The enemies passing by walk on caltrops and are netted; a volley picks its shots among them; a critical hit shows its skull.
+        var barrage = crossbow.abilities[TowerAbilityIDs.BARRAGE_FIRE];
+        var skull = crossbow.abilities[TowerAbilityIDs.CRITICAL_HIT].abilityEffect.GetComponent<CriticalSkull>();
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        bool caltrops = false, netted = false, critical = false;
+        for (int i = 0; i < 60 * 60 && !(caltrops && netted && critical && barrage.barrageFireTargets?.Count > 0); i++)
+        {
+            Player.Frames(1);
+            critical |= skull.isActive;
+            foreach (var enemy in EnemiesManager._enemiesManager.enemiesInMap.Values)
+            {
+                caltrops |= enemy.caltropsEffects.Count > 0;
+                netted |= enemy.isEntangled;
+            }
+        }
+        Assert.True(caltrops);
+        Assert.True(netted);
+        Assert.True(critical);
+        Assert.Equal(barrage.BarrageShots(), barrage.barrageFireTargets.Count);
+        Game.NoErrors();
+    }
+
+    [Fact]
     public void TheCatapultTurnsToTheBarragePointSetWithTheMouseAndFiresThere()
     {
         LoadBattle();
