@@ -99,6 +99,7 @@ public static partial class Scenes
             BattleBuildings();
             BattleUnits();
             BattleTowers();
+            BattleFlying();
         });
     }
 

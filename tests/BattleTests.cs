@@ -23,7 +23,8 @@ public class BattleTests
         Assert.Equal(Mathf.RoundToInt(170 * (0.9f + BattleModifiersManager._bmm.goldModifier)), MapManager.mm.gold);
         Assert.Equal(90, MapManager.mm.wood);
         Assert.Equal(90, MapManager.mm.iron);
-        Assert.Single(EnemiesManager._enemiesManager.paths);
+        // Its paths: the road (base) and the flyers' air path.
+        Assert.Equal(new[] { 0, 6 }, EnemiesManager._enemiesManager.paths.Values.Select(p => p.type));
         Game.NoErrors();
     }
 

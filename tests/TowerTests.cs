@@ -226,6 +226,51 @@ public class TowerTests
     }
 
     [Fact]
+    public void TheCannonsSmokeAndTheBallistasHarpoonReachTheFlyingEnemiesOnTheirAirPath()
+    {
+        LoadBattle();
+        foreach (var ability in TowerAbilitiesManager._manager.abilitiesStats)
+            TechnologyManager.techCtrl._res.unlockedAbilities[ability.abilityName] = 2;
+        var ui = GUIManager.GUIMain.towerUI;
+        var ballista = Build(2, -150, 100);
+        Upgrade(ballista, ui.upgradeToTowerButton_1);
+        var cannon = Build(2, -60, 110);
+        Upgrade(cannon, ui.upgradeToTowerButton_2);
+        Assert.Equal("Ballista", ballista.towerName);
+        Assert.Equal("Cannon", cannon.towerName);
+        // Cloud of smoke on the cannon, harpoon on the ballista, each for its cost.
+        int gold = MapManager.mm.gold;
+        Select(cannon);
+        ui.abilityButton_2.onClick.Invoke();
+        Select(ballista);
+        ui.abilityButton_1.onClick.Invoke();
+        var bought = new[] { TowerAbilityIDs.CLOUD_OF_SMOKE, TowerAbilityIDs.HARPOON };
+        Assert.Equal(gold - bought.Sum(a => TowerAbilitiesManager._manager.abilitiesStats[(int)a].abilityCost), MapManager.mm.gold);
+        Assert.True(cannon.HasAbility(TowerAbilityIDs.CLOUD_OF_SMOKE) && ballista.HasAbility(TowerAbilityIDs.HARPOON));
+        // The second wave's gliders fly in on the air path: the smoke chokes them and the harpoon hooks one; the walkers below are left alone.
+        var harpoon = ballista.abilities[TowerAbilityIDs.HARPOON].harpoonScript;
+        var em = EnemiesManager._enemiesManager;
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        bool smoked = false, groundSmoked = false;
+        for (int i = 0; i < 60 * 300 && !(smoked && harpoon.target != null); i++)
+        {
+            Player.Frames(1);
+            if (em.newWaveUp)
+                GUIManager.GUIMain.lowerRightUI.nextButton.onClick.Invoke();
+            foreach (var enemy in em.enemiesInMap.Values)
+            {
+                smoked |= enemy.isInSmoke && enemy.unitType == 'F';
+                groundSmoked |= enemy.isInSmoke && enemy.unitType != 'F';
+            }
+        }
+        Assert.True(smoked);
+        Assert.False(groundSmoked);
+        Assert.Equal("Glider", harpoon.target.unitName);
+        Assert.Equal(6, em.paths[em.wavesTotalController.FirstPathValid('F')].type);
+        Game.NoErrors();
+    }
+
+    [Fact]
     public void TheCatapultTurnsToTheBarragePointSetWithTheMouseAndFiresThere()
     {
         LoadBattle();
