@@ -3,10 +3,11 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The start: plays the engine's part for the game. Usage: Player [--data DIR] [--frames N] [--show [--egx]] [SCRIPT]
+/// The start: plays the engine's part for the game. Usage: Player [--data DIR] [--frames N] [--show [--egx]] [--demo] [--prerelease] [SCRIPT]
 /// Boots the boot scene (saves and settings under DIR, ./run/data by default), then plays the script's input,
 /// or idles N frames (600 by default) without one. --show boots the show build's quick battle (PreStarter) instead,
-/// and --egx sets its EGX flag (Difficulty.isEGXBuild, off by default).
+/// and --egx sets its EGX flag (Difficulty.isEGXBuild, off by default). --demo and --prerelease boot the demo's and
+/// the prerelease build's boot scene, which holds its manager (DemoManager, PrereleaseManager), off by default.
 /// </summary>
 public static class Program
 {
@@ -14,7 +15,7 @@ public static class Program
     {
         string data = Path.Combine("run", "data"), script = null, boot = Scenes.Boot;
         int frames = 600;
-        bool egx = false;
+        bool egx = false, demo = false, prerelease = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data")
@@ -25,10 +26,17 @@ public static class Program
                 boot = Scenes.ShowBoot;
             else if (args[i] == "--egx")
                 egx = true;
+            else if (args[i] == "--demo")
+                demo = true;
+            else if (args[i] == "--prerelease")
+                prerelease = true;
             else
                 script = args[i];
         }
+        Scenes.Demo = demo;
+        Scenes.Prerelease = prerelease;
         Player.Start(data, boot);
+        Scenes.Demo = Scenes.Prerelease = false;
         Difficulty.diff.isEGXBuild = egx;
         if (script != null)
             Player.Run(File.ReadAllLines(script));

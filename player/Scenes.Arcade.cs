@@ -53,7 +53,8 @@ public static partial class Scenes
             foreach (string benefit in new[] { "TowerDamage", "BuildersNumber", "WoodProduction", "StoneProduction", "IronProduction", "CastleHealth" })
                 tree.icons.Add(benefit, new Sprite { name = benefit });
         });
-        // The show build: PreStarter and the persistent services, then a starter whose key press (or dialogue) starts a battle.
+        // The show build: PreStarter and the persistent services, then a starter whose key press (or dialogue) starts a battle,
+        // and whose keys play the show's videos.
         EngineHost.RegisterScene(ShowBoot, () =>
         {
             BootScene(typeof(PreStarter));
@@ -66,6 +67,7 @@ public static partial class Scenes
                 Camera();
                 Add("BetaStarter", typeof(BetaStarter));
                 Add("BetaDialogueUIManager", typeof(BetaDialogueUIManager));
+                Add("EGXVideoPlayer", typeof(EGXVideoPlayer));
             });
     }
 

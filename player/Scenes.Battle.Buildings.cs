@@ -29,11 +29,13 @@ public static partial class Scenes
         exit.content = UI(exit, "Content");
         exit.content.SetActive(false);
         Add("MicroTutorial", typeof(MicroTutorial));
-        // The camera's zoom range and pan bounds (the ones MouseManager centres within), and its pan speed and bounds at
-        // the starting size.
+        // The camera's zoom range and pan bounds (the ones MouseManager centres within), its zoom step (MouseManager's) and
+        // easing, and its pan speed and bounds at the starting size.
         var camera = (CameraEffects)Object.FindObjectOfType(typeof(CameraEffects));
         camera.orthographicSizeMin = 80;
         camera.orthographicSizeMax = 410;
+        camera.zoomSpeed = 15;
+        camera.smoothSpeed = 0.001f;
         camera.lowerLeft = new Vector2(-383, -219);
         camera.upperRight = new Vector2(383, 219);
         camera.minScaleSpeed = 2f;

@@ -48,10 +48,21 @@ public static partial class Scenes
             Icons(gui.towerIconsSprites, "Towers");
             Icons(gui.abilitiesIconsSprites, "TowerAbilities");
             Icons(gui.templeIconSprites, "Temple");
+            // The icon atlas, as the campaign map's (the encyclopedia's resource icons).
+            Icons(Add("Ico", typeof(Ico)).GetComponent<Ico>());
             Add("TowerStatsPanel", typeof(TowerStatsPanel));
+            // The victory panel's research point icons, ten at most, hidden until it reveals them.
+            var victory = UI(gui, "WinPanel").AddComponent<WinPanel>();
+            victory.rps = new List<GameObject>();
+            for (int i = 0; i < 10; i++)
+            {
+                victory.rps.Add(UI(victory, "ResearchPoint" + i));
+                victory.rps[i].SetActive(false);
+            }
             Add("KeyboardManager", typeof(KeyboardManager));
             Add("ScoutingReportUI", typeof(ScoutingReportUI));
             Add("CombatMapManager", typeof(CombatMapManager));
+            FeedbackForm();
             var scouting = Add("ScoutingManager", typeof(ScoutingManager)).GetComponent<ScoutingManager>();
             // The hero's battle powers: each one's button, cooldown overlay, highlight and info, by name.
             var powers = Add("CooldownAbilitiesPanelUI", typeof(CooldownAbilitiesPanelUI)).GetComponent<CooldownAbilitiesPanelUI>();

@@ -16,6 +16,12 @@ public static partial class Scenes
         var military = UI("MilitaryLabels", typeof(MilitaryLabelsManager));
         for (int id = 0; id < 26; id++)
             Child(military, id.ToString()).AddComponent<MilitaryLabelsElement>().provinceID = id;
+        // The province panel's tax slider: whole percents from 0 to 50, around the 25 % that leaves happiness unchanged
+        // (Province.HappinessModifierFromTaxes).
+        var panel = UI("ProvincePanel", typeof(ProvincePanelGUI)).GetComponent<ProvincePanelGUI>();
+        panel.taxSlider = Child(panel.gameObject, "taxSlider").AddComponent<UnityEngine.UI.Slider>();
+        panel.taxSlider.wholeNumbers = true;
+        panel.taxSlider.maxValue = 50;
         var assets = new XmlDocument();
         assets.LoadXml(Resources.Load<TextAsset>("TacticalMap/DataFiles/Assets").text);
         var names = new List<string>();

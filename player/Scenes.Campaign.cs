@@ -30,11 +30,8 @@ public static partial class Scenes
             Add("MainMapScriptsManager", typeof(MainMapScriptsManager));
             Add("ResearchQueue", typeof(ResearchQueueManager), typeof(ResearchQueueUI));
             Add("TechnologyManager", typeof(TechnologyManager));
-            var feedback = Add("FeedbackForm", typeof(EasyFeedback.FeedbackForm)).GetComponent<EasyFeedback.FeedbackForm>();
-            feedback.F12toSubmit = Child(feedback.gameObject, "F12toSubmit");
-            Child(feedback.gameObject, "PlayerInfo").AddComponent(typeof(MainMenuManager).Assembly.GetType("EasyFeedback.PlayerInfoCollector"));
             var map = Add("TacticalMapManager", typeof(TacticalMapManager)).GetComponent<TacticalMapManager>();
-            map.feedbackForm = feedback;
+            map.feedbackForm = FeedbackForm();
             // The campaign's managers that the battle reads sit under one kept object, and the UI kept with them under
             // another; the map destroys both when the campaign closes.
             map.handlersObject = Add("Handlers", typeof(PersistentManagersHandler));
@@ -75,7 +72,8 @@ public static partial class Scenes
                 arrow.tag = "UpgradeArrow";
                 arrow.AddComponent<Animator>();
             }
-            UI("NewChapterPanel", typeof(NewChapterPanel));
+            UI("NewChapterPanel", typeof(NewChapterPanel), typeof(ChapterClips));
+            Tutorials();
             // The dialogues' notifications: an icon and a text.
             var notification = EngineHost.CreatePrefab("Notification");
             var element = notification.AddComponent<NotificationElement>();
@@ -114,6 +112,35 @@ public static partial class Scenes
             Camera();
             Add("ProvinceInputManager", typeof(ProvinceInputManager), typeof(ProvinceGUIManager));
         });
+    }
+
+    /// <summary>
+    /// The map's tutorials, whose stages the player steps through with the tutorial's Next button. The map's (0): the
+    /// map, then the provinces' stats, whose stage closes their details window as it ends; its end closes it and starts the
+    /// governors' tutorial (1), whose end closes it and marks the tutorial done.
+    /// </summary>
+    static void Tutorials()
+    {
+        var tutorials = Add("MainMapTutorial", typeof(MainMapTutorial)).GetComponent<MainMapTutorial>();
+        var master = new HardCodeLab.TutorialMaster.TutorialMaster();
+        var map = Tutorial(master, 2);
+        map.stages[1].AddListener(tutorials.CloseStatsDetailWindow);
+        map.end.AddListener(tutorials.CloseTutorial);
+        map.end.AddListener(tutorials.StartGovernorTutorial);
+        var governors = Tutorial(master, 1);
+        governors.end.AddListener(tutorials.CloseTutorial);
+        governors.end.AddListener(() => AchievementsManager._manager.TutorialDone());
+        HardCodeLab.TutorialMaster.TutorialMaster.tutorial = master;
+        UI("TutorialNextButton", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(master.Next);
+    }
+
+    static HardCodeLab.TutorialMaster.Tutorial Tutorial(HardCodeLab.TutorialMaster.TutorialMaster master, int stages)
+    {
+        var tutorial = new HardCodeLab.TutorialMaster.Tutorial();
+        for (int i = 0; i < stages; i++)
+            tutorial.stages.Add(new UnityEngine.Events.UnityEvent());
+        master.tutorials.Add(tutorial);
+        return tutorial;
     }
 
     /// <summary>The campaign map's prefabs with the components the code takes from them: smoke and fireworks are particles,
@@ -196,5 +223,23 @@ public static partial class Scenes
         child.AddComponent<RectTransform>();
         child.transform.SetParent(parent.transform, false);
         return child;
+    }
+}
+
+/// <summary>
+/// The chapter panel's animation clips, which the engine's Animator stand-in does not play: the closing clip's event calls
+/// NewChapterPanel.StartChapter as the panel closes.
+/// </summary>
+public class ChapterClips : MonoBehaviour
+{
+    NewChapterPanel panel;
+    bool open;
+
+    void Update()
+    {
+        panel ??= GetComponent<NewChapterPanel>();
+        if (open && !panel.panelOpen)
+            panel.StartChapter();
+        open = panel.panelOpen;
     }
 }

@@ -39,6 +39,7 @@ public static partial class Scenes
             // The panels set themselves up on the scripts manager's events, to which they subscribe in their Start: it comes last.
             UI("TechDetailsPanel", typeof(TechDetailsPanel));
             UI("DialogBox", typeof(DialogBoxUI));
+            FeedbackForm();
             Add("ResearchScriptsManager", typeof(ResearchScriptsManager));
         });
     }

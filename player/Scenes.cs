@@ -12,6 +12,9 @@ public static partial class Scenes
 {
     public const string Boot = "00_Boot";
 
+    /// <summary>The demo's and the prerelease build's managers, which their boot scenes hold (the start's --demo and --prerelease).</summary>
+    public static bool Demo, Prerelease;
+
     public static void Register()
     {
         EngineHost.SceneBuilt = SceneFiller.Fill;
@@ -38,9 +41,15 @@ public static partial class Scenes
             typeof(LoadingScreensManager), typeof(TempLoadingScreen), typeof(MouserPointerHandler), typeof(LanguageManager),
             typeof(SteamManager), typeof(SteamworksManager), typeof(SteamStuff), typeof(AchievementsManager),
             typeof(LeaderboardsManager), typeof(CampaignScoreManager));
+        if (Demo)
+            Add("DemoManager", typeof(DemoManager));
+        if (Prerelease)
+            Add("PrereleaseManager", typeof(PrereleaseManager));
         // The settings' dropdowns show their choice in a caption label.
         var settings = Add("SettingsCanvas", typeof(GameSettingsPanelUI)).GetComponent<GameSettingsPanelUI>();
         settings.resolutionDropDown = Dropdown(settings.gameObject, "resolutionDropDown");
+        settings.displayModeDropDown = Dropdown(settings.gameObject, "displayModeDropDown");
+        settings.texturesResolutionDropDown = Dropdown(settings.gameObject, "texturesResolutionDropDown");
         settings.languageDropdown = Dropdown(settings.gameObject, "languageDropdown");
         // Each key binding's button shows its key in a label.
         foreach (string key in new[] { "upKey", "leftKey", "downKey", "rightKey", "zoomInKey", "zoomOutKey", "pauseKey", "speed1Key", "speed2Key", "speed3Key" })
@@ -58,6 +67,20 @@ public static partial class Scenes
     {
         Add("Main Camera", typeof(Camera)).tag = "MainCamera";
         Add("GUICamera", typeof(Camera));
+    }
+
+    /// <summary>The feedback form: the hint that F12 opens it, its panel (hidden until then) with its send button, and the
+    /// player's information that it adds to the report.</summary>
+    static EasyFeedback.FeedbackForm FeedbackForm()
+    {
+        var feedback = Add("FeedbackForm", typeof(EasyFeedback.FeedbackForm)).GetComponent<EasyFeedback.FeedbackForm>();
+        feedback.F12toSubmit = Child(feedback.gameObject, "F12toSubmit");
+        feedback.Form = Child(feedback.gameObject, "FeedbackPanel");
+        var send = Child(feedback.Form, "SubmitFeedbackButton").AddComponent<Image>().gameObject.AddComponent<Button>();
+        send.onClick.AddListener(feedback.Submit);
+        feedback.Form.SetActive(false);
+        Child(feedback.gameObject, "PlayerInfo").AddComponent(typeof(MainMenuManager).Assembly.GetType("EasyFeedback.PlayerInfoCollector"));
+        return feedback;
     }
 
     static TMPro.TMP_Dropdown Dropdown(GameObject parent, string name)

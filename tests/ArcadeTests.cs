@@ -87,8 +87,11 @@ public class ArcadeTests
         Player.Frames(10);
         MapManager.mm.experience = 1000;
         var panel = GUIManager.GUIMain.victoryPanel;
+        int points = ArcadeManager._manager?._data.researchPoints ?? 0;
         panel.Victory();
-        Player.Frames(1);
+        // The research points earned show one by one.
+        Player.Run(new[] { "seconds 1" });
+        Assert.Equal((ArcadeManager._manager?._data.researchPoints ?? 0) - points, panel.rps.Count(point => point.activeSelf));
         Click(panel.anotherMapButton);
         return panel.total.text;
     }

@@ -293,11 +293,13 @@ public class AttackTests
         Assert.True(tutorial.isPlaying);
         Assert.Equal(0, tutorial.tutorialIndex);
         Assert.True(MainMapTutorial._mmt.tutorialActive);
+        // Its two stages stepped through, its end starts the governors' tutorial, whose end gives the map back.
         int step = GameDataManager._gm.data.tutorialStep;
-        tutorial.Stop();
-        MainMapTutorial._mmt.CloseTutorial();
-        Assert.False(MainMapTutorial._mmt.tutorialActive);
-        Assert.Equal(step + 1, GameDataManager._gm.data.tutorialStep);
+        Player.Run(new[] { "click TutorialNextButton", "click TutorialNextButton" });
+        Assert.True(tutorial.isPlaying && tutorial.tutorialIndex == 1);
+        Player.Run(new[] { "click TutorialNextButton" });
+        Assert.False(tutorial.isPlaying || MainMapTutorial._mmt.tutorialActive);
+        Assert.Equal(step + 2, GameDataManager._gm.data.tutorialStep);
         // The help button opens the short tutorial on its first page.
         TacticalGUIManager.tgm.tutorialButton.onClick.Invoke();
         var micro = MicroTutorial.mt;

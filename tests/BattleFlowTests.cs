@@ -92,7 +92,7 @@ public class BattleFlowTests
     }
 
     [Fact]
-    public void SpeedButtonsAndKeysSetTheTimeScalePauseStopsItAndTheCameraKeysMoveTheCamera()
+    public void SpeedButtonsAndKeysSetTheTimeScalePauseStopsItAndTheCameraKeysMoveAndZoomTheCamera()
     {
         Battle.Load(26, 1);
         var ui = GUIManager.GUIMain.speedUI;
@@ -116,6 +116,9 @@ public class BattleFlowTests
         Player.Run(new[] { "hold " + keys.MapRight(), "wait 10", "release " + keys.MapRight(), "hold " + keys.MapUp(), "wait 10", "release " + keys.MapUp() });
         Assert.True(camera.position.x > start.x);
         Assert.True(camera.position.y > start.y);
+        float size = Camera.main.orthographicSize;
+        Player.Run(new[] { "hold " + keys.ZoomIn(), "wait 10", "release " + keys.ZoomIn() });
+        Assert.True(Camera.main.orthographicSize < size);
         Game.NoErrors();
     }
 
@@ -124,8 +127,12 @@ public class BattleFlowTests
     {
         Game.Boot();
         Player.Run(new[] { "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewCampaign",
-            "call CampaignDifficultyPicker.StartGame 1", "scene 03_MainMap", "seconds 3", "call NewChapterPanel.StartChapter", "seconds 1",
-            "key Return", "key Return", "key Return", "seconds 1", "key Return" });
+            "call CampaignDifficultyPicker.StartGame 1", "scene 03_MainMap", "seconds 3" });
+        // A click closes the chapter's panel, whose closing starts the chapter.
+        Input.SetMouseButton(0, true);
+        Player.Frames(1);
+        Input.SetMouseButton(0, false);
+        Player.Run(new[] { "seconds 1", "key Return", "key Return", "key Return", "seconds 1", "key Return" });
         DialogueUIManager._manager.rightOpt1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(Player.WaitForScene("04_BattleMap"));
         Player.Frames(180);

@@ -73,8 +73,8 @@ public class CampaignMapTests
         Input.SetMouseButton(0, true);
         Player.Frames(1);
         Input.SetMouseButton(0, false);
-        // The panel's closing animation ends with the StartChapter event.
-        Player.Run(new[] { "call NewChapterPanel.StartChapter", "seconds 1" });
+        // The panel's closing animation starts the chapter.
+        Player.Run(new[] { "seconds 1" });
         Assert.Equal("Turg/1_0", dialogues.dialogName);
         Player.Run(new[] { "key Return", "key Return", "key Return", "seconds 1", "key Return" });
         Assert.Equal("Ludolf/1_1", dialogues.dialogName);

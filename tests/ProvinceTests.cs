@@ -17,6 +17,7 @@ public class ProvinceTests
         int hq = NewCampaign();
         ClickProvince(hq);
         Assert.True(gui.provincePanelOpen);
+        Assert.Equal(25, ProvinceAccess.pa.GetTaxes(hq));
         Assert.Equal(ProvinceAccess.pa.GetAuthority(hq) + "%", panel.provinceAuthority.text);
         Assert.Equal(ProvinceAccess.pa.GetFoodProduction(hq) + " (" + ProvinceAccess.pa.GetRequiredFoodProduction(hq) + ")", panel.provinceFood.text);
         // The authority's details list the headquarters' bonus among its modifiers.
@@ -40,6 +41,7 @@ public class ProvinceTests
         Assert.True(gui.scoutReportOpen);
         Assert.Contains(ProvinceAccess.pa.GetName(foreign), gui.scoutUI.reportTitle.text);
         Assert.Equal("?", gui.scoutUI.attack.text);
+        Assert.Equal(25, ProvinceAccess.pa.GetTaxes(hq));
         Game.NoErrors();
     }
 

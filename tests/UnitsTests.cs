@@ -38,10 +38,11 @@ public class UnitsTests
         Assert.Equal(("Catapult Tower", MainBuildingManager._mbm.TS_Damage("Catapult").ToString()), (en.towerName.text, en.damageVar.text));
         Assert.Equal(MainBuildingManager._mbm.towerStatistics["Catapult"].upgrades.Count > 0, en.upgrade1.gameObject.activeSelf);
         en.ClosePanel();
-        menu.infoBuilding3.onClick.Invoke();
+        menu.infoBuilding0.onClick.Invoke();
         var building = GUIManager.GUIMain.buildingsEnGUI;
-        Assert.Equal(("Barracks", GUIManager.GUIMain.mainMapController.resourcesBuildingsCosts["Barracks"][0][0].ToString()),
+        Assert.Equal(("Lumberjack", GUIManager.GUIMain.mainMapController.resourcesBuildingsCosts["Lumberjack"][0][0].ToString()),
             (building.buildingName.text, building.goldVar.text));
+        Assert.Same(Ico._i.resources["Wood"], building.production.sprite);
         building.ClosePanel();
 
         Battle.PlaceTower(1, -150, 100);

@@ -1,5 +1,6 @@
 // Stand-in for the Easy Feedback Form asset (namespace EasyFeedback: FeedbackForm, FormField, Report,
-// Markdown). The report goes to a bug-tracking service, so Submit only records it (FeedbackForm.Submitted).
+// Markdown). F12 opens and closes the form (its panel, Form), whose button sends it (Submit). The report
+// goes to a bug-tracking service, so Submit only records it (FeedbackForm.Submitted) and closes the form.
 // ReportSection is the game's own (src/EasyFeedback/PlayerInfoCollector.cs).
 using System;
 using System.Collections.Generic;
@@ -16,9 +17,32 @@ namespace EasyFeedback
         /// <summary>The hint shown while F12 can open the form.</summary>
         public GameObject F12toSubmit;
 
+        /// <summary>The form's panel, shown while the form is open; the scene wires its send button to Submit.</summary>
+        public GameObject Form;
+
         public Report CurrentReport = new Report();
 
-        /// <summary>Lets each FormField of the form add to the report, records it and starts a new one.</summary>
+        void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.F12))
+                Show(!Form.activeSelf);
+        }
+
+        /// <summary>Shows or hides the panel and tells each FormField of the form.</summary>
+        void Show(bool open)
+        {
+            Form.SetActive(open);
+            foreach (FormField field in GetComponentsInChildren<FormField>())
+            {
+                field.Form = this;
+                if (open)
+                    field.FormOpened();
+                else
+                    field.FormClosed();
+            }
+        }
+
+        /// <summary>Lets each FormField of the form add to the report, records it, starts a new one and closes the form.</summary>
         public void Submit()
         {
             foreach (FormField field in GetComponentsInChildren<FormField>())
@@ -27,7 +51,9 @@ namespace EasyFeedback
                 field.FormSubmitted();
             }
             Submitted.Add(CurrentReport);
+            Debug.Log("Feedback report recorded:\n" + CurrentReport);
             CurrentReport = new Report();
+            Show(false);
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for TextMesh Pro's TMP_Dropdown and TMP_InputField: the option list, the chosen value
-// and the caption are kept and onValueChanged fires like TMP; no list is drawn or opened.
+// and the caption are kept and onValueChanged fires like TMP; no list is drawn or opened. The input
+// field's text is kept, and its placeholder is a text in a child object, as the field holds it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -59,7 +60,17 @@ namespace TMPro
 
     public class TMP_InputField : Selectable
     {
+        private Graphic m_Placeholder;
+
         public string text { get; set; } = "";
-        public Graphic placeholder { get; set; }
+
+        public Graphic placeholder => m_Placeholder != null ? m_Placeholder : (m_Placeholder = MakePlaceholder());
+
+        private Graphic MakePlaceholder()
+        {
+            var child = new GameObject("Placeholder");
+            child.transform.SetParent(transform, false);
+            return child.AddComponent<TextMeshProUGUI>();
+        }
     }
 }

@@ -94,9 +94,12 @@ namespace UnityEngine.UI
             set => Set(value);
         }
 
+        // Values are rounded to whole numbers.
+        public bool wholeNumbers { get; set; }
+
         private void Set(float input)
         {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float newValue = Mathf.Clamp(wholeNumbers ? Mathf.Round(input) : input, m_MinValue, m_MaxValue);
             if (m_Value == newValue)
                 return;
             m_Value = newValue;
