@@ -202,6 +202,12 @@ public class ArcadeTests
 
         Program.Main(new[] { "--data", data, "--show", "--egx", "--frames", "70" });
         Assert.Equal("EGXBetaStarter", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        // F9 plays the show's video, a key stops it.
+        var video = (EGXVideoPlayer)Object.FindObjectOfType(typeof(EGXVideoPlayer));
+        Keys(KeyCode.F9);
+        Assert.True(video.isPlaying);
+        Keys(KeyCode.Escape);
+        Assert.False(video.isPlaying);
         Keys(KeyCode.P);
         Assert.True(BetaDialogueUIManager._manager.dialogueOpen);
         Assert.Equal("HeimerTurg_01", BetaDialogueUIManager._manager.dialogName);

@@ -122,6 +122,18 @@ public class BattleFlowTests
         Game.NoErrors();
     }
 
+    /// <summary>The social panel's button opens it with its e-mail field and its toggle reset.</summary>
+    [Fact]
+    public void TheSocialPanelOpensWithItsFormReset()
+    {
+        Battle.Load(26, 0);
+        var social = GUIManager.GUIMain.victoryPanel.socialPanel;
+        Player.Run(new[] { "type inputField someone@example.com", "click toggleList", "click socialButton" });
+        Assert.True(social.panel.activeSelf);
+        Assert.Equal(("", false), (social.inputField.text, social.toggleList.isOn));
+        Game.NoErrors();
+    }
+
     /// <summary>A new campaign's first turn, its story played up to the intro battle (as CampaignMapTests plays it).</summary>
     static GameDataManager IntroBattle()
     {

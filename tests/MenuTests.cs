@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The main menu's jobs, played through the menu's buttons, slots and panels as a user gives them.</summary>
@@ -75,6 +74,8 @@ public class MenuTests
         Player.Set(ui.resolutionDropDown.gameObject, "3");
         Click(ui.confirmChangesButton);
         Assert.Equal(1280, Screen.width);
+        Player.Set(ui.displayModeDropDown.gameObject, "1");
+        Player.Set(ui.texturesResolutionDropDown.gameObject, "1");
 
         Click(ui.gameplaySettingsButton);
         Click(ui.camshakeToggle);
@@ -99,7 +100,8 @@ public class MenuTests
         Player.Start(data);
         Assert.True(Player.WaitForScene("01_MainMenu"));
         var read = GameSettings.settings.data;
-        Assert.Equal((0.5f, false, 1280, false, KeyCode.I, "it-IT"), (read.musicVolume, read.SFXOn, read.resolutionWidth, read.hasCamshake, read.upMovement, read.language));
+        Assert.Equal((0.5f, false, 1280, 1, false), (read.musicVolume, read.SFXOn, read.resolutionWidth, read.displayMode, read.fullResTextures));
+        Assert.Equal((false, KeyCode.I, "it-IT"), (read.hasCamshake, read.upMovement, read.language));
         Assert.Equal("it-IT", I2.Loc.LocalizationManager.CurrentLanguageCode);
         Game.NoErrors();
     }
@@ -152,17 +154,22 @@ public class MenuTests
         Assert.False(Menu.steamButton.gameObject.activeSelf);
         Assert.False(Menu.demoUI.panel.activeSelf);
 
-        // The demo build's manager, then the menu again: the welcome panel shows once, with the store link.
-        new GameObject("DemoManager").AddComponent<DemoManager>();
-        SceneManager.LoadScene("01_MainMenu");
-        Player.Frames(2);
+        // The demo build (--demo): the welcome panel shows once, with the store link, and the arcade lists the demo's maps.
+        Program.Main(new[] { "--data", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), "--demo", "--frames", "1" });
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        Player.Frames(1);
         Assert.True(Menu.demoText.activeSelf);
         Assert.True(Menu.demoUI.panel.activeSelf);
         Assert.Equal(I2.Loc.LocalizationManager.GetTranslation("DEMO_0"), Menu.demoUI.text.text);
         Click(Menu.steamButton);
         Assert.Equal(new[] { "http://bit.ly/example" }, EngineHost.OpenedUrls);
-        SceneManager.LoadScene("01_MainMenu");
-        Player.Frames(2);
+        Click(Menu.arcadeModeButton);
+        Assert.True(Player.WaitForScene("02_ArcadeMenu"));
+        Player.Frames(30);
+        Assert.Equal(6, ArcadeUIManager._manager.mapElements.Count(m => m.isActive));
+        Click(ArcadeUIManager._manager.closeArcadeButton);
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        Player.Frames(1);
         Assert.False(Menu.demoUI.panel.activeSelf);
         Game.NoErrors();
     }
@@ -238,7 +245,7 @@ public class MenuTests
         Game.Boot();
         NewGame(false, 1);
         Player.Frames(120);
-        ((EasyFeedback.FeedbackForm)UnityEngine.Object.FindObjectOfType(typeof(EasyFeedback.FeedbackForm))).Submit();
+        Player.Run(new[] { "key F12", "click SubmitFeedbackButton" });
         string report = EasyFeedback.FeedbackForm.Submitted.Last().ToString();
         Assert.Contains("### Main Map Info", report);
         Assert.Contains("Current turn: 0", report);
