@@ -83,6 +83,8 @@ public static partial class Scenes
             var dialogues = Child(map.persistentUIObjects, "DialogueUIManager").AddComponent<DialogueUIManager>();
             dialogues.notificationPrefab = notification;
             Add("MissionManager", typeof(MissionManager));
+            // The panels that end the demo and the prerelease build.
+            Add("DemoUI", typeof(DemoUI));
             Icons(Add("Ico", typeof(Ico)).GetComponent<Ico>());
             var labels = Add("ProvincesLabels", typeof(ProvincesLabelsUI)).GetComponent<ProvincesLabelsUI>();
             labels.provinceLabels = new List<ProvinceLabelUI>();
