@@ -50,7 +50,7 @@ public static partial class Scenes
                 Add("TechnologyButton", typeof(Image), typeof(Button)).transform.SetParent(element.transform, false);
                 Add("ResearchedHalo", typeof(Image)).transform.SetParent(element.transform, false);
             }
-            foreach (string benefit in new[] { "TowerDamage", "BuildersNumber", "WoodProduction", "StoneProduction", "IronProduction", "CastleHealth" })
+            foreach (string benefit in new[] { "TowerDamage", "TowerRange", "TowerFireRate", "TowerArmor", "TowerHealth", "TowerBuildingCosts", "BuildersNumber", "WoodProduction", "StoneProduction", "IronProduction", "CastleHealth" })
                 tree.icons.Add(benefit, new Sprite { name = benefit });
         });
         // The show build: PreStarter and the persistent services, then a starter whose key press (or dialogue) starts a battle,
@@ -74,7 +74,7 @@ public static partial class Scenes
     /// <summary>The technologies the arcade research screen shows (Research/Technologies).</summary>
     static readonly string[] TechIDs =
     {
-        "0001", "0101", "0111", "0121", "0131", "0141", "0151", "0161", "0171", "0181", "0191", "0201", "0251",
+        "0001", "0011", "0022", "0032", "0043", "0053", "0004", "0014", "0101", "0111", "0121", "0131", "0141", "0151", "0161", "0171", "0181", "0191", "0201", "0251", "0252", "0262", "0253", "0273", "0283", "0293", "0264", "0274", "0284", "0265",
         "1051", "1101", "1111", "1121", "1131", "1141", "1151",
         "2001", "2011", "2022", "2042", "2101", "2111", "2121", "2131", "2141", "2201", "2202", "2203", "2212", "2222",
     };

@@ -46,7 +46,7 @@ public class ArcadeTests
         string data = Game.Boot();
         OpenArcade();
         Assert.Equal(27, Arcade.mapElements.Count(m => m.isActive));
-        Assert.Equal("Alderbrook", Element(0).mapName.text);
+        Assert.Equal("Kalamheir", Element(0).mapName.text);
         Assert.False(Element(0).lockedPanel.activeSelf);
         Assert.True(Element(1).lockedPanel.activeSelf);
         Game.NoErrors();
