@@ -154,6 +154,8 @@ public class CampaignDifficultyPicker : MonoBehaviour
         // This assumes GlobalGameManager exists, although OpenPanel checks it for null.
         GlobalGameManager._manager.hasRiots = riotsOn;
         GlobalGameManager._manager.hasTributes = tributesOn;
+        SaveLoadManager._slm.selectedSlot.riotsActive = riotsOn;
+        SaveLoadManager._slm.selectedSlot.tributesActive = tributesOn;
         SaveLoadManager._slm.SaveSavesManager();
         AudioController.Play("UIClick");
         if (LoadingScreensManager.lsm != null)

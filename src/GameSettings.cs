@@ -511,15 +511,10 @@ public class GameSettings : MonoBehaviour
             SetResolution(Screen.currentResolution);
         }
 
-        if (Screen.currentResolution.width != GetResolution().width)
+        if (Screen.currentResolution.width != GetResolution().width || Screen.currentResolution.height != GetResolution().height || Screen.fullScreenMode != DisplayMode())
         {
-            // Only applied when width, height and display mode all differ from the screen; a
-            // change of one alone is not applied.
-            if (Screen.currentResolution.height != GetResolution().height && Screen.fullScreenMode != DisplayMode())
-            {
-                if (GetResolution().width != 0)
-                    Screen.SetResolution(GetResolution().width, GetResolution().height, DisplayMode());
-            }
+            if (GetResolution().width != 0)
+                Screen.SetResolution(GetResolution().width, GetResolution().height, DisplayMode());
         }
 
         // A texture limit of 1 drops one mip level, halving texture resolution.

@@ -378,6 +378,8 @@ public class SaveLoadManager : MonoBehaviour {
             /* need to initialize the managers BEFORE loading the game
              * otherwise, the managers won't load the campaign and other essential info
              */
+             GlobalGameManager._manager.hasRiots = selectedSlot.riotsActive;
+             GlobalGameManager._manager.hasTributes = selectedSlot.tributesActive;
              CreateManagers();
 
             using (ES3Reader reader = ES3Reader.Create(selectedSlot.saveName + ".eir", settings))

@@ -101,6 +101,9 @@ public class MenuTests
         var read = GameSettings.settings.data;
         Assert.Equal((0.5f, false, 1280, false, KeyCode.I, "it-IT"), (read.musicVolume, read.SFXOn, read.resolutionWidth, read.hasCamshake, read.upMovement, read.language));
         Assert.Equal("it-IT", I2.Loc.LocalizationManager.CurrentLanguageCode);
+        // The menu's first frame applies the saved resolution.
+        Player.Frames(1);
+        Assert.Equal((1280, 720), (Screen.width, Screen.height));
         Game.NoErrors();
     }
 
@@ -211,6 +214,9 @@ public class MenuTests
         Assert.Equal("1", TacticalGUIManager.tgm.currentTurn.text);
         Assert.True(CampaignManager.campaign.IsCampaignActive());
         Assert.False(GlobalGameManager._manager.isSandbox);
+        // The challenges chosen at the start (riots, no tributes) come back with the slot.
+        Assert.True(GameDataManager._gm.hasRiots);
+        Assert.False(GameDataManager._gm.hasTributes);
         // The research point earned on the played turn comes back from the file.
         Assert.Equal(1, TechnologyManager.techCtrl.ResearchPointsStorage());
         Assert.Equal(1, Difficulty.diff.chosenDifficulty);
