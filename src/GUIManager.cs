@@ -482,19 +482,19 @@ public class GUIManager : MonoBehaviour {
 
     public void ScoutsTowersInMap(bool val)
     {
-        
+        reportState = val ? 0 : -1;
     }
 
     public void EnableScouts()
     {
-        
+        reportState = 1;
     }
 
 
 
     public void OpenScoutsReport()
     {
-        
+        lowerRightUI.OpenScoutingReport();
     }
 
 

@@ -19,6 +19,7 @@ public class KeyboardManager : MonoBehaviour
         // The main camera is looked up once at start. A camera created or retagged later is not
         // picked up.
         mainCamera = Camera.main;
+        InitAllTechs();
 	}
     /// <summary>
     /// Panning uses GetKey, so it repeats every frame while a key is held. Holding two direction
@@ -93,9 +94,9 @@ public class KeyboardManager : MonoBehaviour
 			// Only the abilities collection is cleared here. The tower, building and
 			// castle-ability lists are appended to whatever they already hold.
 			TechnologyManager.techCtrl._res.unlockedAbilities.Clear();
-			// In arcade play the map id comes from ArcadeManager's map info. Otherwise it comes
-			// from the difficulty's chosen map.
-			switch (ArcadeManager._manager == null ? Difficulty.diff.chosenMap : ArcadeManager._manager.mapInfo.mapID)
+			// In arcade play the map id comes from ArcadeManager's map info. Otherwise it is the
+			// map the battle loads.
+			switch (ArcadeManager._manager == null ? LevelManager._manager.mapToLoad : ArcadeManager._manager.mapInfo.mapID)
 			{
 			case 0:
 				TechnologyManager.techCtrl._res.unlockedTowers.Add("Catapult");

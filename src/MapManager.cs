@@ -248,6 +248,7 @@ public class MapManager : MonoBehaviour
         wood = Mathf.RoundToInt((float)wood * Difficulty.diff.mods.battleStartResources);
         stone = Mathf.RoundToInt((float)stone * Difficulty.diff.mods.battleStartResources);
         iron = Mathf.RoundToInt((float)iron * Difficulty.diff.mods.battleStartResources);
+        GUIManager.GUIMain.resourcesPanel.GoldUI();
 
         // Map 26 always loads the castle at tier 2. Other maps use the unlocked castle tier from
         // arcade or campaign tech.

@@ -205,6 +205,11 @@ public class ArcadeTests
         Player.Frames(60);
         Keys(KeyCode.Space);
         Assert.True(Player.WaitForScene("04_BattleMap"));
+        // The battle's map (26) presets its unlocks: the build menu offers the catapult, and the towers' abilities are there.
+        Player.Frames(60);
+        Keys(KeyCode.B);
+        Assert.True(GUIManager.GUIMain.dynBuildMenu.towers2.enabled);
+        Assert.True(TechnologyManager.techCtrl._res.unlockedAbilities.ContainsKey("Flaming Arrows"));
         Win();
         Assert.True(Player.WaitForScene("EGXBetaStarter"));
     }

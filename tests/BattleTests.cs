@@ -23,6 +23,7 @@ public class BattleTests
         Assert.Equal(Mathf.RoundToInt(170 * (0.9f + BattleModifiersManager._bmm.goldModifier)), MapManager.mm.gold);
         Assert.Equal(90, MapManager.mm.wood);
         Assert.Equal(90, MapManager.mm.iron);
+        Assert.Equal(MapManager.mm.gold.ToString(), ResourcesPanelUI._ui.goldVal.text);
         // Its paths: the road (base) and the flyers' air path.
         Assert.Equal(new[] { 0, 6 }, EnemiesManager._enemiesManager.paths.Values.Select(p => p.type));
         Game.NoErrors();

@@ -131,7 +131,8 @@ public class UnitsTests
         Assert.True(scouting.markersPool[0].gameObject.activeSelf);
         var units = EnemiesManager._enemiesManager.amountOfUnitsPerPath[0];
         Assert.Equal(units, scouting.totalUnitsDetected);
-        GUIManager.GUIMain.lowerRightUI.OpenScoutingReport();
+        // A click on a path marker opens the report.
+        GUIManager.GUIMain.OpenScoutsReport();
         var report = ScoutingReportUI._srUI;
         Assert.True(report.reportPanel.activeSelf);
         Assert.Equal(units.Select(u => u.Key + "x" + u.Value), report.enemiesScouted.Where(e => e.gameObject.activeSelf).Select(e => e.unitName + e.unitAmount.text));
