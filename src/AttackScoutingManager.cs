@@ -1235,7 +1235,7 @@ public class AttackScoutingManager : MonoBehaviour
 		StartCoroutine(ProvincesLabelsUI._manager.RefreshLabels());
 		if (hostile)
 		{
-			TacticalMapManager.tmm.asm.LoseProvince(GameDataManager._gm.CurrentBattle().defendingProvince, ProvinceAccess.pa.GetOwner(bat.asa.sourceProvince));
+			TacticalMapManager.tmm.asm.LoseProvince(GameDataManager._gm.CurrentBattle().defendingProvince, bat.riot ? 0 : ProvinceAccess.pa.GetOwner(bat.asa.sourceProvince));
 			if (bat.riot)
             {
 				DialogueUIManager._manager.OpenDialogue("Gameplay/RiotDefeat_01", 1);

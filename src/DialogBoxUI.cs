@@ -255,19 +255,19 @@ public class DialogBoxUI : MonoBehaviour
 
     public void Confirm() {
         AudioController.Play("UIClick");
+        CloseDialog();
         // Called without a null check. The confirm button is visible only after an InitDialog
         // overload has set a callback.
         cancelConfirmCallback(true);
-        CloseDialog();
     }
 
     public void Cancel() {
         AudioController.Play("UIClick");
+        CloseDialog();
         // A notification dialog may have no callback, so it is checked here.
         if(cancelConfirmCallback != null) {
             cancelConfirmCallback(false);
         }
-        CloseDialog();
     }
     public void OnPointerEnter(GameObject hovered) {
         // The tooltip depends on the GameObject name, so the buttons must stay named

@@ -3735,6 +3735,7 @@ public class TacticalMapManager : MonoBehaviour
             {
                 // The 200 gold is paid on success and on failure alike.
                 GameDataManager._gm.Gold(-200);
+                TacticalGUIManager.tgm.UpdateResources();
                 ProvinceAccess.pa.AddToHappiness(province, PositiveEffect(5));
                 ProvinceAccess.pa.AddToRebelliousActivity(province, PositiveEffect(-5));
                 MainCharacterManager._mcm.ModifyRelationsArmy(NegativeEffect(-5));

@@ -228,6 +228,8 @@ public class AttackTests
         Assert.Empty(gm.PlayerProvinces());
         Assert.Equal(2, ProvinceAccess.pa.GetOwner(hq));
         Game.NoErrors();
+        // The game-over dialog, opened from the surrender's own dialog, stays open.
+        Assert.True(TacticalGUIManager.tgm.dialogBox.isOpen);
         TacticalGUIManager.tgm.dialogBox.confirm.onClick.Invoke();
         Assert.True(Player.WaitForScene("01_MainMenu"));
     }

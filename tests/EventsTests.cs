@@ -210,4 +210,48 @@ public class EventsTests
         Assert.True(Player.WaitForScene("04_BattleMap"));
         Game.NoErrors();
     }
+
+    /// <summary>A riot given up: the province goes to the rebels.</summary>
+    [Fact]
+    public void SurrenderingARiotGivesTheProvinceToTheRebels()
+    {
+        NewSandbox(0, true, false);
+        var gm = GameDataManager._gm;
+        var gui = TacticalGUIManager.tgm;
+        Assert.True(TurnsUntil(() => gm.Actions().Values.Any(action => action.isRiot), 40));
+        var riot = gm.Actions().Values.Single(action => action.isRiot);
+        Player.Frames(100);
+        gui.ongoingUI.actions.Single(element => element.isActive && element.thisAction == riot).resolveButton.onClick.Invoke();
+        gui.fullBattlePanelUI.declareSurrender.onClick.Invoke();
+        gui.dialogBox.confirm.onClick.Invoke();
+        Assert.False(gm.IsPlayerProvince(riot.targetProvince));
+        Assert.Equal(0, ProvinceAccess.pa.GetOwner(riot.targetProvince));
+        Game.NoErrors();
+    }
+
+    /// <summary>The soft approach, tried each time the province may be quelled again until it is won: the map shows the 200 gold it takes.</summary>
+    [Fact]
+    public void AWonSoftApproachShowsTheGoldItTakes()
+    {
+        NewSandbox(0, false, false);
+        var gm = GameDataManager._gm;
+        var gui = TacticalGUIManager.tgm;
+        var quell = gui.quellRebellionUI;
+        int hq = gm.GetHQProvince();
+        bool won = false;
+        for (int tries = 0; tries < 20 && !won; tries++)
+        {
+            Assert.True(TurnsUntil(() => !ProvinceAccess.pa.WasQuelled(hq), 8));
+            int gold = gm.Gold();
+            gui.provinceGUI.OpenPanel(hq);
+            gui.provinceGUI.quellRebellionButton.onClick.Invoke();
+            quell.approach_00_button.onClick.Invoke();
+            gui.dialogBox.confirm.onClick.Invoke();
+            Assert.Equal((gold - 200).ToString(), gui.gold.text);
+            won = quell.consequencesPanel.successImage.activeSelf;
+            quell.ClosePanel();
+        }
+        Assert.True(won);
+        Game.NoErrors();
+    }
 }
