@@ -275,7 +275,7 @@ public class OfficersManager : MonoBehaviour
             GameDataManager._gm.RemoveOfficerFromPlayer(officer.ID);
             if (officer.isBoard)
             {
-                GameDataManager._gm.RemoveOfficerFromBoard(officer.slotInBoard);
+                BoardManager._bm.RemoveOfficer(officer.ID, officer.slotInBoard);
             }
             GameDataManager._gm.RemoveOfficer(officer.ID);
         }
@@ -297,7 +297,7 @@ public class OfficersManager : MonoBehaviour
             GameDataManager._gm.RemoveOfficerFromPlayer(officer.ID);
             if (officer.isBoard)
             {
-                GameDataManager._gm.RemoveOfficerFromBoard(officer.slotInBoard);
+                BoardManager._bm.RemoveOfficer(officer.ID, officer.slotInBoard);
             }
             // Unlike firing, a death also removes the officer from the enemy list, because a dead
             // officer may belong to either side.
@@ -368,7 +368,7 @@ public class OfficersManager : MonoBehaviour
             GameDataManager._gm.RemoveOfficerFromPlayer(officer.ID);
             if (officer.isBoard)
             {
-                GameDataManager._gm.RemoveOfficerFromBoard(officer.slotInBoard);
+                BoardManager._bm.RemoveOfficer(officer.ID, officer.slotInBoard);
             }
             GameDataManager._gm.RemoveOfficer(officer.ID);
             TacticalMapManager.tmm.cM.Execution(officer, false, 0);
@@ -387,7 +387,7 @@ public class OfficersManager : MonoBehaviour
             GameDataManager._gm.RemoveOfficerFromPlayer(officer.ID);
             if (officer.isBoard)
             {
-                GameDataManager._gm.RemoveOfficerFromBoard(officer.slotInBoard);
+                BoardManager._bm.RemoveOfficer(officer.ID, officer.slotInBoard);
             }
             // The fear bonus is 1..19 for 1..4 turns, each scaled by positiveImpact% and rounded
             // up. For example, a roll of 10 with positiveImpact 20 gives ceil(12.0) = 12.

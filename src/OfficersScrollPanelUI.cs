@@ -164,7 +164,6 @@ public class OfficersScrollPanelUI : MonoBehaviour
         if (IDsToIndices.ContainsKey(id))
         {
             officersPreviews[IDsToIndices[id]].Deactivate();
-            IDsToIndices.Remove(id);
         }
     }
 

@@ -109,6 +109,15 @@ public class OfficersTests
         Gui.fullBattlePanelUI.SetBoard();
         Assert.Equal(board.damage.text, Gui.fullBattlePanelUI.boardDamage.text);
         Assert.All(Gui.fullBattlePanelUI.boardPortraits, portrait => Assert.True(portrait.gameObject.activeSelf));
+        // A seated officer fired from his card leaves the board with his bonuses; the board opens again without him.
+        board.ClosePanel();
+        Gui.officersButton.onClick.Invoke();
+        Player.Frames(10);
+        list.officersPreviews[list.IDsToIndices[officers[0].ID]].thisButton.onClick.Invoke();
+        Confirm(Gui.officerUI.fireButton);
+        Assert.Equal(officers[1].damageModifier + officers[2].damageModifier, data.damageModifier);
+        Gui.boardButton.onClick.Invoke();
+        Assert.False(board.seatOfficers[0].gameObject.activeSelf);
         Game.NoErrors();
     }
 
