@@ -44,7 +44,9 @@ public class BattleTests
             Assert.Equal(gold - cost[0], MapManager.mm.gold);
             Assert.Equal(wood - cost[1], MapManager.mm.wood);
         }
-        // A site on the road is refused; a fifth site, waiting for a builder, is cancelled for three quarters of its cost.
+        // A site on the road is refused; a fifth site takes the last of the map's five builders; a sixth, waiting for a builder, is
+        // cancelled for three quarters of its cost.
+        Battle.PlaceTower(1, -100, -150);
         int before = MapManager.mm.gold;
         Battle.PlaceTower(1, -300, 64);
         Assert.Equal(before, MapManager.mm.gold);
@@ -62,7 +64,7 @@ public class BattleTests
         Assert.True(builder.walking);
         Assert.NotEqual(HQManager._manager.hqPositionMarker.position.x, builder.transform.position.x);
         Player.Frames(60 * 120);
-        Assert.Equal(names.OrderBy(n => n), MapManager.mm.towersInMap.Select(t => t.towerName).OrderBy(n => n));
+        Assert.Equal(names.Append("Guards").OrderBy(n => n), MapManager.mm.towersInMap.Select(t => t.towerName).OrderBy(n => n));
         Assert.DoesNotContain(site, MapManager.mm.queuesSites);
         Assert.All(MapManager.mm.towersInMap, t => Assert.All(t.gridPlacement, c => Assert.NotEqual(1, GridManager.gm.grid[c[0], c[1]])));
         Assert.All(SoldierUnitsManager._sum.buildersPool, b => Assert.False(b.isActive));

@@ -140,7 +140,8 @@ public class TowerTests
         var guards = Build(1, -150, 100);
         var catapult = Build(2, -60, 110);
         var ui = Select(guards);
-        // Not researched: the slot stays locked.
+        // Not researched (the map's preset taken away): the slot stays locked.
+        TechnologyManager.techCtrl._res.unlockedAbilities.Remove("Flaming Arrows");
         int gold = MapManager.mm.gold;
         ui.abilityButton_1.onClick.Invoke();
         Assert.Equal(gold, MapManager.mm.gold);
