@@ -153,7 +153,7 @@ public class OfficersScrollPanelUI : MonoBehaviour
 
     /// <summary>
     /// Called before a fired or dead officer leaves the player's list: his entry is hidden until
-    /// the list is built again.
+    /// the list is built again. His index stays, for the board that unseats him next.
     /// </summary>
     public void RemoveOfficer(int id)
     {
