@@ -103,6 +103,9 @@ public class MenuTests
         Assert.Equal((0.5f, false, 1280, 1, false), (read.musicVolume, read.SFXOn, read.resolutionWidth, read.displayMode, read.fullResTextures));
         Assert.Equal((false, KeyCode.I, "it-IT"), (read.hasCamshake, read.upMovement, read.language));
         Assert.Equal("it-IT", I2.Loc.LocalizationManager.CurrentLanguageCode);
+        // The menu's first frame applies the saved resolution.
+        Player.Frames(1);
+        Assert.Equal((1280, 720), (Screen.width, Screen.height));
         Game.NoErrors();
     }
 
@@ -218,6 +221,9 @@ public class MenuTests
         Assert.Equal("1", TacticalGUIManager.tgm.currentTurn.text);
         Assert.True(CampaignManager.campaign.IsCampaignActive());
         Assert.False(GlobalGameManager._manager.isSandbox);
+        // The challenges chosen at the start (riots, no tributes) come back with the slot.
+        Assert.True(GameDataManager._gm.hasRiots);
+        Assert.False(GameDataManager._gm.hasTributes);
         // The research point earned on the played turn comes back from the file.
         Assert.Equal(1, TechnologyManager.techCtrl.ResearchPointsStorage());
         Assert.Equal(1, Difficulty.diff.chosenDifficulty);
