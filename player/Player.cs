@@ -14,12 +14,17 @@ using UnityEngine.UI;
 /// The engine's part: boots the game in the boot scene, runs frames and feeds the player's input from a script.
 /// Script lines (one command each, '#' starts a comment):
 ///   wait N | seconds S | scene NAME (waits until it is active) | key K (pressed for one frame) | hold K | release K
-///   mouse X Y | click NAME (the active object of that name, as a click on it) | call Type.Method [args] (what a button
-///   wired in the scene calls) | type NAME text | set NAME value (a slider, toggle, dropdown or scrollbar) | quit
+///   press B (mouse button B pressed for one frame) | mousedown B | mouseup B | mouse X Y (a screen point) | point X Y
+///   (the screen point over world point X Y) | click NAME (the active object of that name: the pointer enters it and
+///   clicks; NAME@N is the N-th of that name) | call Type.Method [args] (what a button wired in the scene calls)
+///   | type NAME text | set NAME value (a slider, toggle, dropdown or scrollbar) | show [NAME] (what the screen shows) | quit
 /// </summary>
 public static class Player
 {
     static string lastScene = "";
+
+    /// <summary>The object under the pointer: the last one clicked, until the mouse moves.</summary>
+    static GameObject hovered;
 
     /// <summary>Boots into the boot scene (or the show build's, Scenes.ShowBoot) with the saves and settings under dataFolder.</summary>
     public static void Start(string dataFolder, string boot = Scenes.Boot)
@@ -30,6 +35,7 @@ public static class Player
         EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         EngineHost.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         lastScene = "";
+        hovered = null;
         Scenes.Register();
         EngineHost.LoadScene(boot);
         ReportScene();
@@ -78,8 +84,13 @@ public static class Player
                 case "key": Input.SetKey(Key(words[1]), true); Frames(1); Input.SetKey(Key(words[1]), false); Frames(1); break;
                 case "hold": Input.SetKey(Key(words[1]), true); Frames(1); break;
                 case "release": Input.SetKey(Key(words[1]), false); Frames(1); break;
-                case "mouse": Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0); Frames(1); break;
+                case "press": Input.SetMouseButton(int.Parse(words[1]), true); Frames(1); Input.SetMouseButton(int.Parse(words[1]), false); Frames(1); break;
+                case "mousedown": Input.SetMouseButton(int.Parse(words[1]), true); Frames(1); break;
+                case "mouseup": Input.SetMouseButton(int.Parse(words[1]), false); Frames(1); break;
+                case "mouse": Move(new Vector3(Number(words[1]), Number(words[2]), 0)); Frames(1); break;
+                case "point": Move(Camera.main.WorldToScreenPoint(new Vector3(Number(words[1]), Number(words[2]), 0))); Frames(1); break;
                 case "click": Click(Find(rest)); Frames(1); break;
+                case "show": Show(rest.Length == 0 ? null : Find(rest)); break;
                 case "call": Call(words[1], words.Skip(2).ToArray()); Frames(1); break;
                 case "type": Type(Find(words[1]), rest.Substring(words[1].Length).Trim()); Frames(1); break;
                 case "set": Set(Find(words[1]), words[2]); Frames(1); break;
@@ -93,23 +104,88 @@ public static class Player
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-    /// <summary>The active object of that name.</summary>
+    /// <summary>The active object of that name (or path); NAME@N, the N-th of them in the order of the hierarchy.</summary>
     public static GameObject Find(string name)
     {
-        var found = GameObject.Find(name);
+        int at = name.LastIndexOf('@');
+        var found = at < 0 ? GameObject.Find(name) : Active<Transform>(null).Select(t => t.gameObject).Where(go => IsAt(go.transform, name.Substring(0, at).Trim('/').Split('/')))
+            .Skip(int.Parse(name.Substring(at + 1)) - 1).FirstOrDefault();
         if (found == null)
             Console.WriteLine("[player] no active object named " + name);
         return found;
     }
 
-    /// <summary>What a click on the object does: a button's or toggle's click, else its click handlers.</summary>
+    static bool IsAt(Transform t, string[] path)
+    {
+        for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+            if (t == null || t.name != path[i])
+                return false;
+        return true;
+    }
+
+    /// <summary>The active objects' components of the type under the root, or in all the scenes, in the order of the hierarchy.</summary>
+    static IEnumerable<T> Active<T>(GameObject root)
+    {
+        // Every root holds an untagged object (the tagged ones are few, and have untagged parts).
+        var roots = root != null ? new[] { root } : GameObject.FindGameObjectsWithTag("Untagged").Select(go => go.transform.root.gameObject).Distinct();
+        return roots.SelectMany(r => r.GetComponentsInChildren<T>());
+    }
+
+    /// <summary>A mouse's pointer events: the object that the pointer leaves gets an exit, the one it reaches an enter.</summary>
+    static void Hover(GameObject target)
+    {
+        if (target == hovered)
+            return;
+        var data = new PointerEventData(EventSystem.current);
+        if (hovered != null && hovered.activeInHierarchy)
+            foreach (var handler in Handlers<IPointerExitHandler>(hovered))
+                handler.OnPointerExit(data);
+        hovered = target;
+        if (target != null)
+            foreach (var handler in Handlers<IPointerEnterHandler>(target))
+                handler.OnPointerEnter(data);
+    }
+
+    static IEnumerable<T> Handlers<T>(GameObject target) =>
+        target.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m.gameObject == target && m.enabled).OfType<T>().ToArray();
+
+    /// <summary>The mouse moves to the screen point, off the object it was on.</summary>
+    public static void Move(Vector3 screen)
+    {
+        Hover(null);
+        Input.mousePosition = screen;
+    }
+
+    /// <summary>What a click on the object does: the pointer enters it, then a button's or toggle's click, else its click handlers.</summary>
     public static void Click(GameObject target)
     {
         if (target == null)
             return;
+        Hover(target);
         var data = new PointerEventData(EventSystem.current);
-        foreach (var handler in target.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m.gameObject == target).OfType<IPointerClickHandler>())
+        foreach (var handler in Handlers<IPointerClickHandler>(target))
             handler.OnPointerClick(data);
+    }
+
+    /// <summary>Prints what the screen shows under the object (or everywhere): the texts, input fields, toggles, sliders and dropdowns that are active.</summary>
+    public static void Show(GameObject root)
+    {
+        foreach (var c in Active<Behaviour>(root).Where(b => b.enabled))
+        {
+            string shown = c switch
+            {
+                Text text => text.text,
+                // A dropdown's caption is shown as the dropdown's.
+                TMP_Text text => (text.transform.parent?.gameObject.GetComponent(typeof(TMP_Dropdown)) as TMP_Dropdown)?.captionText == text ? null : text.text,
+                TMP_InputField field => field.text,
+                Toggle toggle => toggle.isOn ? "on" : "off",
+                Slider slider => slider.value.ToString(CultureInfo.InvariantCulture),
+                TMP_Dropdown dropdown => dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : null,
+                _ => null
+            };
+            if (!string.IsNullOrEmpty(shown))
+                Console.WriteLine("[show] " + c.name + ": " + shown.Replace("\n", " | "));
+        }
     }
 
     public static void Type(GameObject target, string text)

@@ -23,6 +23,9 @@ public static class SceneFiller
     /// <summary>Game component types that the scenes hold only in prefabs (units, towers, sites): a scene's field of one is set at run time.</summary>
     public static readonly HashSet<Type> Prefabs = new HashSet<Type>();
 
+    /// <summary>Controls that a scene keeps outside their component's panel ("Type.field"), as the button that opens it.</summary>
+    public static readonly HashSet<string> Outside = new HashSet<string> { "SocialPanel.socialButton" };
+
     static readonly HashSet<GameObject> placeholders = new HashSet<GameObject>();
 
     /// <summary>A placeholder stands for a scene object whose engine components are unknown: it has each one the code asks for.</summary>
@@ -76,9 +79,24 @@ public static class SceneFiller
 
     static void FillObject(object target, GameObject owner, Queue<MonoBehaviour> queue, int depth)
     {
+        // A component's panel (its field "panel") holds the component's controls, so that closing it hides them.
+        // The scene's own controls beside the panel go into it when the panel is a placeholder, which starts closed
+        // (the code opens it).
+        var panelField = target is MonoBehaviour ? SerializedFields(target.GetType()).FirstOrDefault(f => f.Name == "panel" && f.FieldType == typeof(GameObject)) : null;
+        bool madePanel = panelField != null && (GameObject)panelField.GetValue(target) == null;
+        if (madePanel)
+        {
+            panelField.SetValue(target, Element("panel", owner));
+            ((GameObject)panelField.GetValue(target)).SetActive(false);
+        }
+        var panel = (GameObject)panelField?.GetValue(target);
         foreach (var field in SerializedFields(target.GetType()))
         {
             var value = field.GetValue(target);
+            bool inside = panel != null && field != panelField && !Outside.Contains(field.DeclaringType.Name + "." + field.Name);
+            if (madePanel && inside && (value as GameObject ?? (value as Component)?.gameObject) is GameObject control && control != null
+                && control.transform.parent == owner.transform && value.GetType().Assembly != game)
+                control.transform.SetParent(panel.transform, false);
             if (value is UnityEngine.Object o ? o != null : value != null)
             {
                 if (value is not UnityEngine.Object && value is not string && field.FieldType.IsClass && IsSerializable(field.FieldType) && depth < 4)
@@ -88,7 +106,7 @@ public static class SceneFiller
             if (Unset.Contains(field.DeclaringType.Name + "." + field.Name))
                 continue;
             Sizes.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int size);
-            var made = Make(field.FieldType, field.Name, owner, queue, depth, size);
+            var made = Make(field.FieldType, field.Name, inside ? panel : owner, queue, depth, size);
             if (made != null)
                 field.SetValue(target, made);
         }
