@@ -16,7 +16,7 @@ using UnityEngine.UI;
 ///   wait N | seconds S | scene NAME (waits until it is active) | key K (pressed for one frame) | hold K | release K
 ///   press B (mouse button B pressed for one frame) | mousedown B | mouseup B | mouse X Y (a screen point) | point X Y
 ///   (the screen point over world point X Y) | click NAME (the active object of that name: the pointer enters it and
-///   clicks; NAME@N is the N-th of that name) | call Type.Method [args] (what a button wired in the scene calls)
+///   clicks; A/B is B under A, NAME@N the N-th of the name) | call Type.Method [args] (what a button wired in the scene calls)
 ///   | type NAME text | set NAME value (a slider, toggle, dropdown or scrollbar) | show [NAME] (what the screen shows) | quit
 /// </summary>
 public static class Player
@@ -90,7 +90,7 @@ public static class Player
                 case "mouse": Move(new Vector3(Number(words[1]), Number(words[2]), 0)); Frames(1); break;
                 case "point": Move(Camera.main.WorldToScreenPoint(new Vector3(Number(words[1]), Number(words[2]), 0))); Frames(1); break;
                 case "click": Click(Find(rest)); Frames(1); break;
-                case "show": Show(rest.Length == 0 ? null : Find(rest)); break;
+                case "show": Show(rest); break;
                 case "call": Call(words[1], words.Skip(2).ToArray()); Frames(1); break;
                 case "type": Type(Find(words[1]), rest.Substring(words[1].Length).Trim()); Frames(1); break;
                 case "set": Set(Find(words[1]), words[2]); Frames(1); break;
@@ -104,12 +104,14 @@ public static class Player
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-    /// <summary>The active object of that name (or path); NAME@N, the N-th of them in the order of the hierarchy.</summary>
+    /// <summary>The active object of that name; A/B, the object B under A (at any depth); NAME@N, the N-th of them in the
+    /// order of the hierarchy.</summary>
     public static GameObject Find(string name)
     {
         int at = name.LastIndexOf('@');
-        var found = at < 0 ? GameObject.Find(name) : Active<Transform>(null).Select(t => t.gameObject).Where(go => IsAt(go.transform, name.Substring(0, at).Trim('/').Split('/')))
-            .Skip(int.Parse(name.Substring(at + 1)) - 1).FirstOrDefault();
+        string[] path = (at < 0 ? name : name.Substring(0, at)).Trim('/').Split('/');
+        var found = at < 0 && path.Length == 1 ? GameObject.Find(name) : Active<Transform>(null).Where(t => IsAt(t, path))
+            .Skip(at < 0 ? 0 : int.Parse(name.Substring(at + 1)) - 1).FirstOrDefault()?.gameObject;
         if (found == null)
             Console.WriteLine("[player] no active object named " + name);
         return found;
@@ -117,10 +119,13 @@ public static class Player
 
     static bool IsAt(Transform t, string[] path)
     {
-        for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
-            if (t == null || t.name != path[i])
-                return false;
-        return true;
+        if (t.name != path[path.Length - 1])
+            return false;
+        int i = path.Length - 2;
+        for (t = t.parent; t != null && i >= 0; t = t.parent)
+            if (t.name == path[i])
+                i--;
+        return i < 0;
     }
 
     /// <summary>The active objects' components of the type under the root, or in all the scenes, in the order of the hierarchy.</summary>
@@ -168,8 +173,11 @@ public static class Player
     }
 
     /// <summary>Prints what the screen shows under the object (or everywhere): the texts, input fields, toggles, sliders and dropdowns that are active.</summary>
-    public static void Show(GameObject root)
+    public static void Show(string name)
     {
+        var root = name.Length == 0 ? null : Find(name);
+        if (name.Length > 0 && root == null)
+            return;
         foreach (var c in Active<Behaviour>(root).Where(b => b.enabled))
         {
             string shown = c switch

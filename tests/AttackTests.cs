@@ -43,10 +43,7 @@ public class AttackTests
     /// <summary>Picks the source province of a marker: the pointer enters it, then clicks it.</summary>
     static void PickSource(int province)
     {
-        var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-        ((IPointerEnterHandler)Province(province).GetComponent<ProvinceInteractor>()).OnPointerEnter(data);
-        Player.Click(Province(province));
-        Player.Frames(1);
+        Player.Run(new[] { "click Map3D/" + province });
     }
 
     /// <summary>The game data in the slot's save file.</summary>
@@ -265,10 +262,7 @@ public class AttackTests
         Assert.Equal(2, NewChapterPanel._panel.currentChapter);
         Assert.Equal(score + Points(1000), gm.data.score);
         Assert.Equal(gm.data.score, Steamworks.SteamBackend.Leaderboard("CAMPAIGN_LDB").Single().m_nScore);
-        Player.Run(new[] { "seconds 3" });
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
+        Player.Run(new[] { "seconds 3", "press 0" });
         Assert.False(NewChapterPanel._panel.panelOpen);
         // The chapter's first turn opens its first dialogue; its choice raises the army's relations.
         int army = gm.Heimer().relationsWithArmy;

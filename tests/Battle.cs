@@ -18,15 +18,8 @@ public static class Battle
     }
 
     /// <summary>Moves the mouse onto the world point and clicks there.</summary>
-    public static void ClickAt(Vector3 point)
-    {
-        Input.mousePosition = Camera.main.WorldToScreenPoint(point);
-        Player.Frames(10);
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
-        Player.Frames(1);
-    }
+    public static void ClickAt(Vector3 point) =>
+        Player.Run(new[] { System.FormattableString.Invariant($"point {point.x} {point.y}"), "wait 9", "press 0" });
 
     public static void ClickAt(float x, float y) => ClickAt(new Vector3(x, y, 0));
 

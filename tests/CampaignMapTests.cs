@@ -70,9 +70,7 @@ public class CampaignMapTests
         NewCampaign(1);
         var dialogues = DialogueUIManager._manager;
         Assert.True(NewChapterPanel._panel.panelOpen);
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
+        Player.Run(new[] { "press 0" });
         // The panel's closing animation ends with the StartChapter event.
         Player.Run(new[] { "call NewChapterPanel.StartChapter", "seconds 1" });
         Assert.Equal("Turg/1_0", dialogues.dialogName);

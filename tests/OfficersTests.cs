@@ -82,13 +82,12 @@ public class OfficersTests
         var list = Gui.officersScrollUI;
         var officers = gm.GetPlayerOfficers().Select(gm.GetOfficer).ToArray();
         Assert.Equal(3, officers.Length);
-        Gui.boardButton.onClick.Invoke();
-        // A seat, then an officer of the list in board mode, seats him.
+        Player.Run(new[] { "click boardButton" });
+        // A seat, then an officer of the list in board mode (the list's n-th entry), seats him.
         void Seat(int seat, Officer officer)
         {
-            board.seats[seat].onClick.Invoke();
-            Player.Frames(10);
-            list.officersPreviews[list.IDsToIndices[officer.ID]].thisButton.onClick.Invoke();
+            Player.Run(new[] { "click seats_" + seat, "wait 9" });
+            Player.Run(new[] { "click OfficersScroll/thisButton@" + (list.IDsToIndices[officer.ID] + 1) });
         }
         Seat(0, officers[0]);
         Seat(1, officers[1]);

@@ -148,8 +148,6 @@ public class ProvinceTests
         int otherAttack = ProvinceAccess.pa.GetAttack(other);
         Click(panel.sendTroopsButton);
         Assert.True(TacticalMouseManager.tmh.reinforcementsMarkerOn);
-        var source = GameObject.Find("Map3D").transform.Find(hq.ToString()).GetComponent<ProvinceInteractor>();
-        ((UnityEngine.EventSystems.IPointerEnterHandler)source).OnPointerEnter(null);
         ClickProvince(hq);
         Assert.True(gm.GetProvince(hq).hasTroopsOut);
         Assert.Single(gm.Actions().Values, a => a.sendingReinforcements && a.targetProvince == other);

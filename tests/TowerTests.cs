@@ -106,14 +106,10 @@ public class TowerTests
         Assert.Equal(3, second.towerState);
         ui.ClosePanel();
         GUIManager.GUIMain.dynBuildMenu.repairButton.onClick.Invoke();
-        Input.mousePosition = Camera.main.WorldToScreenPoint(second.towerCollider.position + new Vector3(0, 20, 0));
-        foreach (var handler in second.towerCollider.GetComponentsInChildren<MonoBehaviour>().OfType<UnityEngine.EventSystems.IPointerEnterHandler>())
-            handler.OnPointerEnter(null);
+        Player.Run(new[] { System.FormattableString.Invariant($"point {second.towerCollider.position.x} {second.towerCollider.position.y + 20}") });
         Player.Click(second.towerCollider.gameObject);
         Assert.True(second.towerBeingRepaired);
-        Input.SetMouseButton(1, true);
-        Player.Frames(1);
-        Input.SetMouseButton(1, false);
+        Player.Run(new[] { "press 1" });
         Assert.False(MapManager.mm.hasRepairTool);
         Player.Click(((UpgradeRepairSiteManager)second.towerSite).GetComponentInChildren<UpgradeRepairSiteInteractionHandler>().gameObject);
         Player.Frames(1);
@@ -338,9 +334,7 @@ public class TowerTests
         Assert.True(tower.kills > 0);
         Assert.True(balloon.remainingBombs < balloon.maxBombs);
         // Let go (right click) and sent back from its tower's panel: it lands, refills its bombs and flies back to where it was.
-        Input.SetMouseButton(1, true);
-        Player.Frames(1);
-        Input.SetMouseButton(1, false);
+        Player.Run(new[] { "press 1" });
         Assert.False(MapManager.mm.hasBalloonSelected);
         Select(tower);
         ui.repairRefillBalloon.onClick.Invoke();
