@@ -22,4 +22,21 @@ public static class Game
     }
 
     public static void NoErrors() => Assert.Empty(EngineHost.Exceptions);
+
+    /// <summary>What the start prints for the script line (the screen, for `show`).</summary>
+    public static string Printed(string line)
+    {
+        var output = Console.Out;
+        var printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            Player.Run(new[] { line });
+        }
+        finally
+        {
+            Console.SetOut(output);
+        }
+        return printed.ToString();
+    }
 }

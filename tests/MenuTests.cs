@@ -92,6 +92,8 @@ public class MenuTests
         Assert.Equal(KeyCode.A, GameSettings.settings.MapLeft());
         Player.Set(ui.languageDropdown.gameObject, "2");
         Click(ui.closeSettingsButton);
+        // The closed panel's controls are off the screen.
+        Assert.Null(Player.Find("closeSettingsButton"));
         Click(Menu.newCampaignButton);
         Assert.Equal("<Clicca per iniziare una nuova partita>", Menu.saveSlots[0].clickForNewText.text);
         Game.NoErrors();

@@ -102,6 +102,7 @@ public class OfficersTests
         Assert.Equal(officers.Sum(o => o.moralModifier), data.moraleModifier);
         int damage = BoardManager._bm.GetTotalDamage();
         Assert.Equal(damage > 0 ? "+" + damage + "%" : damage < 0 ? damage + "%" : "-", board.damage.text);
+        Assert.Contains("[show] damage: " + board.damage.text, Game.Printed("show OfficersBoardManagerUI"));
         // The battle's modifiers and its panel show the board.
         BattleModifiersManager._bmm.UpdateBattleModifiers();
         Assert.Equal(damage / 100f + MainCharacterManager._mcm.TcDamageMod() / 100f, BattleModifiersManager._bmm.totalDamage, 4);
