@@ -15,9 +15,11 @@ using UnityEngine.UI;
 /// Script lines (one command each, '#' starts a comment):
 ///   wait N | seconds S | scene NAME (waits until it is active) | key K (pressed for one frame) | hold K | release K
 ///   press B (mouse button B pressed for one frame) | mousedown B | mouseup B | mouse X Y (a screen point) | point X Y
-///   (the screen point over world point X Y) | click NAME (the active object of that name: the pointer enters it and
-///   clicks; A/B is B under A, NAME@N the N-th of the name) | call Type.Method [args] (what a button wired in the scene calls)
-///   | type NAME text | set NAME value (a slider, toggle, dropdown or scrollbar) | show [NAME] (what the screen shows) | quit
+///   (the screen point over world point X Y; the pointer enters the map object there) | click [NAME] (the active object
+///   of that name, or the one under the pointer: the pointer enters it and clicks; A/B is B under A, NAME@N the N-th
+///   of the name) | call Type.Method
+///   [args] (what a button wired in the scene calls) | type NAME text | set NAME value (a slider, toggle, dropdown or
+///   scrollbar) | show [NAME] (what the screen shows) | quit
 /// </summary>
 public static class Player
 {
@@ -89,7 +91,7 @@ public static class Player
                 case "mouseup": Input.SetMouseButton(int.Parse(words[1]), false); Frames(1); break;
                 case "mouse": Move(new Vector3(Number(words[1]), Number(words[2]), 0)); Frames(1); break;
                 case "point": Move(Camera.main.WorldToScreenPoint(new Vector3(Number(words[1]), Number(words[2]), 0))); Frames(1); break;
-                case "click": Click(Find(rest)); Frames(1); break;
+                case "click": Click(rest.Length == 0 ? hovered : Find(rest)); Frames(1); break;
                 case "show": Show(rest); break;
                 case "call": Call(words[1], words.Skip(2).ToArray()); Frames(1); break;
                 case "type": Type(Find(words[1]), rest.Substring(words[1].Length).Trim()); Frames(1); break;
@@ -154,17 +156,18 @@ public static class Player
     static IEnumerable<T> Handlers<T>(GameObject target) =>
         target.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m.gameObject == target && m.enabled).OfType<T>().ToArray();
 
-    /// <summary>The mouse moves to the screen point, off the object it was on.</summary>
+    /// <summary>The mouse moves to the screen point: off the object it was on, onto the map object whose 2D collider is there.</summary>
     public static void Move(Vector3 screen)
     {
-        Hover(null);
         Input.mousePosition = screen;
+        var hits = Camera.main == null ? new RaycastHit2D[0] : Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(screen), Vector2.zero);
+        Hover(hits.Length > 0 ? hits[0].collider.gameObject : null);
     }
 
     /// <summary>What a click on the object does: the pointer enters it, then a button's or toggle's click, else its click handlers.</summary>
     public static void Click(GameObject target)
     {
-        if (target == null)
+        if (target == null || !target.activeInHierarchy)
             return;
         Hover(target);
         var data = new PointerEventData(EventSystem.current);
