@@ -8,7 +8,8 @@ using UnityEngine;
 /// <summary>
 /// Fills what a scene's inspector would have set: each serialized field of a game component that is still unset
 /// gets that scene's component of its type (made in the scene when it has none), a blank placeholder for an engine
-/// object, an empty array or list, or a new serializable object.
+/// object, an empty array or list, or a new serializable object. A component's panel (its field "panel") holds its
+/// controls and starts closed, as the code opens it.
 /// </summary>
 public static class SceneFiller
 {
