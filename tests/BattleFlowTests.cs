@@ -141,10 +141,7 @@ public class BattleFlowTests
         Player.Run(new[] { "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewCampaign",
             "call CampaignDifficultyPicker.StartGame 1", "scene 03_MainMap", "seconds 3" });
         // A click closes the chapter's panel, whose closing starts the chapter.
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
-        Player.Run(new[] { "seconds 1", "key Return", "key Return", "key Return", "seconds 1", "key Return" });
+        Player.Run(new[] { "press 0", "seconds 1", "key Return", "key Return", "key Return", "seconds 1", "key Return" });
         DialogueUIManager._manager.rightOpt1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(Player.WaitForScene("04_BattleMap"));
         Player.Frames(180);

@@ -70,11 +70,8 @@ public class CampaignMapTests
         NewCampaign(1);
         var dialogues = DialogueUIManager._manager;
         Assert.True(NewChapterPanel._panel.panelOpen);
-        Input.SetMouseButton(0, true);
-        Player.Frames(1);
-        Input.SetMouseButton(0, false);
         // The panel's closing animation starts the chapter.
-        Player.Run(new[] { "seconds 1" });
+        Player.Run(new[] { "press 0", "seconds 1" });
         Assert.Equal("Turg/1_0", dialogues.dialogName);
         Player.Run(new[] { "key Return", "key Return", "key Return", "seconds 1", "key Return" });
         Assert.Equal("Ludolf/1_1", dialogues.dialogName);
