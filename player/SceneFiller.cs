@@ -27,6 +27,9 @@ public static class SceneFiller
     /// <summary>Controls that a scene keeps outside their component's panel ("Type.field"), as the button that opens it.</summary>
     public static readonly HashSet<string> Outside = new HashSet<string> { "SocialPanel.socialButton" };
 
+    /// <summary>A component's panel under another name than "panel" ("Type.field"): the object (or the component's) that the code shows.</summary>
+    public static readonly HashSet<string> Panels = new HashSet<string>();
+
     static readonly HashSet<GameObject> placeholders = new HashSet<GameObject>();
 
     /// <summary>A placeholder stands for a scene object whose engine components are unknown: it has each one the code asks for.</summary>
@@ -83,19 +86,20 @@ public static class SceneFiller
         // A component's panel (its field "panel") holds the component's controls, so that closing it hides them.
         // The scene's own controls beside the panel go into it when the panel is a placeholder, which starts closed
         // (the code opens it).
-        var panelField = target is MonoBehaviour ? SerializedFields(target.GetType()).FirstOrDefault(f => f.Name == "panel" && f.FieldType == typeof(GameObject)) : null;
-        bool madePanel = panelField != null && (GameObject)panelField.GetValue(target) == null;
+        var panelField = target is MonoBehaviour ? SerializedFields(target.GetType()).FirstOrDefault(f => f.Name == "panel" && f.FieldType == typeof(GameObject)
+            || Panels.Contains(f.DeclaringType.Name + "." + f.Name)) : null;
+        bool madePanel = panelField != null && panelField.GetValue(target) as UnityEngine.Object == null;
         if (madePanel)
         {
-            panelField.SetValue(target, Element("panel", owner));
-            ((GameObject)panelField.GetValue(target)).SetActive(false);
+            panelField.SetValue(target, Make(panelField.FieldType, panelField.Name, owner, queue, depth));
+            Shown(panelField.GetValue(target)).SetActive(false);
         }
-        var panel = (GameObject)panelField?.GetValue(target);
+        var panel = Shown(panelField?.GetValue(target));
         foreach (var field in SerializedFields(target.GetType()))
         {
             var value = field.GetValue(target);
             bool inside = panel != null && field != panelField && !Outside.Contains(field.DeclaringType.Name + "." + field.Name);
-            if (madePanel && inside && (value as GameObject ?? (value as Component)?.gameObject) is GameObject control && control != null
+            if (madePanel && inside && Shown(value) is GameObject control && control != null
                 && control.transform.parent == owner.transform && value.GetType().Assembly != game)
                 control.transform.SetParent(panel.transform, false);
             if (value is UnityEngine.Object o ? o != null : value != null)
@@ -112,6 +116,9 @@ public static class SceneFiller
                 field.SetValue(target, made);
         }
     }
+
+    /// <summary>The object of a scene reference: the object itself, or a component's.</summary>
+    static GameObject Shown(object value) => value as GameObject ?? (value as Component)?.gameObject;
 
     static bool IsSerializable(Type type) => type.Assembly == game && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type);
 

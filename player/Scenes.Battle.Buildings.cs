@@ -24,7 +24,8 @@ public static partial class Scenes
         // The ghosts shown while placing: the barracks' own and the one the other buildings share.
         buildings.barracksPlaceHolder = Add("BarracksPlaceHolder", typeof(BuildPlaceHolder));
         buildings.buildingPlaceHolder = Add("BuildingPlaceHolder", typeof(BuildPlaceHolder));
-        // The menu that Esc opens, hidden until then, and the tutorial pages that an Esc closes first.
+        // The menu that Esc opens, hidden until then with its controls, and the tutorial pages that an Esc closes first.
+        SceneFiller.Panels.Add("TempExitPanel.content");
         var exit = Add("TempExitPanel", typeof(TempExitPanel)).GetComponent<TempExitPanel>();
         exit.content = UI(exit, "Content");
         exit.content.SetActive(false);

@@ -16,6 +16,8 @@ public static partial class Scenes
         SceneFiller.Sizes["BuilderPanelManager.buildersIcons"] = 5;
         // The rank icons up to the soldiers' rank 10.
         SceneFiller.Sizes["GUIManager.rankIcons"] = 11;
+        // The game-over panel holds its controls; its animator brings it on the screen as the battle is lost.
+        SceneFiller.Panels.Add("GameOverPanel.panelTransform");
         // The units, towers, sites and their parts live in prefabs: a scene object's reference to one is set at run time.
         foreach (var type in new[] { typeof(EnemyUnit), typeof(EnemyUnitAbility), typeof(EffectOnUnit), typeof(Glider), typeof(Hussar),
             typeof(Marauder), typeof(Medic), typeof(MedicBolt), typeof(Sapper), typeof(Skirmisher), typeof(Tank), typeof(Zeppelin),
@@ -44,6 +46,9 @@ public static partial class Scenes
             Add("MapManager", typeof(MapManager));
             // The battle's GUI canvas, scaled against its reference resolution.
             var gui = Add("GUIManager", typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler), typeof(GUIManager)).GetComponent<GUIManager>();
+            Clips(gui.gameObject, () => gui.gameOver.animator, "gameOver", on => gui.gameOver.panelTransform.gameObject.SetActive(on));
+            // The timer's animator shows the next wave's button while the next wave is offered.
+            Clips(gui.gameObject, () => gui.lowerRightUI.timerAnimator, "nextWave", on => gui.lowerRightUI.nextButton.gameObject.SetActive(on));
             // Its icons of the towers, the towers' abilities and the temple's powers, by name.
             Icons(gui.towerIconsSprites, "Towers");
             Icons(gui.abilitiesIconsSprites, "TowerAbilities");

@@ -14,6 +14,9 @@ public static partial class Scenes
         foreach (string slots in new[] { "ResearchQueueUI.queuedResearchesIcons", "ResearchQueueUI.queuedResearchesTimes", "ResearchQueueUI.cancelQueuedResearchesButtons" })
             SceneFiller.Sizes[slots] = 5;
         SceneFiller.Sizes["FullBattlePanel.boardPortraits"] = 3;
+        // The chapter panel's texts are on its animated panel, the autoresolve's results in their content panel.
+        SceneFiller.Panels.Add("NewChapterPanel.chapterAnimator");
+        SceneFiller.Panels.Add("AutoresolveResultsPanelUI.contentPanel");
         SceneFiller.Sizes["ProvincePanelGUI.naturalResources"] = 5;
         SceneFiller.Sizes["AbilitiesTooltip.statsNames"] = SceneFiller.Sizes["AbilitiesTooltip.statsValues"] = 6;
         SceneFiller.Sizes["ObjectivesPanelUI.entries"] = 12;
@@ -229,8 +232,8 @@ public static partial class Scenes
 }
 
 /// <summary>
-/// The chapter panel's animation clips, which the engine's Animator stand-in does not play: the closing clip's event calls
-/// NewChapterPanel.StartChapter as the panel closes.
+/// The chapter panel's animation clips, which the engine's Animator stand-in does not play: the opening clip shows the
+/// panel, the closing clip hides it and its event calls NewChapterPanel.StartChapter as the panel closes.
 /// </summary>
 public class ChapterClips : MonoBehaviour
 {
@@ -240,6 +243,8 @@ public class ChapterClips : MonoBehaviour
     void Update()
     {
         panel ??= GetComponent<NewChapterPanel>();
+        if (open != panel.panelOpen)
+            panel.chapterAnimator.gameObject.SetActive(panel.panelOpen);
         if (open && !panel.panelOpen)
             panel.StartChapter();
         open = panel.panelOpen;

@@ -36,11 +36,15 @@ public static partial class Scenes
     {
         Add(starter.Name, starter);
         Add("AudioManager", typeof(AudioManager)).tag = "AudioManager";
-        Add("PersistentManagers", typeof(GenericSingleton), typeof(ScenesManager),
+        var persistent = Add("PersistentManagers", typeof(GenericSingleton), typeof(ScenesManager),
             typeof(SaveLoadManager), typeof(GameSettings), typeof(GlobalGameManager), typeof(Difficulty), typeof(XMLsManager),
-            typeof(LoadingScreensManager), typeof(TempLoadingScreen), typeof(MouserPointerHandler), typeof(LanguageManager),
+            typeof(LoadingScreensManager), typeof(CloseLoadingScreen), typeof(TempLoadingScreen), typeof(MouserPointerHandler), typeof(LanguageManager),
             typeof(SteamManager), typeof(SteamworksManager), typeof(SteamStuff), typeof(AchievementsManager),
             typeof(LeaderboardsManager), typeof(CampaignScoreManager));
+        // The loading screen's canvas holds it; its closing clip ends with its event, which hides the canvas.
+        SceneFiller.Panels.Add("LoadingScreensManager.canvas");
+        var loading = persistent.GetComponent<LoadingScreensManager>();
+        Clips(persistent, () => loading.loadingAnimator, "load", on => { if (!on) persistent.GetComponent<CloseLoadingScreen>().Deactivate(); });
         if (Demo)
             Add("DemoManager", typeof(DemoManager));
         if (Prerelease)
@@ -93,11 +97,40 @@ public static partial class Scenes
         return dropdown;
     }
 
+    /// <summary>Plays the clips of the animator's bool on the object: each time it turns on or off, what that state's clip does.</summary>
+    static void Clips(GameObject go, Func<Animator> animator, string state, Action<bool> play)
+    {
+        var clips = go.AddComponent<StateClips>();
+        clips.animator = animator;
+        clips.state = state;
+        clips.play = play;
+    }
+
     public static GameObject Add(string name, params Type[] components)
     {
         var go = new GameObject(name);
         foreach (var type in components)
             go.AddComponent(type);
         return go;
+    }
+}
+
+/// <summary>
+/// An animator's clips, which the engine's Animator stand-in does not play: as the animator's bool turns on or off, the
+/// clip of that state plays (it shows or hides what the state shows, or ends with the clip's event).
+/// </summary>
+public class StateClips : MonoBehaviour
+{
+    public Func<Animator> animator;
+    public string state;
+    public Action<bool> play;
+    bool? on;
+
+    void Update()
+    {
+        bool now = animator().GetBool(state);
+        if (now != on)
+            play(now);
+        on = now;
     }
 }

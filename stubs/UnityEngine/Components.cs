@@ -99,6 +99,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
 
         public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out object value) && (bool)value;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetTrigger(string name) => parameters[name] = true;
         public void ResetTrigger(string name) => parameters.Remove(name);
