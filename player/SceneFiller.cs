@@ -8,8 +8,8 @@ using UnityEngine;
 /// <summary>
 /// Fills what a scene's inspector would have set: each serialized field of a game component that is still unset
 /// gets that scene's component of its type (made in the scene when it has none), a blank placeholder for an engine
-/// object, an empty array or list, or a new serializable object. A component's panel (its field "panel") holds its
-/// controls and starts closed, as the code opens it.
+/// object, an empty array or list, or a new serializable object. A component's panel (its field "panel", or the one that
+/// Panels names) holds its controls and starts closed, as the code opens it.
 /// </summary>
 public static class SceneFiller
 {
@@ -83,7 +83,7 @@ public static class SceneFiller
 
     static void FillObject(object target, GameObject owner, Queue<MonoBehaviour> queue, int depth)
     {
-        // A component's panel (its field "panel") holds the component's controls, so that closing it hides them.
+        // A component's panel (its field "panel", or the one that Panels names) holds the component's controls, so that closing it hides them.
         // The scene's own controls beside the panel go into it when the panel is a placeholder, which starts closed
         // (the code opens it).
         var panelField = target is MonoBehaviour ? SerializedFields(target.GetType()).FirstOrDefault(f => f.Name == "panel" && f.FieldType == typeof(GameObject)

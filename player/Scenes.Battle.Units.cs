@@ -33,7 +33,13 @@ public static partial class Scenes
         // The scouts' arrows along the paths, and the paths' icons by path type (0 to 6).
         GameObject.Find("ScoutingManager").GetComponent<ScoutingManager>().arrowPrefab = ArrowPrefab();
         SceneFiller.Sizes["ScoutingManager.pathIcons"] = 7;
-        // The scouting report's rows: one for each kind of unit.
+        // The paths shower's marker, which it names PathMarker_N by its path: a click on its icon opens the scouts' report.
+        var marker = EngineHost.CreatePrefab("PathMarker");
+        EngineHost.CreatePrefab("Marker", marker.transform).AddComponent<UnityEngine.UI.Image>().gameObject.AddComponent<PathMarkerInteractionHandler>();
+        SceneFiller.FillPrefab(marker);
+        Add("PathsShower", typeof(PathsShower)).GetComponent<PathsShower>().pathMarkerPrefab = marker;
+        // The scouting report's rows, one for each kind of unit, in its panel.
+        SceneFiller.Panels.Add("ScoutingReportUI.reportPanel");
         SceneFiller.Sizes["ScoutingReportUI.enemiesScouted"] = Names("Units").Count();
     }
 

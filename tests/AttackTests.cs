@@ -153,6 +153,8 @@ public class AttackTests
         Player.Run(new[] { "seconds 3" });
         auto.resultsPanel.closeButton.onClick.Invoke();
         Player.Frames(2);
+        // The closed panels' buttons are off the screen.
+        Assert.Null(Player.Find("AutoresolveUI/autoresolveButton") ?? Player.Find("AutoresolveResultsPanelUI/closeButton"));
         bool won = gm.CurrentBattle().victory == 2;
         Assert.False(gm.ComingFromBattle());
         Assert.True(gm.data.battleResults.ContainsKey(target));

@@ -161,6 +161,8 @@ public class BattleFlowTests
         if (end == "victory")
         {
             gui.victoryPanel.Victory();
+            // The game-over panel's controls stay off the screen.
+            Assert.Null(Player.Find("backToMainMapButton"));
             Assert.True(gui.victoryPanel.toMainMapButton.gameObject.activeSelf);
             Assert.False(gui.victoryPanel.restartButton.gameObject.activeSelf);
             Assert.Equal(score + int.Parse(gui.victoryPanel.total.text), CampaignScoreManager._csm.Score());
@@ -171,7 +173,7 @@ public class BattleFlowTests
             gui.gameOver.GameOver();
             Assert.Equal(System.Math.Max(0, score - 1000), CampaignScoreManager._csm.Score());
             Assert.True(gui.gameOver.backToMainMapButton.gameObject.activeSelf);
-            gui.gameOver.backToMainMapButton.onClick.Invoke();
+            Player.Run(new[] { "wait 1", "click backToMainMapButton" });
         }
         else
         {

@@ -83,6 +83,7 @@ public class BattleTests
         int gold = MapManager.mm.gold;
         ui.fightButton.onClick.Invoke();
         Player.Frames(60 * 8);
+        Assert.Null(Player.Find("nextButton"));
         // The first wave of the map's wave file walks in along the map's path.
         Assert.Equal(5, em.numberOfWaves);
         Assert.NotEmpty(em.enemiesInMap);
@@ -101,6 +102,7 @@ public class BattleTests
         Assert.Equal(0, em.currWave);
         gold = MapManager.mm.gold;
         int bonus = Mathf.CeilToInt(em.waveTimer * em.bonusToSkipWaves);
+        Assert.NotNull(Player.Find("nextButton"));
         ui.nextButton.onClick.Invoke();
         Assert.True(bonus > 0);
         Assert.Equal(gold + bonus, MapManager.mm.gold);
@@ -161,6 +163,7 @@ public class BattleTests
         Assert.True(MapManager.mm.mapEnded);
         Assert.Equal(4, em.currWave);
         Assert.True(win.gameObject.activeSelf);
+        Assert.Null(Player.Find("nextButton"));
         int health = MapManager.mm.currentCastleHealth, full = MapManager.mm.castleHealth;
         Assert.InRange(health, 1, full);
         Assert.Equal(health == full ? 3 : health >= full / 2f ? 2 : 1, win.stars);

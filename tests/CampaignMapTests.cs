@@ -70,8 +70,10 @@ public class CampaignMapTests
         NewCampaign(1);
         var dialogues = DialogueUIManager._manager;
         Assert.True(NewChapterPanel._panel.panelOpen);
-        // The panel's closing animation starts the chapter.
+        Assert.Contains("[show] chapterTitle: Chapter 1", Game.Printed("show"));
+        // The panel's closing animation hides it and starts the chapter.
         Player.Run(new[] { "press 0", "seconds 1" });
+        Assert.DoesNotContain("[show] chapterTitle", Game.Printed("show"));
         Assert.Equal("Turg/1_0", dialogues.dialogName);
         Player.Run(new[] { "key Return", "key Return", "key Return", "seconds 1", "key Return" });
         Assert.Equal("Ludolf/1_1", dialogues.dialogName);
@@ -81,5 +83,8 @@ public class CampaignMapTests
         Assert.True(Player.WaitForScene("04_BattleMap"));
         Assert.True(GameDataManager._gm.IsFirstTutorial());
         Assert.True(GameDataManager._gm.CurrentBattle().riot);
+        // A key closes the loading screen once the battle is loaded: its closing clip takes it off the screen.
+        Player.Run(new[] { "seconds 3", "key Space", "seconds 1" });
+        Assert.DoesNotContain("[show] loadingText", Game.Printed("show"));
     }
 }

@@ -133,7 +133,7 @@ public class UnitsTests
         var units = EnemiesManager._enemiesManager.amountOfUnitsPerPath[0];
         Assert.Equal(units, scouting.totalUnitsDetected);
         // A click on a path marker opens the report.
-        GUIManager.GUIMain.OpenScoutsReport();
+        Player.Run(new[] { "click PathStartMarker(Clone)/button" });
         var report = ScoutingReportUI._srUI;
         Assert.True(report.reportPanel.activeSelf);
         Assert.Equal(units.Select(u => u.Key + "x" + u.Value), report.enemiesScouted.Where(e => e.gameObject.activeSelf).Select(e => e.unitName + e.unitAmount.text));
