@@ -46,6 +46,7 @@ public static partial class Scenes
             Add("MapManager", typeof(MapManager));
             // The battle's GUI canvas, scaled against its reference resolution.
             var gui = Add("GUIManager", typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler), typeof(GUIManager)).GetComponent<GUIManager>();
+            // The game-over panel's animator brings the panel on the screen as the battle is lost.
             Clips(gui.gameObject, () => gui.gameOver.animator, "gameOver", on => gui.gameOver.panelTransform.gameObject.SetActive(on));
             // The timer's animator shows the next wave's button while the next wave is offered.
             Clips(gui.gameObject, () => gui.lowerRightUI.timerAnimator, "nextWave", on => gui.lowerRightUI.nextButton.gameObject.SetActive(on));
