@@ -171,8 +171,9 @@ public static class Player
             return;
         Hover(target);
         var data = new PointerEventData(EventSystem.current);
+        // The event system logs what a handler throws and goes on, as the engine does.
         foreach (var handler in Handlers<IPointerClickHandler>(target))
-            handler.OnPointerClick(data);
+            EngineHost.Guard(() => handler.OnPointerClick(data));
     }
 
     /// <summary>Prints what the screen shows under the object (or everywhere): the texts, input fields, toggles, sliders and dropdowns that are active.</summary>

@@ -17,6 +17,9 @@ public static partial class Scenes
         // The chapter panel's texts are on its animated panel, the autoresolve's results in their content panel.
         SceneFiller.Panels.Add("NewChapterPanel.chapterAnimator");
         SceneFiller.Panels.Add("AutoresolveResultsPanelUI.contentPanel");
+        // The research queue's content panel holds its controls; the queue's button on the map shows the current research.
+        SceneFiller.Panels.Add("ResearchQueueUI.contentPanel");
+        SceneFiller.Outside.Add("ResearchQueueUI.currentResearch");
         SceneFiller.Sizes["ProvincePanelGUI.naturalResources"] = 5;
         SceneFiller.Sizes["AbilitiesTooltip.statsNames"] = SceneFiller.Sizes["AbilitiesTooltip.statsValues"] = 6;
         SceneFiller.Sizes["ObjectivesPanelUI.entries"] = 12;

@@ -55,6 +55,14 @@ public static partial class Scenes
         settings.displayModeDropDown = Dropdown(settings.gameObject, "displayModeDropDown");
         settings.texturesResolutionDropDown = Dropdown(settings.gameObject, "texturesResolutionDropDown");
         settings.languageDropdown = Dropdown(settings.gameObject, "languageDropdown");
+        // The new resolution's confirmation dialog, closed until a change asks for it, holds its countdown and its buttons.
+        settings.confirmDialog = new GameObject("confirmDialog");
+        settings.confirmDialog.transform.SetParent(settings.transform, false);
+        settings.confirmDialog.SetActive(false);
+        settings.timer = new GameObject("timer").AddComponent<TMPro.TextMeshProUGUI>();
+        settings.timer.transform.SetParent(settings.confirmDialog.transform, false);
+        settings.confirmChangesButton = DialogButton(settings.confirmDialog, "confirmChangesButton");
+        settings.cancelChangesButton = DialogButton(settings.confirmDialog, "cancelChangesButton");
         // Each key binding's button shows its key in a label.
         foreach (string key in new[] { "upKey", "leftKey", "downKey", "rightKey", "zoomInKey", "zoomOutKey", "pauseKey", "speed1Key", "speed2Key", "speed3Key" })
         {
@@ -85,6 +93,13 @@ public static partial class Scenes
         feedback.Form.SetActive(false);
         Child(feedback.gameObject, "PlayerInfo").AddComponent(typeof(MainMenuManager).Assembly.GetType("EasyFeedback.PlayerInfoCollector"));
         return feedback;
+    }
+
+    static Button DialogButton(GameObject dialog, string name)
+    {
+        var button = new GameObject(name).AddComponent<Image>().gameObject.AddComponent<Button>();
+        button.transform.SetParent(dialog.transform, false);
+        return button;
     }
 
     static TMPro.TMP_Dropdown Dropdown(GameObject parent, string name)

@@ -412,7 +412,7 @@ namespace UnityEngine
         }
 
         // Runs game code the way the engine does: an exception is logged and swallowed.
-        internal static void Guard(Action action)
+        public static void Guard(Action action)
         {
             try
             {
