@@ -18,6 +18,8 @@ public static partial class Scenes
         SceneFiller.Sizes["GUIManager.rankIcons"] = 11;
         // The game-over panel holds its controls; its animator brings it on the screen as the battle is lost.
         SceneFiller.Panels.Add("GameOverPanel.panelTransform");
+        // The tower's stats panel holds its texts and icons; its animator brings it on the screen while it is open.
+        SceneFiller.Panels.Add("TowerStatsPanel.panelTransform");
         // The units, towers, sites and their parts live in prefabs: a scene object's reference to one is set at run time.
         foreach (var type in new[] { typeof(EnemyUnit), typeof(EnemyUnitAbility), typeof(EffectOnUnit), typeof(Glider), typeof(Hussar),
             typeof(Marauder), typeof(Medic), typeof(MedicBolt), typeof(Sapper), typeof(Skirmisher), typeof(Tank), typeof(Zeppelin),
@@ -56,7 +58,8 @@ public static partial class Scenes
             Icons(gui.templeIconSprites, "Temple");
             // The icon atlas, as the campaign map's (the encyclopedia's resource icons).
             Icons(Add("Ico", typeof(Ico)).GetComponent<Ico>());
-            Add("TowerStatsPanel", typeof(TowerStatsPanel));
+            var stats = Add("TowerStatsPanel", typeof(TowerStatsPanel)).GetComponent<TowerStatsPanel>();
+            Clips(stats.gameObject, () => stats.panelAnimator, "open", on => stats.panelTransform.gameObject.SetActive(on));
             // The victory panel's research point icons, ten at most, hidden until it reveals them.
             var victory = UI(gui, "WinPanel").AddComponent<WinPanel>();
             victory.rps = new List<GameObject>();
