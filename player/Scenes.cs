@@ -61,13 +61,12 @@ public static partial class Scenes
         settings.confirmDialog.SetActive(false);
         settings.timer = new GameObject("timer").AddComponent<TMPro.TextMeshProUGUI>();
         settings.timer.transform.SetParent(settings.confirmDialog.transform, false);
-        settings.confirmChangesButton = DialogButton(settings.confirmDialog, "confirmChangesButton");
-        settings.cancelChangesButton = DialogButton(settings.confirmDialog, "cancelChangesButton");
+        settings.confirmChangesButton = ChildButton(settings.confirmDialog, "confirmChangesButton");
+        settings.cancelChangesButton = ChildButton(settings.confirmDialog, "cancelChangesButton");
         // Each key binding's button shows its key in a label.
         foreach (string key in new[] { "upKey", "leftKey", "downKey", "rightKey", "zoomInKey", "zoomOutKey", "pauseKey", "speed1Key", "speed2Key", "speed3Key" })
         {
-            var button = new GameObject(key).AddComponent<Image>().gameObject.AddComponent<Button>();
-            button.transform.SetParent(settings.transform, false);
+            var button = ChildButton(settings.gameObject, key);
             new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>().transform.SetParent(button.transform, false);
             typeof(GameSettingsPanelUI).GetField(key).SetValue(settings, button);
         }
@@ -95,10 +94,10 @@ public static partial class Scenes
         return feedback;
     }
 
-    static Button DialogButton(GameObject dialog, string name)
+    static Button ChildButton(GameObject parent, string name)
     {
         var button = new GameObject(name).AddComponent<Image>().gameObject.AddComponent<Button>();
-        button.transform.SetParent(dialog.transform, false);
+        button.transform.SetParent(parent.transform, false);
         return button;
     }
 
