@@ -156,12 +156,13 @@ public static class Player
     static IEnumerable<T> Handlers<T>(GameObject target) =>
         target.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m.gameObject == target && m.enabled).OfType<T>().ToArray();
 
-    /// <summary>The mouse moves to the screen point: off the object it was on, onto the map object whose 2D collider is there.</summary>
+    /// <summary>The mouse moves to the screen point: off the object it was on, onto the map object whose 2D collider is there,
+    /// the nearest to the camera (the lowest z) where they overlap, as the event system's 2D raycaster sorts them.</summary>
     public static void Move(Vector3 screen)
     {
         Input.mousePosition = screen;
         var hits = Camera.main == null ? new RaycastHit2D[0] : Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(screen), Vector2.zero);
-        Hover(hits.Length > 0 ? hits[0].collider.gameObject : null);
+        Hover(hits.Length > 0 ? hits.OrderBy(h => h.collider.transform.position.z).First().collider.gameObject : null);
     }
 
     /// <summary>What a click on the object does: the pointer enters it, then a button's or toggle's click, else its click handlers.</summary>

@@ -55,10 +55,19 @@ public static partial class Scenes
         var manager = building.AddComponent<ResourceBuildingManager>();
         manager.wholeTransform = building.transform;
         manager.spriteTransform = Part(building, "Sprite").transform;
-        EngineHost.CreatePrefab("Interaction", building.transform).AddComponent<ResourceBuildingInteractionHandler>();
+        Interaction(building, typeof(ResourceBuildingInteractionHandler));
         foreach (var type in more)
             building.AddComponent(type);
         SceneFiller.FillPrefab(building);
         return building;
+    }
+
+    /// <summary>What is clicked on a site or a building: its click handler on a child whose 2D collider covers its footprint of
+    /// 3 by 4 cells (48 by 32 world units).</summary>
+    static void Interaction(GameObject prefab, System.Type handler)
+    {
+        var click = EngineHost.CreatePrefab("Interaction", prefab.transform);
+        click.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-24, -16), new Vector2(24, -16), new Vector2(24, 16), new Vector2(-24, 16) };
+        click.AddComponent(handler);
     }
 }

@@ -20,6 +20,10 @@ public static partial class Scenes
         SceneFiller.Panels.Add("GameOverPanel.panelTransform");
         // The tower's stats panel holds its texts and icons; its animator brings it on the screen while it is open.
         SceneFiller.Panels.Add("TowerStatsPanel.panelTransform");
+        // The tower's settings panel holds its controls in its content, closed until a tower's settings open it.
+        SceneFiller.Panels.Add("TowerSettingsPanel.content");
+        // Its rows of the tower's modifiers, 39 at most.
+        SceneFiller.Sizes["TowerSettingsPanel.modifiers"] = 39;
         // The units, towers, sites and their parts live in prefabs: a scene object's reference to one is set at run time.
         foreach (var type in new[] { typeof(EnemyUnit), typeof(EnemyUnitAbility), typeof(EffectOnUnit), typeof(Glider), typeof(Hussar),
             typeof(Marauder), typeof(Medic), typeof(MedicBolt), typeof(Sapper), typeof(Skirmisher), typeof(Tank), typeof(Zeppelin),
@@ -56,10 +60,16 @@ public static partial class Scenes
             Icons(gui.towerIconsSprites, "Towers");
             Icons(gui.abilitiesIconsSprites, "TowerAbilities");
             Icons(gui.templeIconSprites, "Temple");
-            // The icon atlas, as the campaign map's (the encyclopedia's resource icons).
-            Icons(Add("Ico", typeof(Ico)).GetComponent<Ico>());
+            // The icon atlas, as the campaign map's (the encyclopedia's resource icons), and the towers' portraits.
+            var ico = Add("Ico", typeof(Ico)).GetComponent<Ico>();
+            Icons(ico);
+            Icons(ico.towerPortraits, "Towers");
             var stats = Add("TowerStatsPanel", typeof(TowerStatsPanel)).GetComponent<TowerStatsPanel>();
             Clips(stats.gameObject, () => stats.panelAnimator, "open", on => stats.panelTransform.gameObject.SetActive(on));
+            // The tower's settings panel: its dropdown of the shooting modes sets the tower's mode, as the scene wires it.
+            var settings = Add("TowerSettingsPanel", typeof(TowerSettingsPanel)).GetComponent<TowerSettingsPanel>();
+            settings.dropdown = Dropdown(settings.gameObject, "dropdown");
+            settings.dropdown.onValueChanged.AddListener(mode => settings.ChangeShootingMode());
             // The victory panel's research point icons, ten at most, hidden until it reveals them.
             var victory = UI(gui, "WinPanel").AddComponent<WinPanel>();
             victory.rps = new List<GameObject>();
@@ -131,7 +141,7 @@ public static partial class Scenes
         return null;
     }
 
-    /// <summary>A construction site: its manager and its building bar of 16 slices.</summary>
+    /// <summary>A construction site: its manager, its building bar of 16 slices and what is clicked on it.</summary>
     static GameObject SitePrefab(string name)
     {
         var site = EngineHost.CreatePrefab(name);
@@ -140,6 +150,7 @@ public static partial class Scenes
             EngineHost.CreatePrefab("Slice" + i.ToString("00"), bar.transform).AddComponent<SpriteRenderer>();
         bar.AddComponent<BuildingBar>();
         site.AddComponent<ConstructionSiteManager>();
+        Interaction(site, typeof(ConstructionSiteInteractionHandler));
         SceneFiller.FillPrefab(site);
         return site;
     }

@@ -37,13 +37,13 @@ public class BattleFlowTests
         Assert.Equal(1, mm.ironMapBonus);
         Assert.True(mm.hasBuildersTent);
         Assert.True(mm.barracksBuilt);
-        // Selling the lumberjack (click, Sell, confirm) refunds half its cost and frees its cells.
+        // Selling the lumberjack (a click on it, Sell, confirm) refunds half its cost and frees its cells.
         var lumberjack = built.Single(b => b.buildingName == "Lumberjack");
         int[] refund = lumberjack.ReturnSaleValue();
         Assert.True(refund[1] > 0);
         var cell = lumberjack.occupiedCells[0];
         Assert.Equal(5, GridManager.gm.grid[cell[0], cell[1]]);
-        Player.Click(lumberjack.GetComponentInChildren<ResourceBuildingInteractionHandler>().gameObject);
+        Player.Run(new[] { "point 216 -188", "click" });
         var panel = GUIManager.GUIMain.resourcesUI;
         Assert.True(panel.gameObject.activeSelf);
         wood = mm.wood;
@@ -119,6 +119,32 @@ public class BattleFlowTests
         float size = Camera.main.orthographicSize;
         Player.Run(new[] { "hold " + keys.ZoomIn(), "wait 10", "release " + keys.ZoomIn() });
         Assert.True(Camera.main.orthographicSize < size);
+        Game.NoErrors();
+    }
+
+    /// <summary>A tower's settings, opened from its panel, pause play; the mode chosen in the dropdown is the tower's and lock-on toggles.</summary>
+    [Fact]
+    public void TheSettingsPanelSetsTheTowersShootingModeAndLockOn()
+    {
+        Battle.Load(26, 0);
+        Battle.PlaceTower(1, -150, 100);
+        Player.Frames(60 * 60);
+        var tower = MapManager.mm.towersInMap.Single();
+        var settings = TowerSettingsPanel._panel;
+        Assert.Null(Player.Find("TowerSettingsPanel/dropdown"));
+        Player.Run(new[] { "point -150 100", "click", "click towerSettingsButton" });
+        Assert.True(settings.content.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(tower.lockOnTarget);
+        Player.Run(new[] { "set TowerSettingsPanel/dropdown 3", "click TowerSettingsPanel/lockOnTargetButton", "click TowerSettingsPanel/closeButton" });
+        Assert.Equal(3, tower.shootingMode);
+        Assert.False(tower.lockOnTarget);
+        Assert.False(settings.content.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        // Opened again, it shows the tower's mode, and lock-on toggles back.
+        Player.Run(new[] { "click towerSettingsButton", "click TowerSettingsPanel/lockOnTargetButton" });
+        Assert.Equal(3, settings.dropdown.value);
+        Assert.True(tower.lockOnTarget);
         Game.NoErrors();
     }
 

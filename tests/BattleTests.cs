@@ -45,7 +45,8 @@ public class BattleTests
             Assert.Equal(wood - cost[1], MapManager.mm.wood);
         }
         // A site on the road is refused; a fifth site takes the last of the map's five builders; a sixth, waiting for a builder, is
-        // cancelled for three quarters of its cost.
+        // cancelled for three quarters of its cost: a click on the ground closes the panel that placing it opened, a click on the site
+        // opens it again.
         Battle.PlaceTower(1, -100, -150);
         int before = MapManager.mm.gold;
         Battle.PlaceTower(1, -300, 64);
@@ -54,9 +55,9 @@ public class BattleTests
         Battle.PlaceTower(1, -300, -150);
         var site = MapManager.mm.site.GetComponent<ConstructionSiteManager>();
         Assert.Contains(site, MapManager.mm.queuesSites);
-        MapManager.mm.SelectSite(site);
-        GUIManager.GUIMain.constructionSiteUIPanel.abortButton.onClick.Invoke();
-        GUIManager.GUIMain.constructionSiteUIPanel.confirmCancel.onClick.Invoke();
+        Player.Run(new[] { "point 0 -100", "click" });
+        Assert.False(GUIManager.GUIMain.constructionSiteUIPanel.gameObject.activeSelf);
+        Player.Run(new[] { "point -300 -150", "click", "click ConstructionSitePanel/abortButton", "click ConstructionSitePanel/confirmCancel" });
         Assert.Equal(before - fifth + Mathf.CeilToInt(fifth * 0.75f), MapManager.mm.gold);
 
         var builder = SoldierUnitsManager._sum.buildersPool[0];
