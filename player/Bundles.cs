@@ -122,7 +122,7 @@ public static class Bundles
         map.headQuarterPosition = EngineHost.CreatePrefab("HeadQuarterPosition", go.transform).transform;
         map.aStarManager = EngineHost.CreatePrefab("AStarManager", go.transform).AddComponent<AStarManager>();
         map.paths = new List<PathDescriptor>();
-        // The ground under the whole map, behind what stands on it: a click on it clears the selection.
+        // The ground under the whole map, behind what stands on it (at a greater z): a click on it clears the selection.
         var ground = EngineHost.CreatePrefab("Terrain", go.transform);
         ground.transform.localPosition = new Vector3(0, 0, 10);
         ground.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-512, -256), new Vector2(512, -256), new Vector2(512, 256), new Vector2(-512, 256) };

@@ -62,8 +62,8 @@ public static partial class Scenes
         return building;
     }
 
-    /// <summary>What is clicked on a site or a building: its click handler on a child whose 2D collider covers its footprint of
-    /// 3 by 4 cells (48 by 32 world units).</summary>
+    /// <summary>What is clicked on a site or a building: its click handler on a child whose 2D collider covers the footprint of
+    /// 3 by 4 cells (48 by 32 world units) that most of them take.</summary>
     static void Interaction(GameObject prefab, System.Type handler)
     {
         var click = EngineHost.CreatePrefab("Interaction", prefab.transform);
