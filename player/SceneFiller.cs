@@ -30,6 +30,10 @@ public static class SceneFiller
     /// <summary>A component's panel under another name than "panel" ("Type.field"): the object (or the component's) that the code shows.</summary>
     public static readonly HashSet<string> Panels = new HashSet<string>();
 
+    /// <summary>Controls that a scene keeps in another panel of their component ("Type.field" to that panel's "Type.field", a field
+    /// before theirs): a form of its own beside the component's panel, which starts closed too until the code opens it.</summary>
+    public static readonly Dictionary<string, string> Within = new Dictionary<string, string>();
+
     static readonly HashSet<GameObject> placeholders = new HashSet<GameObject>();
 
     /// <summary>A placeholder stands for a scene object whose engine components are unknown: it has each one the code asks for.</summary>
@@ -95,10 +99,13 @@ public static class SceneFiller
             Shown(panelField.GetValue(target)).SetActive(false);
         }
         var panel = Shown(panelField?.GetValue(target));
+        var forms = new Dictionary<string, GameObject>();
         foreach (var field in SerializedFields(target.GetType()))
         {
             var value = field.GetValue(target);
-            bool inside = panel != null && field != panelField && !Outside.Contains(field.DeclaringType.Name + "." + field.Name);
+            string key = field.DeclaringType.Name + "." + field.Name;
+            bool form = Within.ContainsValue(key);
+            bool inside = panel != null && field != panelField && !Outside.Contains(key) && !form;
             if (madePanel && inside && Shown(value) is GameObject control && control != null
                 && control.transform.parent == owner.transform && value.GetType().Assembly != game)
                 control.transform.SetParent(panel.transform, false);
@@ -111,9 +118,11 @@ public static class SceneFiller
             if (Unset.Contains(field.DeclaringType.Name + "." + field.Name))
                 continue;
             Sizes.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int size);
-            var made = Make(field.FieldType, field.Name, inside ? panel : owner, queue, depth, size);
+            var made = Make(field.FieldType, field.Name, Within.TryGetValue(key, out string within) ? forms[within] : inside ? panel : owner, queue, depth, size);
             if (made != null)
                 field.SetValue(target, made);
+            if (form)
+                (forms[key] = Shown(made)).SetActive(false);
         }
     }
 

@@ -53,6 +53,9 @@ public static partial class Scenes
             foreach (string benefit in new[] { "TowerDamage", "TowerRange", "TowerFireRate", "TowerArmor", "TowerHealth", "TowerBuildingCosts", "BuildersNumber", "WoodProduction", "StoneProduction", "IronProduction", "CastleHealth" })
                 tree.icons.Add(benefit, new Sprite { name = benefit });
         });
+        // The show build's mailing-list form: the social panel's EGX panel holds its e-mail field, the list's toggle and its buttons.
+        foreach (string control in new[] { "inputField", "toggleList", "confirmButton", "closeEGXPanel" })
+            SceneFiller.Within["SocialPanel." + control] = "SocialPanel.EGXpanel";
         // The show build: PreStarter and the persistent services, then a starter whose key press (or dialogue) starts a battle,
         // and whose keys play the show's videos.
         EngineHost.RegisterScene(ShowBoot, () =>
