@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -26,9 +27,21 @@ public static partial class Scenes
         // The knights of the hero's charge.
         var powers = Add("CooldownAbilitiesManager", typeof(CooldownAbilitiesManager)).GetComponent<CooldownAbilitiesManager>();
         powers.knightPrefab = KnightPrefab();
-        // The bubbles of the wave's new units (five at most) and the enemies' portraits, by name.
-        SceneFiller.Sizes["NewUnitsUIManager.newUnitsBubbles"] = 5;
-        SceneFiller.Sizes["NewUnitsUIManager.bubblesImages"] = 5;
+        // The bubbles of the wave's new units (five at most), each (named u1 to u5, as its button's hover reads it) with the
+        // unit's portrait and its button, hidden until its animator's "open" and after its "hidden"; the enemies' portraits, by name.
+        var bubbles = Add("NewUnitsUIManager", typeof(NewUnitsUIManager)).GetComponent<NewUnitsUIManager>();
+        bubbles.newUnitsBubbles = new List<Animator>();
+        bubbles.bubblesImages = new List<UnityEngine.UI.Image>();
+        for (int i = 0; i < 5; i++)
+        {
+            var bubble = UI(bubbles, "u" + (i + 1), typeof(Animator));
+            bubble.SetActive(false);
+            var animator = bubble.GetComponent<Animator>();
+            bubbles.newUnitsBubbles.Add(animator);
+            bubbles.bubblesImages.Add(UI(bubble.transform, "Portrait").GetComponent<UnityEngine.UI.Image>());
+            typeof(NewUnitsUIManager).GetField("u" + (i + 1)).SetValue(bubbles, UI(bubble.transform, "Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>());
+            Triggers(bubbles.gameObject, () => animator, "open", "hidden", on => bubble.SetActive(on));
+        }
         Icons(GameObject.Find("EnemiesManager").GetComponent<EnemiesManager>().enemiesSprites, "Units");
         // The scouts' arrows along the paths, and the paths' icons by path type (0 to 6).
         GameObject.Find("ScoutingManager").GetComponent<ScoutingManager>().arrowPrefab = ArrowPrefab();

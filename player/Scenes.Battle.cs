@@ -20,6 +20,10 @@ public static partial class Scenes
         SceneFiller.Panels.Add("GameOverPanel.panelTransform");
         // The tower's stats panel holds its texts and icons; its animator brings it on the screen while it is open.
         SceneFiller.Panels.Add("TowerStatsPanel.panelTransform");
+        // The tower panel holds its buttons; its animator's "open" and "close" bring it on and off the screen.
+        SceneFiller.Panels.Add("TowerUI.towerUITransform");
+        // The barracks panel's frame holds its buttons and its soldiers' slots; its animator brings it on the screen while it is open.
+        SceneFiller.Panels.Add("BarracksUIPanel.panelFrame");
         // The units, towers, sites and their parts live in prefabs: a scene object's reference to one is set at run time.
         foreach (var type in new[] { typeof(EnemyUnit), typeof(EnemyUnitAbility), typeof(EffectOnUnit), typeof(Glider), typeof(Hussar),
             typeof(Marauder), typeof(Medic), typeof(MedicBolt), typeof(Sapper), typeof(Skirmisher), typeof(Tank), typeof(Zeppelin),
@@ -60,6 +64,19 @@ public static partial class Scenes
             Icons(Add("Ico", typeof(Ico)).GetComponent<Ico>());
             var stats = Add("TowerStatsPanel", typeof(TowerStatsPanel)).GetComponent<TowerStatsPanel>();
             Clips(stats.gameObject, () => stats.panelAnimator, "open", on => stats.panelTransform.gameObject.SetActive(on));
+            var towerUI = Add("TowerUI", typeof(TowerUI)).GetComponent<TowerUI>();
+            Triggers(towerUI.gameObject, () => towerUI.panelAnimator, "open", "close", on => towerUI.towerUITransform.gameObject.SetActive(on));
+            // The barracks panel's three soldier slots, each with its hire button, in its frame.
+            var barracks = Add("BarracksUIPanel", typeof(BarracksUIPanel)).GetComponent<BarracksUIPanel>();
+            barracks.panelFrame = UI(barracks, "panelFrame").GetComponent<RectTransform>();
+            barracks.panelFrame.gameObject.SetActive(false);
+            for (int i = 0; i < 3; i++)
+            {
+                var slot = UI(barracks.panelFrame, "Soldier" + i).AddComponent<SoldierUIElement>();
+                slot.id = i;
+                typeof(BarracksUIPanel).GetField("soldier" + (i + 1)).SetValue(barracks, slot);
+            }
+            Clips(barracks.gameObject, () => barracks.panelAnimator, "open", on => barracks.panelFrame.gameObject.SetActive(on));
             // The victory panel's research point icons, ten at most, hidden until it reveals them.
             var victory = UI(gui, "WinPanel").AddComponent<WinPanel>();
             victory.rps = new List<GameObject>();

@@ -8,6 +8,8 @@ public static partial class Scenes
     {
         SceneFiller.Sizes["OngoingActionPanelUI.actions"] = 8;
         SceneFiller.Sizes["FullBattlePanel.perksElements"] = 15;
+        // The battle's consequences (occupy or pillage) are in their content panel, closed until a won battle opens it.
+        SceneFiller.Panels.Add("BattleConsequencesUI.contentPanel");
         UI("MicroTutorial", typeof(MicroTutorial));
     }
 }

@@ -85,7 +85,9 @@ public static partial class Scenes
             var element = notification.AddComponent<NotificationElement>();
             element.icon = EngineHost.CreatePrefab("Icon", notification.transform).AddComponent<UnityEngine.UI.Image>();
             element.notification = EngineHost.CreatePrefab("Text", notification.transform).AddComponent<TMPro.TextMeshProUGUI>();
-            // The dialogues go on in the research scene, so their manager is kept with the map's persistent UI.
+            // The dialogues go on in the research scene, so their manager is kept with the map's persistent UI; its content
+            // holds the speakers, their texts and options, closed until a dialogue opens.
+            SceneFiller.Panels.Add("DialogueUIManager.content");
             var dialogues = Child(map.persistentUIObjects, "DialogueUIManager").AddComponent<DialogueUIManager>();
             dialogues.notificationPrefab = notification;
             Add("MissionManager", typeof(MissionManager));

@@ -120,6 +120,16 @@ public static partial class Scenes
         clips.play = play;
     }
 
+    /// <summary>Plays the clips of the animator's triggers on the object: as the opening or the closing one is set, what its clip does.</summary>
+    static void Triggers(GameObject go, Func<Animator> animator, string open, string close, Action<bool> play)
+    {
+        var clips = go.AddComponent<TriggerClips>();
+        clips.animator = animator;
+        clips.open = open;
+        clips.close = close;
+        clips.play = play;
+    }
+
     public static GameObject Add(string name, params Type[] components)
     {
         var go = new GameObject(name);
@@ -146,5 +156,27 @@ public class StateClips : MonoBehaviour
         if (now != on)
             play(now);
         on = now;
+    }
+}
+
+/// <summary>
+/// An animator's clips played by its triggers, which the engine's Animator stand-in keeps set: a set trigger is taken, as
+/// its transition takes it, and the clip it leads to plays (the closing one first, so that a panel closed and opened
+/// again in one frame ends open).
+/// </summary>
+public class TriggerClips : MonoBehaviour
+{
+    public Func<Animator> animator;
+    public string open, close;
+    public Action<bool> play;
+
+    void Update()
+    {
+        foreach (string trigger in new[] { close, open })
+            if (animator().GetBool(trigger))
+            {
+                animator().ResetTrigger(trigger);
+                play(trigger == open);
+            }
     }
 }
