@@ -232,6 +232,24 @@ public class AttackTests
         Assert.True(Player.WaitForScene("01_MainMenu"));
     }
 
+    /// <summary>
+    /// A closed panel's controls are refused by the start and an open one's are not: with no tribute due, no battle won and no
+    /// dialogue open, the tribute's Pay, the consequences' Occupy and the dialogue's texts are off the screen; a dialogue's
+    /// texts are on it while it is open, and go as it closes.
+    /// </summary>
+    [Fact]
+    public void ClosedPanelsRefuseTheirControlsAndOpenOnesAcceptThem()
+    {
+        Campaign();
+        foreach (string line in new[] { "click payTribute", "click occupyButton", "show leftMain" })
+            Assert.Contains("no active object", Game.Printed(line));
+        Player.Call("DialogueUIManager.OpenDialogue", "Major/5_3", "0");
+        Assert.Contains("Krovans", Game.Printed("show leftMain"));
+        Talk();
+        Assert.Contains("no active object", Game.Printed("show leftMain"));
+        Game.NoErrors();
+    }
+
     [Fact]
     public void TheStoryGoesFromTurnDialoguesToTheNextChapter()
     {
