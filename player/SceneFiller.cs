@@ -9,7 +9,7 @@ using UnityEngine;
 /// Fills what a scene's inspector would have set: each serialized field of a game component that is still unset
 /// gets that scene's component of its type (made in the scene when it has none), a blank placeholder for an engine
 /// object, an empty array or list, or a new serializable object. A component's panel (its field "panel", or the one that
-/// Panels names) holds its controls and starts closed, as the code opens it.
+/// Panels names) holds its controls (or a form of its own that Within names holds them) and starts closed, as the code opens it.
 /// </summary>
 public static class SceneFiller
 {

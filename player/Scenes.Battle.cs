@@ -64,6 +64,7 @@ public static partial class Scenes
             Icons(Add("Ico", typeof(Ico)).GetComponent<Ico>());
             var stats = Add("TowerStatsPanel", typeof(TowerStatsPanel)).GetComponent<TowerStatsPanel>();
             Clips(stats.gameObject, () => stats.panelAnimator, "open", on => stats.panelTransform.gameObject.SetActive(on));
+            // The tower panel, which its animator's triggers open and close.
             var towerUI = Add("TowerUI", typeof(TowerUI)).GetComponent<TowerUI>();
             Triggers(towerUI.gameObject, () => towerUI.panelAnimator, "open", "close", on => towerUI.towerUITransform.gameObject.SetActive(on));
             // The barracks panel's three soldier slots, each with its hire button, in its frame.
