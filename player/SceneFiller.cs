@@ -9,7 +9,7 @@ using UnityEngine;
 /// Fills what a scene's inspector would have set: each serialized field of a game component that is still unset
 /// gets that scene's component of its type (made in the scene when it has none), a blank placeholder for an engine
 /// object, an empty array or list, or a new serializable object. A component's panel (its field "panel", or the one that
-/// Panels names) holds its controls and starts closed, as the code opens it.
+/// Panels names) holds its controls (or a form of its own that Within names holds them) and starts closed, as the code opens it.
 /// </summary>
 public static class SceneFiller
 {
@@ -29,6 +29,10 @@ public static class SceneFiller
 
     /// <summary>A component's panel under another name than "panel" ("Type.field"): the object (or the component's) that the code shows.</summary>
     public static readonly HashSet<string> Panels = new HashSet<string>();
+
+    /// <summary>Controls that a scene keeps in another panel of their component ("Type.field" to that panel's "Type.field", a field
+    /// before theirs): a form of its own beside the component's panel, which starts closed too until the code opens it.</summary>
+    public static readonly Dictionary<string, string> Within = new Dictionary<string, string>();
 
     static readonly HashSet<GameObject> placeholders = new HashSet<GameObject>();
 
@@ -95,10 +99,13 @@ public static class SceneFiller
             Shown(panelField.GetValue(target)).SetActive(false);
         }
         var panel = Shown(panelField?.GetValue(target));
+        var forms = new Dictionary<string, GameObject>();
         foreach (var field in SerializedFields(target.GetType()))
         {
             var value = field.GetValue(target);
-            bool inside = panel != null && field != panelField && !Outside.Contains(field.DeclaringType.Name + "." + field.Name);
+            string key = field.DeclaringType.Name + "." + field.Name;
+            bool form = Within.ContainsValue(key);
+            bool inside = panel != null && field != panelField && !Outside.Contains(key) && !form;
             if (madePanel && inside && Shown(value) is GameObject control && control != null
                 && control.transform.parent == owner.transform && value.GetType().Assembly != game)
                 control.transform.SetParent(panel.transform, false);
@@ -111,9 +118,11 @@ public static class SceneFiller
             if (Unset.Contains(field.DeclaringType.Name + "." + field.Name))
                 continue;
             Sizes.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int size);
-            var made = Make(field.FieldType, field.Name, inside ? panel : owner, queue, depth, size);
+            var made = Make(field.FieldType, field.Name, Within.TryGetValue(key, out string within) ? forms[within] : inside ? panel : owner, queue, depth, size);
             if (made != null)
                 field.SetValue(target, made);
+            if (form)
+                (forms[key] = Shown(made)).SetActive(false);
         }
     }
 
