@@ -213,13 +213,13 @@ public static class Player
     {
         if (target == null)
             return;
-        if (target.GetComponent<Slider>() is Slider slider)
+        if (target.GetComponent(typeof(Slider)) is Slider slider)
             slider.value = Number(value);
-        else if (target.GetComponent<Toggle>() is Toggle toggle)
+        else if (target.GetComponent(typeof(Toggle)) is Toggle toggle)
             toggle.isOn = value == "on" || value == "true" || value == "1";
-        else if (target.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
+        else if (target.GetComponent(typeof(TMP_Dropdown)) is TMP_Dropdown dropdown)
             dropdown.value = int.Parse(value);
-        else if (target.GetComponent<Scrollbar>() is Scrollbar bar)
+        else if (target.GetComponent(typeof(Scrollbar)) is Scrollbar bar)
             bar.value = Number(value);
     }
 
