@@ -3,11 +3,12 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The start: plays the engine's part for the game. Usage: Player [--data DIR] [--frames N] [--show [--egx]] [--demo] [--prerelease] [SCRIPT]
+/// The start: plays the engine's part for the game. Usage: Player [--data DIR] [--frames N] [--show [--egx]] [--demo] [--prerelease] [--seed N] [SCRIPT]
 /// Boots the boot scene (saves and settings under DIR, ./run/data by default), then plays the script's input,
 /// or idles N frames (600 by default) without one. --show boots the show build's quick battle (PreStarter) instead,
 /// and --egx sets its EGX flag (Difficulty.isEGXBuild, off by default). --demo and --prerelease boot the demo's and
 /// the prerelease build's boot scene, which holds its manager (DemoManager, PrereleaseManager), off by default.
+/// --seed N makes the random draws the same on every run.
 /// </summary>
 public static class Program
 {
@@ -30,6 +31,8 @@ public static class Program
                 demo = true;
             else if (args[i] == "--prerelease")
                 prerelease = true;
+            else if (args[i] == "--seed")
+                EngineHost.RandomSeed = int.Parse(args[++i]);
             else
                 script = args[i];
         }

@@ -40,6 +40,7 @@ public class GlobalGameManager : MonoBehaviour
 
     public void GenerateStartProvince()
     {
-        startProvince = startingProvinces[Random.Range(0, startingProvinces.Count)];
+        List<int> provinces = startingProvinces.FindAll(CampaignManager.campaign.IsProvinceAvailable);
+        startProvince = provinces[Random.Range(0, provinces.Count)];
     }
 }

@@ -87,4 +87,19 @@ public class CampaignMapTests
         Player.Run(new[] { "seconds 3", "key Space", "seconds 1" });
         Assert.DoesNotContain("[show] loadingText", Game.Printed("show"));
     }
+
+    [Fact]
+    public void DemoSandboxStartsInAProvinceFromWhichANeighbourIsScouted()
+    {
+        Program.Main(new[] { "--data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), "--demo", "--seed", "3", "--frames", "1" });
+        Assert.True(Player.WaitForScene("01_MainMenu"));
+        Player.Run(new[] { "wait 1", "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewSandboxMode",
+            "call CampaignDifficultyPicker.StartGame 1", "scene 03_MainMap", "seconds 3", "click cancel", "seconds 1" });
+        var gm = GameDataManager._gm;
+        int hq = gm.GetHQProvince();
+        int target = ProvinceAccess.pa.GetNeighbors(hq).First(CampaignManager.campaign.IsProvinceAvailable);
+        Player.Run(new[] { "click Map3D/" + target, "click ProvinceInteractionPanelUI/scout", "click Map3D/" + hq, "click DeclareAttackPanel/attackButton" });
+        Assert.True(gm.GetProvince(hq).scouting);
+        Game.NoErrors();
+    }
 }
