@@ -92,8 +92,7 @@ public class CampaignMapTests
     public void DemoSandboxStartsInAProvinceFromWhichANeighbourIsScouted()
     {
         Program.Main(new[] { "--data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), "--demo", "--seed", "3", "--frames", "1" });
-        Assert.True(Player.WaitForScene("01_MainMenu"));
-        Player.Run(new[] { "wait 1", "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewSandboxMode",
+        Player.Run(new[] { "scene 01_MainMenu", "wait 1", "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewSandboxMode",
             "call CampaignDifficultyPicker.StartGame 1", "scene 03_MainMap", "seconds 3", "click cancel", "seconds 1" });
         var gm = GameDataManager._gm;
         int hq = gm.GetHQProvince();

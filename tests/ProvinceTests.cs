@@ -280,6 +280,25 @@ public class ProvinceTests
         Game.NoErrors();
     }
 
+    [Fact]
+    public void AssetsOfATownStopAtTheThirdTier()
+    {
+        // The sandbox on this seed starts in a Town.
+        Program.Main(new[] { "--data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")), "--seed", "3", "--frames", "1" });
+        Player.Run(new[] { "scene 01_MainMenu", "wait 1", "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewSandboxMode",
+            "call CampaignDifficultyPicker.StartGame 1", "scene 03_MainMap", "seconds 3", "click cancel" });
+        int hq = gm.GetHQProvince();
+        Assert.Equal("Town", ProvinceAccess.pa.GetSettlementName(hq));
+        ClickProvince(hq);
+        Click(panel.queueButton);
+        Assert.All(panel.queuePanel.assetsToEnqueue, a => Assert.InRange(a.maxTier, 0, 3));
+        var farm = panel.queuePanel.assetsToEnqueue.First(a => a.asset == "Farm");
+        for (int i = 0; i < 5 && farm.thisButton.interactable; i++)
+            Click(farm.thisButton);
+        Assert.Equal("3/3", farm.tierText.text);
+        Game.NoErrors();
+    }
+
     /// <summary>A new campaign on normal difficulty; returns the headquarters' province.</summary>
     static int NewCampaign()
     {
