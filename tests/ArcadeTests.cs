@@ -136,6 +136,44 @@ public class ArcadeTests
         Assert.Equal((3, HQ.Fort), (MapManager.mm.freeBuilders, HQManager._manager.hqType));
     }
 
+    /// <summary>
+    /// Points (both Shifts and 0), two tower upgrades of tier 1 and two of tier 2, then the six towers that the campaign's tree
+    /// unlocks, researched in the arcade's tree; in the next battle a Guards tower is upgraded to the Composite Bow.
+    /// </summary>
+    [Fact]
+    public void TheCampaignsTowerUpgradesAreResearchedAndBuiltInTheArcade()
+    {
+        Game.Boot();
+        OpenArcade();
+        var tree = TechTreeArcadeUIManager._ttUI;
+        Click(Arcade.researchButton);
+        for (int i = 0; i < 3; i++)
+            Keys(KeyCode.LeftShift, KeyCode.RightShift, KeyCode.Alpha0);
+        foreach (string id in new[] { "0001", "0011", "0022", "0032", "0211", "0221", "0231", "0241", "0212", "0213" })
+        {
+            Click(tree.techElements[id].thisButton);
+            Click(tree.detailsPanel.researchButton);
+        }
+        Assert.All(new[] { "Composite Bow", "Outpost", "Repeating Ballista", "Repeating Crossbow", "Rangers", "Sniper" },
+            tower => Assert.True(ArcadeTechManager._atm.IsTowerUnlocked(tower)));
+        Click(tree.leaveScreen);
+        Click(Element(0).elementButton);
+        Click(Arcade.fightButton);
+        Click(Arcade.easyButton);
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Player.Run(new[] { "seconds 3", "key Space", "click MicroTutorial/closeButton" });
+        Battle.PlaceTower(1, -150, 100);
+        for (int i = 0; i < 120 && MapManager.mm.towersInMap.Count == 0; i++)
+            Player.Frames(60);
+        var tower = MapManager.mm.towersInMap.Single();
+        Player.Click(tower.towerCollider.gameObject);
+        Click(GUIManager.GUIMain.towerUI.upgradeToTowerButton_1);
+        for (int i = 0; i < 120 && tower.towerBeingUpgraded; i++)
+            Player.Frames(60);
+        Assert.Equal("Composite Bow", tower.towerName);
+        Game.NoErrors();
+    }
+
     /// <summary>A victory on map 0, back to the map list: the map's board and the arcade's board show the player's score.</summary>
     [Fact]
     public void TheMapsBoardShowsTheScoreTheArcadeUploaded()
