@@ -157,20 +157,55 @@ public class ArcadeTests
         Assert.All(new[] { "Composite Bow", "Outpost", "Repeating Ballista", "Repeating Crossbow", "Rangers", "Sniper" },
             tower => Assert.True(ArcadeTechManager._atm.IsTowerUnlocked(tower)));
         Click(tree.leaveScreen);
-        Click(Element(0).elementButton);
-        Click(Arcade.fightButton);
-        Click(Arcade.easyButton);
-        Assert.True(Player.WaitForScene("04_BattleMap"));
-        Player.Run(new[] { "seconds 3", "key Space", "click MicroTutorial/closeButton" });
+        EasyBattle();
         Battle.PlaceTower(1, -150, 100);
-        for (int i = 0; i < 120 && MapManager.mm.towersInMap.Count == 0; i++)
-            Player.Frames(60);
-        var tower = MapManager.mm.towersInMap.Single();
+        var tower = Built();
         Player.Click(tower.towerCollider.gameObject);
         Click(GUIManager.GUIMain.towerUI.upgradeToTowerButton_1);
         for (int i = 0; i < 120 && tower.towerBeingUpgraded; i++)
             Player.Frames(60);
         Assert.Equal("Composite Bow", tower.towerName);
+        Game.NoErrors();
+    }
+
+    /// <summary>Map 0 on easy from the map list, its loading screen (a key) and its tutorial closed.</summary>
+    static void EasyBattle()
+    {
+        Click(Element(0).elementButton);
+        Click(Arcade.fightButton);
+        Click(Arcade.easyButton);
+        Assert.True(Player.WaitForScene("04_BattleMap"));
+        Player.Run(new[] { "seconds 3", "key Space", "click MicroTutorial/closeButton" });
+    }
+
+    /// <summary>Waits for the builders to build the placed tower.</summary>
+    static TowerManager Built()
+    {
+        for (int i = 0; i < 120 && MapManager.mm.towersInMap.Count == 0; i++)
+            Player.Frames(60);
+        return MapManager.mm.towersInMap.Single();
+    }
+
+    /// <summary>
+    /// The feedback form (F12) open in an arcade battle: Space, Escape and a tower placed with the mouse leave the battle as it
+    /// was; closed (F12), Space pauses, the mouse places the tower, which is built, and Escape opens the exit menu.
+    /// </summary>
+    [Fact]
+    public void TheFeedbackFormKeepsTheBattlesKeysAndMouseWhileOpen()
+    {
+        Game.Boot();
+        OpenArcade();
+        EasyBattle();
+        Player.Run(new[] { "key B", "click towers1", "key F12", "key Space", "key Escape", "point -150 100", "wait 10", "press 0", "wait 10" });
+        Assert.False(SpeedManager._sm.isPaused || SpeedManager._sm.exitPanelOpen);
+        Assert.True(MapManager.mm.buildingTower);
+        Player.Run(new[] { "key F12", "key Space" });
+        Assert.True(SpeedManager._sm.isPaused);
+        Player.Run(new[] { "key Space", "wait 10", "press 0" });
+        Assert.Equal("Guards", Built().towerName);
+        // The first Escape closes the new tower's panel, the second opens the exit menu.
+        Player.Run(new[] { "key Escape", "key Escape" });
+        Assert.True(SpeedManager._sm.exitPanelOpen);
         Game.NoErrors();
     }
 

@@ -9,8 +9,17 @@ namespace EasyFeedback
   /// </summary>
   internal class PlayerInfoCollector : FormField
   { // This formfield is used to add information about the player in the report
-    public override void FormClosed() { }
-    public override void FormOpened() { }
+    public override void FormClosed() { SetFormOpen(false); }
+    public override void FormOpened() { SetFormOpen(true); }
+    // The scene's flag keeps the game's keys and mouse away while the form is open.
+    void SetFormOpen(bool open)
+    {
+      if (ScenesManager._sm.currentScene == "04_BattleMap") {
+        MapManager.mm.feedbackFormOpen = open;
+      } else if (ScenesManager._sm.currentScene == "03_MainMap") {
+        TacticalMapManager.tmm.feedbackFormOpen = open;
+      }
+    }
     public override void FormSubmitted()
     {
       if (ScenesManager._sm.currentScene == "04_BattleMap") {
