@@ -768,6 +768,7 @@ public class DialogueUIManager : MonoBehaviour
                         leftOpt2.gameObject.SetActive(false);
                         leftOpt3.gameObject.SetActive(false);
                         leftOpt4.gameObject.SetActive(false);
+                        opt1Next = opt2Next = opt3Next = opt4Next = -1;
 
                         foreach (KeyValuePair<string, int> kpss in de.possibleChoices)
                         {
@@ -981,6 +982,7 @@ public class DialogueUIManager : MonoBehaviour
                         rightOpt2.gameObject.SetActive(false);
                         rightOpt3.gameObject.SetActive(false);
                         rightOpt4.gameObject.SetActive(false);
+                        opt1Next = opt2Next = opt3Next = opt4Next = -1;
 
                         foreach (KeyValuePair<string, int> kpss in de.possibleChoices)
                         {

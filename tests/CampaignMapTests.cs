@@ -78,6 +78,9 @@ public class CampaignMapTests
         Player.Run(new[] { "key Return", "key Return", "key Return", "seconds 1", "key Return" });
         Assert.Equal("Ludolf/1_1", dialogues.dialogName);
         Assert.True(dialogues.multipleChoice);
+        // Its two options end the dialogue, so they are picked by a click: the key of an option it doesn't show picks nothing.
+        Player.Run(new[] { "key Alpha3" });
+        Assert.True(dialogues.multipleChoice && dialogues.currentEntry == 1);
         Game.NoErrors();
         dialogues.rightOpt1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(Player.WaitForScene("04_BattleMap"));
