@@ -38,6 +38,8 @@ public static partial class Scenes
             Add("TechnologyManager", typeof(TechnologyManager));
             var map = Add("TacticalMapManager", typeof(TacticalMapManager)).GetComponent<TacticalMapManager>();
             map.feedbackForm = FeedbackForm();
+            // The HQ marker's clips show and hide it as its animator's "open" turns on and off.
+            Clips(map.gameObject, () => map.hqMarker.GetComponent<Animator>(), "open", on => map.hqMarker.SetActive(on));
             // The campaign's managers that the battle reads sit under one kept object, and the UI kept with them under
             // another; the map destroys both when the campaign closes.
             map.handlersObject = Add("Handlers", typeof(PersistentManagersHandler));

@@ -577,6 +577,10 @@ public class TacticalMapManager : MonoBehaviour
             Province(GameDataManager._gm.GetHQProvince()).RemoveModifier(11, 6, 5);
             TacticalGUIManager.tgm.provinceGUI.relocateButton.interactable = false;
         }
+        else
+        {
+            ShowHQMarker();
+        }
     }
 
     public void RemoveHQ(int province) {

@@ -171,6 +171,10 @@ public class ProvinceTests
     {
         int hq = NewCampaign(), other = SecondProvince(hq);
         ClickProvince(other);
+        // Refused, the move leaves the marker on the headquarters.
+        Click(panel.relocateButton);
+        Click(gui.dialogBox.cancel);
+        Assert.True(TacticalMapManager.tmm.hqMarker.GetComponent<Animator>().GetBool("open"));
         Click(panel.relocateButton, confirm: true);
         Assert.False(ProvinceAccess.pa.HasHQ(hq));
         Assert.Single(gm.Actions().Values, a => a.movingHQ);
