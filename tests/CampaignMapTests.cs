@@ -78,6 +78,9 @@ public class CampaignMapTests
         Player.Run(new[] { "key Return", "key Return", "key Return", "seconds 1", "key Return" });
         Assert.Equal("Ludolf/1_1", dialogues.dialogName);
         Assert.True(dialogues.multipleChoice);
+        // Its two options end the dialogue, so they are picked by a click: the key of an option it doesn't show picks nothing.
+        Player.Run(new[] { "key Alpha3" });
+        Assert.True(dialogues.multipleChoice && dialogues.currentEntry == 1);
         Game.NoErrors();
         dialogues.rightOpt1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(Player.WaitForScene("04_BattleMap"));
@@ -86,5 +89,19 @@ public class CampaignMapTests
         // A key closes the loading screen once the battle is loaded: its closing clip takes it off the screen.
         Player.Run(new[] { "seconds 3", "key Space", "seconds 1" });
         Assert.DoesNotContain("[show] loadingText", Game.Printed("show"));
+    }
+
+    [Fact]
+    public void DemoSandboxStartsInAProvinceFromWhichANeighbourIsScouted()
+    {
+        Program.Main(new[] { "--data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), "--demo", "--seed", "3", "--frames", "1" });
+        Player.Run(new[] { "scene 01_MainMenu", "wait 1", "click newCampaignButton", "call MainMenuManager.OpenNewGameOptions 0", "call MainMenuManager.NewSandboxMode",
+            "call CampaignDifficultyPicker.StartGame 1", "scene 03_MainMap", "seconds 3", "click cancel", "seconds 1" });
+        var gm = GameDataManager._gm;
+        int hq = gm.GetHQProvince();
+        int target = ProvinceAccess.pa.GetNeighbors(hq).First(CampaignManager.campaign.IsProvinceAvailable);
+        Player.Run(new[] { "click Map3D/" + target, "click ProvinceInteractionPanelUI/scout", "click Map3D/" + hq, "click DeclareAttackPanel/attackButton" });
+        Assert.True(gm.GetProvince(hq).scouting);
+        Game.NoErrors();
     }
 }
