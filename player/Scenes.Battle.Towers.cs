@@ -140,13 +140,20 @@ public static partial class Scenes
         return prefab;
     }
 
-    /// <summary>A balloon's bomb: it falls to its target and bursts; it is its own blast's trigger collider, and its sprite a child.</summary>
+    /// <summary>
+    /// A balloon's bomb: it falls to its target and bursts; its blast, a child trigger collider three cells wide whose messages
+    /// reach the bomb, is off until the burst, and its sprite a child.
+    /// </summary>
     static GameObject BalloonBombPrefab()
     {
         var prefab = EngineHost.CreatePrefab("BalloonBomb");
-        prefab.AddComponent<SphereCollider>().isTrigger = true;
         var bomb = prefab.AddComponent<BombardierBomb>();
-        bomb.colliderArea = prefab;
+        bomb.colliderArea = EngineHost.CreatePrefab("BlastArea", prefab.transform);
+        var blast = bomb.colliderArea.AddComponent<SphereCollider>();
+        blast.isTrigger = true;
+        blast.radius = 24f;
+        bomb.colliderArea.AddComponent<ChildTrigger>();
+        bomb.colliderArea.SetActive(false);
         bomb.spriteTransform = Part(prefab, "Sprite").transform;
         SceneFiller.FillPrefab(prefab);
         return prefab;
@@ -193,6 +200,24 @@ public static partial class Scenes
         ability.areaRenderer = ability.areaOfEffect.GetComponent<SpriteRenderer>();
         SceneFiller.FillPrefab(prefab);
         return prefab;
+    }
+}
+
+/// <summary>
+/// The rigid body that a prefab's child trigger collider belongs to, which the engine's physics stand-in does not have: the
+/// child's trigger messages go to the scripts of its parent too, as the engine sends them to the body's object.
+/// </summary>
+public class ChildTrigger : MonoBehaviour
+{
+    void OnTriggerEnter(Collider other) => Forward("OnTriggerEnter", other);
+
+    void OnTriggerExit(Collider other) => Forward("OnTriggerExit", other);
+
+    void Forward(string message, Collider other)
+    {
+        foreach (var script in transform.parent.GetComponentsInChildren<MonoBehaviour>())
+            if (script.gameObject == transform.parent.gameObject)
+                script.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.Invoke(script, new object[] { other });
     }
 }
 

@@ -13,8 +13,12 @@ public static partial class Scenes
         soldiers.soldierPlaceholder = EngineHost.CreatePrefab("SoldierPlaceHolder");
         Part(soldiers.soldierPlaceholder, "Sprite");
         SceneFiller.Sizes["SoldierUnitsManager.soldierPortraits"] = 3;
-        // What the temples' auras meet: a builder's and a tower's tagged colliders.
-        Tagged(soldiers.builderObject, "Builder");
+        // What the temples' auras and the enemies' ranges meet: a builder's and a tower's tagged colliders; the builder's is off
+        // while it is dead, and its death clip ends with BuilderActions.Death.
+        var builder = soldiers.builderObject.GetComponent<Builder>();
+        builder.colliderObject = Tagged(soldiers.builderObject, "Builder");
+        soldiers.builderObject.AddComponent<BuilderActions>().builder = builder;
+        soldiers.builderObject.AddComponent<DeathClip>();
         Tagged(GameObject.Find("MainBuildingManager").GetComponent<MainBuildingManager>().towerPrefab, "buildingCollider");
         // The effects that auras, curses and slows put on their targets.
         var effects = (EnemyUnitAbilitiesManager)UnityEngine.Object.FindObjectOfType(typeof(EnemyUnitAbilitiesManager))
@@ -23,6 +27,12 @@ public static partial class Scenes
         effects.effectOnTowersPrefab = Bundles.Prefab("EffectOnTowers", typeof(EffectOnTowers));
         effects.effectOnBuildersPrefab = Bundles.Prefab("EffectOnBuilders", typeof(EffectOnBuilders));
         effects.effectOnSoldiersPrefab = Bundles.Prefab("EffectOnSoldiers", typeof(EffectOnSoldiers));
+        // The marauder's elusive ability (the units' data names it, and gives it no other value), which its behaviour queues.
+        var marauder = GameObject.Find("EnemiesManager").GetComponent<EnemiesManager>().enemiesPrefabs["Marauder"];
+        var elusive = marauder.AddComponent<EnemyUnitAbility>();
+        elusive.unit = marauder.GetComponent<EnemyUnit>();
+        elusive.abilityName = "Elusive";
+        marauder.GetComponent<Marauder>().elusive = elusive;
         // The knights of the hero's charge.
         var powers = Add("CooldownAbilitiesManager", typeof(CooldownAbilitiesManager)).GetComponent<CooldownAbilitiesManager>();
         powers.knightPrefab = KnightPrefab();
@@ -41,6 +51,18 @@ public static partial class Scenes
         // The scouting report's rows, one for each kind of unit, in its panel.
         SceneFiller.Panels.Add("ScoutingReportUI.reportPanel");
         SceneFiller.Sizes["ScoutingReportUI.enemiesScouted"] = Names("Units").Count();
+    }
+
+    /// <summary>An enemy's bullet: it flies to its target on its own transform, with its sprite.</summary>
+    static GameObject BulletPrefab()
+    {
+        var prefab = EngineHost.CreatePrefab("Bullet");
+        var bullet = prefab.AddComponent<UnitBullet>();
+        bullet.thisTransform = prefab.transform;
+        bullet.thisSpriteTransform = Part(prefab, "Sprite").transform;
+        bullet.speed = 300f;
+        SceneFiller.FillPrefab(prefab);
+        return prefab;
     }
 
     /// <summary>A collider with the tag, a child of the prefab, that the triggers of auras and enemies meet.</summary>
@@ -99,5 +121,70 @@ public static partial class Scenes
         collider.AddComponent<KnightCollider>().knight = manager;
         SceneFiller.FillPrefab(knight);
         return knight;
+    }
+}
+
+/// <summary>
+/// An enemy's attack clips, which the engine's Animator stand-in does not play: the attack trigger plays the clip of the unit's
+/// state, a shot (Shoot) while it shoots (state 3) or a blow (CauseDamage) in melee, each ending with EndAttack, events called
+/// on the sprite's UnitActions as the engine calls animation events.
+/// </summary>
+public class AttackClips : MonoBehaviour
+{
+    const float hitTime = 0.3f, clipTime = 0.5f;
+    UnitActions events;
+    float timer = -1;
+    bool hit;
+
+    void Update()
+    {
+        events ??= GetComponent<UnitActions>();
+        var animator = events.unit.unitAnimator;
+        if (timer < 0 && animator.GetBool("attack"))
+        {
+            animator.ResetTrigger("attack");
+            timer = 0;
+            hit = false;
+        }
+        if (timer < 0)
+            return;
+        timer += Time.deltaTime;
+        if (!hit && timer >= hitTime)
+        {
+            hit = true;
+            if (events.unit.unitState == 3)
+                events.Shoot();
+            else
+                events.CauseDamage();
+        }
+        if (timer >= clipTime)
+        {
+            timer = -1;
+            events.EndAttack();
+        }
+    }
+}
+
+/// <summary>A builder's death clip, which the engine's Animator stand-in does not play: the death trigger ends, after the clip, with BuilderActions.Death.</summary>
+public class DeathClip : MonoBehaviour
+{
+    const float clipTime = 1f;
+    BuilderActions events;
+    float timer = -1;
+
+    void Update()
+    {
+        events ??= GetComponent<BuilderActions>();
+        var animator = events.builder.builderAnimator;
+        if (timer < 0 && animator.GetBool("death"))
+        {
+            animator.ResetTrigger("death");
+            timer = 0;
+        }
+        if (timer >= 0 && (timer += Time.deltaTime) >= clipTime)
+        {
+            timer = -1;
+            events.Death();
+        }
     }
 }

@@ -200,7 +200,11 @@ public static partial class Scenes
         { "Hussar", typeof(Hussar) }, { "Sapper", typeof(Sapper) }, { "Glider", typeof(Glider) }, { "Zeppelin", typeof(Zeppelin) },
         { "Steam Carriage", typeof(Tank) } };
 
-    /// <summary>An enemy unit: its EnemyUnit (and its kind's behaviour), its health bar and its collider, which the towers' ranges meet.</summary>
+    /// <summary>
+    /// An enemy unit: its EnemyUnit (and its kind's behaviour), its health bar, its collider, which the towers' ranges meet, its
+    /// range's trigger, which meets the towers, builders, soldiers and balloons it shoots at, and its sprite, whose attack clips
+    /// hand their events to UnitActions.
+    /// </summary>
     static GameObject EnemyPrefab(string name)
     {
         var unit = EngineHost.CreatePrefab(name);
@@ -213,6 +217,19 @@ public static partial class Scenes
             unit.AddComponent(special);
         enemy.unitTransform = unit.transform;
         enemy.colliderTransform = collider.transform;
+        // The range is a flat shape that the unit scales to its range (x, and z turned to the map's y), 40 deep.
+        var range = EngineHost.CreatePrefab("RangeCollider", unit.transform);
+        range.transform.localEulerAngles = new Vector3(90, 0, 0);
+        enemy.rangeCollider = range.AddComponent<MeshCollider>();
+        enemy.rangeCollider.isTrigger = true;
+        range.AddComponent<UnitRangeCollider>().unit = enemy;
+        var sprite = Part(unit, "Sprite");
+        enemy.unitSpriteTransform = sprite.transform;
+        enemy.unitSpriteRenderer = sprite.GetComponent<SpriteRenderer>();
+        enemy.unitAnimator = sprite.AddComponent<Animator>();
+        sprite.AddComponent<UnitActions>().unit = enemy;
+        sprite.AddComponent<AttackClips>();
+        enemy.bullet = BulletPrefab();
         enemy.corpsePrefab = Bundles.Prefab("Corpse", typeof(CorpseManager));
         SceneFiller.FillPrefab(unit);
         return unit;
