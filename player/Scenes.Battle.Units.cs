@@ -33,6 +33,7 @@ public static partial class Scenes
         elusive.unit = marauder.GetComponent<EnemyUnit>();
         elusive.abilityName = "Elusive";
         marauder.GetComponent<Marauder>().elusive = elusive;
+        SceneFiller.FillPrefab(marauder);
         // The knights of the hero's charge.
         var powers = Add("CooldownAbilitiesManager", typeof(CooldownAbilitiesManager)).GetComponent<CooldownAbilitiesManager>();
         powers.knightPrefab = KnightPrefab();

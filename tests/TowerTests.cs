@@ -129,6 +129,31 @@ public class TowerTests
         Game.NoErrors();
     }
 
+    /// <summary>
+    /// A guards tower beside the road is shot at by the wave's enemies as they pass in range; once they are gone, its panel's
+    /// repair brings its health back, each tick paid for in gold.
+    /// </summary>
+    [Fact]
+    public void ATowerDamagedByTheEnemiesIsRepairedFromItsPanelForGold()
+    {
+        Battle.Load(26, 0);
+        var tower = Build(1, -150, 100);
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        for (int i = 0; i < 120 && (MapManager.mm.totalDamageToTowers == 0 || EnemiesManager._enemiesManager.enemiesInMap.Count > 0); i++)
+            Player.Frames(60);
+        Assert.True(tower.currentHealth < tower.towerHealth);
+        Assert.Equal(tower.towerHealth - tower.currentHealth, MapManager.mm.totalDamageToTowers);
+        Select(tower);
+        int gold = MapManager.mm.gold, damage = tower.towerHealth - tower.currentHealth;
+        Player.Run(new[] { "click repairTowerButton" });
+        Assert.True(tower.towerBeingRepaired);
+        WaitRepair(tower);
+        Assert.Equal(tower.towerHealth, tower.currentHealth);
+        Assert.True(MapManager.mm.gold < gold);
+        Assert.Equal(damage, MapManager.mm.totalDamageRepaired);
+        Game.NoErrors();
+    }
+
     [Fact]
     public void AbilitiesAreBoughtAtTheirResearchLevelAndReachTheEnemies()
     {
