@@ -74,10 +74,9 @@ public class BattleFlowTests
         int[] gate = AStarManager.asm.startBuilders;
         Assert.True(System.Math.Abs(builder.path[0].Y - gate[0]) <= 1 && System.Math.Abs(builder.path[0].X - gate[1]) <= 1);
         Assert.All(builder.path, c => Assert.Contains(c.value, new[] { 0, 1, 3, 4 }));
-        // An enemy's blow kills it; at the end of its death the next builder takes the site over.
+        // An enemy's blow kills it; at the end of its death clip the next builder takes the site over.
         builder.DealDamage(1000, 1);
-        builder.Death();
-        Player.Frames(2);
+        Player.Frames(64);
         Assert.Equal(1, mm.killedWorkers);
         Assert.Equal((int)WorldBuilder.statusValues.dead, mm.buildersStatus[0]);
         Assert.True(GUIManager.GUIMain.bpm.buildersIcons[0].respawning);
