@@ -236,4 +236,36 @@ public class UnitsTests
         Assert.True(building == null && soldier == null);
         Game.NoErrors();
     }
+
+    /// <summary>
+    /// Three spearmen hired from a barracks by the road of the first map, a guards tower behind them: the first wave's marauder,
+    /// met by one of them, is engaged (its elusive ability is queued), with nothing thrown.
+    /// </summary>
+    [Fact]
+    public void ASpearmanEngagesTheMarauderWhoQueuesItsElusiveAbility()
+    {
+        Battle.Load(0, 0);
+        Player.Run(new[] { "key B" });
+        GUIManager.GUIMain.dynBuildMenu.buildings3.onClick.Invoke();
+        Battle.ClickAt(-150, -20);
+        Battle.PlaceTower(1, -150, 100);
+        Player.Frames(60 * 90);
+        // The barracks, clicked, opens its panel (its slots' hire buttons are wired on their first frame), whose slots each hire a
+        // spearman placed with the mouse.
+        Player.Run(new[] { "point -150 -20", "click", "wait 1", "click Soldier0/respawnNowButton", "point -104 44", "wait 10", "press 0",
+            "point -150 -20", "click", "click Soldier1/respawnNowButton", "point -104 20", "wait 10", "press 0",
+            "point -150 -20", "click", "click Soldier2/respawnNowButton", "point -104 -4", "wait 10", "press 0" });
+        var building = MainBuildingManager._mbm.resourceBuildings.Single(b => b.buildingName == "Barracks");
+        var soldiers = building.barracks.soldiers.Values;
+        Assert.Equal(3, soldiers.Count(s => s != null));
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        EnemyUnit marauder = null;
+        for (int i = 0; i < 120 && marauder == null; i++)
+        {
+            Player.Frames(30);
+            marauder = soldiers.Where(s => s != null).SelectMany(s => s.enemiesEngaged.Values).FirstOrDefault(e => e != null && e.unitName == "Marauder");
+        }
+        Assert.NotNull(marauder);
+        Game.NoErrors();
+    }
 }
