@@ -355,9 +355,17 @@ public class TowerTests
         Assert.True(Vector3.Distance(balloon.balloonTransform.position, target) <= 1);
         Assert.Equal(0, balloon.balloonState);
         GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
-        for (int i = 0; i < 60 && tower.kills == 0; i++)
-            Player.Frames(60);
+        // A bomb's blast, switched on as it bursts, takes in the enemies of the group around it.
+        int caught = 0;
+        for (int i = 0; i < 3600 && (tower.kills == 0 || caught < 2); i++)
+        {
+            Player.Frames(1);
+            var bomb = GameObject.Find("BalloonBomb(Clone)")?.GetComponent<BombardierBomb>();
+            if (bomb != null && bomb.exploded)
+                caught = System.Math.Max(caught, bomb.enemyTargets.Count);
+        }
         Assert.True(tower.kills > 0);
+        Assert.True(caught >= 2);
         Assert.True(balloon.remainingBombs < balloon.maxBombs);
         // Let go (right click) and sent back from its tower's panel: it lands, refills its bombs and flies back to where it was.
         Player.Run(new[] { "press 1" });
