@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The battle's soldiers, temple magic, hero powers, scouting and encyclopedia, driven as the player gives them.</summary>
+/// <summary>The battle's soldiers and builders against the waves, temple magic, hero powers, scouting and encyclopedia, driven as the player gives them.</summary>
 public class UnitsTests
 {
     /// <summary>A key pressed and released.</summary>
@@ -266,6 +266,35 @@ public class UnitsTests
             marauder = soldiers.Where(s => s != null).SelectMany(s => s.enemiesEngaged.Values).FirstOrDefault(e => e != null && e.unitName == "Marauder");
         }
         Assert.NotNull(marauder);
+        Game.NoErrors();
+    }
+
+    /// <summary>
+    /// A tower placed by the castle as the first map's wave nears it: the wave's enemies kill the builders on their way to it, and
+    /// the site waits for the first to be back after its respawn time, which takes it over and builds it.
+    /// </summary>
+    [Fact]
+    public void TheWaveKillsTheBuildersOnTheirWayAndTheSiteWaitsForTheirRespawn()
+    {
+        Battle.Load(0, 0);
+        Battle.PlaceTower(1, -150, 100);
+        Player.Frames(60 * 50);
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        Player.Frames(60 * 47);
+        Battle.PlaceTower(1, 216, 120);
+        var mm = MapManager.mm;
+        int dead = (int)WorldBuilder.statusValues.dead;
+        for (int i = 0; i < 60 && mm.buildersStatus.Values.Count(s => s == dead) < 2; i++)
+            Player.Frames(10);
+        Assert.Equal(2, mm.killedWorkers);
+        var site = (ConstructionSiteManager)mm.queuesSites.Single();
+        Player.Frames(60 * 8);
+        Assert.Empty(mm.queuesSites);
+        Assert.Equal((int)WorldBuilder.statusValues.workingAtTower, mm.buildersStatus[0]);
+        Assert.Same(SoldierUnitsManager._sum.buildersPool[0], site.worker);
+        for (int i = 0; i < 60 && mm.towersInMap.Count < 2; i++)
+            Player.Frames(60);
+        Assert.Equal(2, mm.towersInMap.Count);
         Game.NoErrors();
     }
 }
