@@ -28,13 +28,11 @@ public static partial class Scenes
         effects.effectOnTowersPrefab = Bundles.Prefab("EffectOnTowers", typeof(EffectOnTowers));
         effects.effectOnBuildersPrefab = Bundles.Prefab("EffectOnBuilders", typeof(EffectOnBuilders));
         effects.effectOnSoldiersPrefab = Bundles.Prefab("EffectOnSoldiers", typeof(EffectOnSoldiers));
-        // The marauder's elusive ability (the units' data names it, and gives it no other value), which its behaviour queues.
-        var marauder = GameObject.Find("EnemiesManager").GetComponent<EnemiesManager>().enemiesPrefabs["Marauder"];
-        var elusive = marauder.AddComponent<EnemyUnitAbility>();
-        elusive.unit = marauder.GetComponent<EnemyUnit>();
-        elusive.abilityName = "Elusive";
-        marauder.GetComponent<Marauder>().elusive = elusive;
-        SceneFiller.FillPrefab(marauder);
+        // The marauder's elusive ability, which its behaviour queues, and the rabid hound's rabies, the first of its on-attack
+        // abilities, which its bite passes on; named as the code names them, with no values (the units' data gives none).
+        var prefabs = GameObject.Find("EnemiesManager").GetComponent<EnemiesManager>().enemiesPrefabs;
+        prefabs["Marauder"].GetComponent<Marauder>().elusive = Ability(prefabs["Marauder"], "Elusive");
+        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().onAttackAbilities.Add(Ability(prefabs["Rabid Hound"], "Rabies"));
         // The knights of the hero's charge.
         var powers = Add("CooldownAbilitiesManager", typeof(CooldownAbilitiesManager)).GetComponent<CooldownAbilitiesManager>();
         powers.knightPrefab = KnightPrefab();
@@ -65,6 +63,16 @@ public static partial class Scenes
         // The scouting report's rows, one for each kind of unit, in its panel.
         SceneFiller.Panels.Add("ScoutingReportUI.reportPanel");
         SceneFiller.Sizes["ScoutingReportUI.enemiesScouted"] = Names("Units").Count();
+    }
+
+    /// <summary>An enemy's ability of that name, on the unit's prefab.</summary>
+    static EnemyUnitAbility Ability(GameObject unit, string name)
+    {
+        var ability = unit.AddComponent<EnemyUnitAbility>();
+        ability.unit = unit.GetComponent<EnemyUnit>();
+        ability.abilityName = name;
+        SceneFiller.FillPrefab(unit);
+        return ability;
     }
 
     /// <summary>An enemy's bullet: it flies to its target on its own transform, with its sprite.</summary>
