@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The battle's soldiers, temple magic, hero powers, scouting and encyclopedia, driven as the player gives them.</summary>
+/// <summary>The battle's soldiers and builders against the waves, temple magic, hero powers, scouting and encyclopedia, driven as the player gives them.</summary>
 public class UnitsTests
 {
     /// <summary>A key pressed and released.</summary>
@@ -234,6 +234,67 @@ public class UnitsTests
         Player.Frames(60);
         Assert.False(MapManager.mm.barracksBuilt);
         Assert.True(building == null && soldier == null);
+        Game.NoErrors();
+    }
+
+    /// <summary>
+    /// Three spearmen hired from a barracks by the road of the first map, a guards tower behind them: the first wave's marauder,
+    /// met by one of them, is engaged (its elusive ability is queued), with nothing thrown.
+    /// </summary>
+    [Fact]
+    public void ASpearmanEngagesTheMarauderWhoQueuesItsElusiveAbility()
+    {
+        Battle.Load(0, 0);
+        Player.Run(new[] { "key B" });
+        GUIManager.GUIMain.dynBuildMenu.buildings3.onClick.Invoke();
+        Battle.ClickAt(-150, -20);
+        Battle.PlaceTower(1, -150, 100);
+        Player.Frames(60 * 90);
+        // The barracks, clicked, opens its panel (its slots' hire buttons are wired on their first frame), whose slots each hire a
+        // spearman placed with the mouse.
+        Player.Run(new[] { "point -150 -20", "click", "wait 1", "click Soldier0/respawnNowButton", "point -104 44", "wait 10", "press 0",
+            "point -150 -20", "click", "click Soldier1/respawnNowButton", "point -104 20", "wait 10", "press 0",
+            "point -150 -20", "click", "click Soldier2/respawnNowButton", "point -104 -4", "wait 10", "press 0" });
+        var building = MainBuildingManager._mbm.resourceBuildings.Single(b => b.buildingName == "Barracks");
+        var soldiers = building.barracks.soldiers.Values;
+        Assert.Equal(3, soldiers.Count(s => s != null));
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        EnemyUnit marauder = null;
+        for (int i = 0; i < 120 && marauder == null; i++)
+        {
+            Player.Frames(30);
+            marauder = soldiers.Where(s => s != null).SelectMany(s => s.enemiesEngaged.Values).FirstOrDefault(e => e != null && e.unitName == "Marauder");
+        }
+        Assert.NotNull(marauder);
+        Game.NoErrors();
+    }
+
+    /// <summary>
+    /// A tower placed by the castle as the first map's wave nears it: the wave's enemies kill the builders on their way to it, and
+    /// the site waits for the first to be back after its respawn time, which takes it over and builds it.
+    /// </summary>
+    [Fact]
+    public void TheWaveKillsTheBuildersOnTheirWayAndTheSiteWaitsForTheirRespawn()
+    {
+        Battle.Load(0, 0);
+        Battle.PlaceTower(1, -150, 100);
+        Player.Frames(60 * 50);
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        Player.Frames(60 * 47);
+        Battle.PlaceTower(1, 216, 120);
+        var mm = MapManager.mm;
+        int dead = (int)WorldBuilder.statusValues.dead;
+        for (int i = 0; i < 60 && mm.buildersStatus.Values.Count(s => s == dead) < 2; i++)
+            Player.Frames(10);
+        Assert.Equal(2, mm.killedWorkers);
+        var site = (ConstructionSiteManager)mm.queuesSites.Single();
+        Player.Frames(60 * 8);
+        Assert.Empty(mm.queuesSites);
+        Assert.Equal((int)WorldBuilder.statusValues.workingAtTower, mm.buildersStatus[0]);
+        Assert.Same(SoldierUnitsManager._sum.buildersPool[0], site.worker);
+        for (int i = 0; i < 60 && mm.towersInMap.Count < 2; i++)
+            Player.Frames(60);
+        Assert.Equal(2, mm.towersInMap.Count);
         Game.NoErrors();
     }
 }
