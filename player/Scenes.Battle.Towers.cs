@@ -106,6 +106,21 @@ public static partial class Scenes
         return prefab;
     }
 
+    /// <summary>A ballista's bolt: it flies as a whole, with its sprite, and its trigger collider meets the enemies it passes.</summary>
+    static GameObject BoltPrefab()
+    {
+        var prefab = EngineHost.CreatePrefab("BallistaDart");
+        var bolt = prefab.AddComponent<BallistaBolt>();
+        bolt.boltTransform = prefab.transform;
+        bolt.spriteTransform = Part(prefab, "Sprite").transform;
+        var collider = EngineHost.CreatePrefab("Collider", prefab.transform);
+        collider.AddComponent<SphereCollider>().isTrigger = true;
+        collider.GetComponent<SphereCollider>().radius = 8f;
+        collider.AddComponent<BallistaBoltCollider>().boltScript = bolt;
+        SceneFiller.FillPrefab(prefab);
+        return prefab;
+    }
+
     /// <summary>
     /// The bombardier's balloon (the "bombardierartillery" bundle's BombardierManager): its manager and clips, its arrows' and
     /// bombs' ranges (trigger colliders that meet the enemies), what is clicked on it, its health bar, its bombs and arrows.
@@ -141,17 +156,18 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A balloon's bomb: it falls to its target and bursts; its blast, a child trigger collider three cells wide whose messages
-    /// reach the bomb, is off until the burst, and its sprite a child.
+    /// A balloon's bomb: it falls to its target and bursts; its blast, a child trigger collider whose messages reach the bomb, is
+    /// off until the burst, and its sprite a child.
     /// </summary>
     static GameObject BalloonBombPrefab()
     {
         var prefab = EngineHost.CreatePrefab("BalloonBomb");
         var bomb = prefab.AddComponent<BombardierBomb>();
         bomb.colliderArea = EngineHost.CreatePrefab("BlastArea", prefab.transform);
-        var blast = bomb.colliderArea.AddComponent<SphereCollider>();
-        blast.isTrigger = true;
-        blast.radius = 24f;
+        bomb.colliderArea.AddComponent<SphereCollider>().isTrigger = true;
+        // The blast is the balloon's bombing area, the same shape scaled as the balloon scales it: the map's range reference
+        // (130, 40, 100) times the bombing range (1.5), 40 deep.
+        bomb.colliderArea.transform.localScale = new Vector3(1.5f * 130, 40, 1.5f * 100);
         bomb.colliderArea.AddComponent<ChildTrigger>();
         bomb.colliderArea.SetActive(false);
         bomb.spriteTransform = Part(prefab, "Sprite").transform;

@@ -272,7 +272,7 @@ public static partial class Scenes
         return part;
     }
 
-    /// <summary>A tower: its manager, what is clicked on it, and its range's trigger collider.</summary>
+    /// <summary>A tower: its manager, what is clicked on it, its range's trigger collider and its sight's, which meets its neighbours.</summary>
     static GameObject TowerPrefab()
     {
         var tower = EngineHost.CreatePrefab("Tower");
@@ -282,6 +282,12 @@ public static partial class Scenes
         range.AddComponent<TowerRangeColliderManager>();
         EngineHost.CreatePrefab("Interaction", tower.transform).AddComponent<TowerInteractionHandler>();
         var manager = tower.AddComponent<TowerManager>();
+        // The towers and soldiers within 100 units are its neighbours.
+        var sight = EngineHost.CreatePrefab("RangeOfSight", tower.transform);
+        sight.AddComponent<SphereCollider>().isTrigger = true;
+        sight.GetComponent<SphereCollider>().radius = 100f;
+        sight.AddComponent<TowerRangeOfSight>().ownerTower = manager;
+        manager.sightRangeCollider = sight.transform;
         manager.towerTransform = tower.transform;
         manager.areaOfEffectColliderTransform = range.transform;
         manager.areaOfEffectTransform = Part(tower, "AreaOfEffect").transform;
@@ -292,7 +298,7 @@ public static partial class Scenes
         manager.artilleryBulletPrefab = Bundles.Prefab("Boulder", typeof(AreaProjectile));
         manager.cannonballPrefab = Bundles.Prefab("Cannonball", typeof(AreaProjectile));
         manager.bombardBallPrefab = Bundles.Prefab("BombardBall", typeof(AreaProjectile));
-        manager.ballistaDart = Bundles.Prefab("BallistaDart", typeof(BallistaBolt));
+        manager.ballistaDart = BoltPrefab();
         SceneFiller.FillPrefab(tower);
         return tower;
     }

@@ -355,14 +355,15 @@ public class TowerTests
         Assert.True(Vector3.Distance(balloon.balloonTransform.position, target) <= 1);
         Assert.Equal(0, balloon.balloonState);
         GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
-        // A bomb's blast, switched on as it bursts, takes in the enemies of the group around it.
+        // The first bomb, dropped for the two enemies or more in the bombing area, takes them in its blast, switched on as it bursts.
         int caught = 0;
+        BombardierBomb first = null;
         for (int i = 0; i < 3600 && (tower.kills == 0 || caught < 2); i++)
         {
             Player.Frames(1);
-            var bomb = GameObject.Find("BalloonBomb(Clone)")?.GetComponent<BombardierBomb>();
-            if (bomb != null && bomb.exploded)
-                caught = System.Math.Max(caught, bomb.enemyTargets.Count);
+            first ??= GameObject.Find("BalloonBomb(Clone)")?.GetComponent<BombardierBomb>();
+            if (first != null && first.exploded)
+                caught = System.Math.Max(caught, first.enemyTargets.Count);
         }
         Assert.True(tower.kills > 0);
         Assert.True(caught >= 2);
@@ -376,9 +377,11 @@ public class TowerTests
         for (int i = 0; i < 60 && balloon.balloonState != 3; i++)
             Player.Frames(30);
         Assert.Equal(3, balloon.balloonState);
+        for (int i = 0; i < 60 && balloon.balloonState == 3; i++)
+            Player.Frames(30);
+        Assert.Equal(balloon.maxBombs, balloon.remainingBombs);
         for (int i = 0; i < 60 && balloon.balloonState != 0; i++)
             Player.Frames(60);
-        Assert.Equal(balloon.maxBombs, balloon.remainingBombs);
         Assert.True(Vector3.Distance(balloon.balloonTransform.position, target) <= 1);
         Game.NoErrors();
     }
