@@ -59,6 +59,23 @@ public static class Bundles
             var castle = hq.AddComponent<HeadQuarter>();
             castle.height = 4;
             castle.width = 3;
+            // Its two arrow towers, switched on by their research: 6 damage an arrow, one every 1.2 s, from each tower's shooting
+            // point at the castle's corners, whose trigger (160 units around it) meets the enemies in its range.
+            castle.shootingModules = EngineHost.CreatePrefab("ShootingModules", hq.transform);
+            var towers = castle.shootingModules.AddComponent<HQShootingModule>();
+            towers.damage = 6;
+            towers.tower1_reloadRate = towers.tower2_reloadRate = 1.2f;
+            for (int i = 1; i <= 2; i++)
+            {
+                var point = EngineHost.CreatePrefab("Tower" + i, castle.shootingModules.transform);
+                point.transform.localPosition = new Vector3(i == 1 ? -40 : 40, 24, 0);
+                point.AddComponent<SphereCollider>().isTrigger = true;
+                point.GetComponent<SphereCollider>().radius = 160f;
+                var range = point.AddComponent<HQShootingCollider>();
+                range.hq_module = towers;
+                range.tower = i;
+                typeof(HQShootingModule).GetField("tower" + i + "_shootingPoint").SetValue(towers, point.transform);
+            }
             SceneFiller.FillPrefab(hq);
             return hq;
         }

@@ -55,6 +55,8 @@ public static partial class Scenes
         area.radius = 40f;
         buildings.fixedPositionArea.AddComponent<FixedPointCollider>();
         var tower = buildings.towerPrefab.GetComponent<TowerManager>();
+        // The castle's arrow towers shoot the towers' arrows.
+        Add("HQManager", typeof(HQManager)).GetComponent<HQManager>().arrowPrefab = tower.arrowPrefab;
         // The artillery's projectiles fly as a whole and burst on landing: a charge whose trigger collider meets the enemies around it.
         var bomb = BombPrefab();
         foreach (var prefab in new[] { tower.artilleryBulletPrefab, tower.cannonballPrefab, tower.bombardBallPrefab })

@@ -1,0 +1,36 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>The castle and the towers' prefabs in battle (04_BattleMap): the castle's arrow towers, the ballista's bolts, a ruined tower's neighbours.</summary>
+public class CastleTests
+{
+    /// <summary>
+    /// The castle's arrow towers, researched in the arcade's tree (5 points from both Shifts and 0; two tier 1 buildings' upgrades
+    /// open tier 2, where they are): in the battle on map 0, with no tower built, they shoot the first wave's enemies in their range.
+    /// </summary>
+    [Fact]
+    public void TheResearchedArrowTowersOfTheCastleShootTheEnemiesInTheirRange()
+    {
+        Game.Boot();
+        Player.Run(new[] { "click arcadeModeButton", "scene 02_ArcadeMenu", "wait 30", "click ArcadeUIManager/researchButton", "wait 1",
+            "hold LeftShift", "hold RightShift", "key Alpha0", "release LeftShift", "release RightShift", "wait 1" });
+        foreach (string id in new[] { "2001", "2011", "2222" })
+            Player.Run(new[] { "click Tech_" + id + "/TechnologyButton", "click ArcadeTechDetailsPanel/researchButton" });
+        Assert.True(ArcadeTechManager._atm.IsCastleAbilityUnlocked("Headquarters Arrow Towers"));
+        Player.Run(new[] { "click leaveScreen", "wait 1", "click elementButton@1", "click fightButton", "click easyButton", "scene 04_BattleMap",
+            "seconds 3", "key Space", "click MicroTutorial/closeButton", "click LowerRightUI/fightButton" });
+        var towers = HQManager._manager.hq.shootingModules.GetComponent<HQShootingModule>();
+        Assert.True(towers.gameObject.activeInHierarchy);
+        bool seen = false, shot = false;
+        for (int i = 0; i < 60 * 90 && !shot; i++)
+        {
+            Player.Frames(1);
+            var inRange = towers.enemiesInRangeTower1.Concat(towers.enemiesInRangeTower2).Where(enemy => enemy != null).ToList();
+            seen |= inRange.Count > 0;
+            shot = inRange.Any(enemy => enemy.currentHealth < enemy.unitHealth);
+        }
+        Assert.True(seen);
+        Assert.True(shot);
+        Game.NoErrors();
+    }
+}
