@@ -33,4 +33,48 @@ public class CastleTests
         Assert.True(shot);
         Game.NoErrors();
     }
+
+    /// <summary>A Ballista beside the road (a catapult upgraded): its bolts fly through the first wave's enemies and damage those they pass.</summary>
+    [Fact]
+    public void TheBallistasBoltsDamageTheEnemiesTheyPass()
+    {
+        TowerTests.LoadBattle();
+        var ballista = TowerTests.Build(2, -150, 100);
+        TowerTests.Upgrade(ballista, GUIManager.GUIMain.towerUI.upgradeToTowerButton_1);
+        Assert.Equal("Ballista", ballista.towerName);
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        for (int i = 0; i < 90 && ballista.kills == 0; i++)
+            Player.Frames(60);
+        Assert.True(ballista.kills > 0);
+        Game.NoErrors();
+    }
+
+    /// <summary>
+    /// A scouts' tower beside the road's corner and a catapult 60 units behind it: the waves bring the scouts' tower to ruins, which
+    /// lowers its neighbour's morale by 15%; once the enemies are gone, its repair with the repair tool gives it back.
+    /// </summary>
+    [Fact]
+    public void ATowerFallenToRuinsLowersItsNeighboursMoraleAndItsRepairRestoresIt()
+    {
+        TowerTests.LoadBattle();
+        var scouts = TowerTests.Build(0, -130, 20);
+        var catapult = TowerTests.Build(2, -190, 20);
+        var em = EnemiesManager._enemiesManager;
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        for (int i = 0; i < 600 && scouts.towerState != 3; i++)
+            Player.Frames(30);
+        Assert.Equal(3, scouts.towerState);
+        Assert.Equal(-0.15f, catapult.modifiersExpanded["morale"]["Neighbor tower in Ruins"]);
+        for (int i = 0; i < 120 && em.enemiesInMap.Count > 0; i++)
+            Player.Frames(60);
+        float morale = catapult.moralModifier;
+        GUIManager.GUIMain.dynBuildMenu.repairButton.onClick.Invoke();
+        Player.Run(new[] { "point -130 20", "click" });
+        Assert.True(scouts.towerBeingRepaired);
+        TowerTests.WaitRepair(scouts);
+        Assert.Equal(1, scouts.towerState);
+        Assert.False(catapult.modifiersExpanded["morale"].ContainsKey("Neighbor tower in Ruins"));
+        Assert.Equal(morale + 0.15f, catapult.moralModifier, 3);
+        Game.NoErrors();
+    }
 }

@@ -6,7 +6,7 @@ using Xunit;
 public class TowerTests
 {
     /// <summary>An easy battle on the default map, with the resources to build and upgrade.</summary>
-    static void LoadBattle()
+    internal static void LoadBattle()
     {
         Battle.Load(26, 0);
         MapManager.mm.Gold(5000);
@@ -16,7 +16,7 @@ public class TowerTests
     }
 
     /// <summary>Opens the build menu (B), places the tower at the world point with the mouse, and waits for the builders to build it.</summary>
-    static TowerManager Build(int button, float x, float y)
+    internal static TowerManager Build(int button, float x, float y)
     {
         Battle.PlaceTower(button, x, y);
         int count = MapManager.mm.towersInMap.Count;
@@ -66,7 +66,7 @@ public class TowerTests
     }
 
     /// <summary>Waits while the tower's repair runs.</summary>
-    static void WaitRepair(TowerManager tower)
+    internal static void WaitRepair(TowerManager tower)
     {
         for (int i = 0; i < 120 && tower.towerBeingRepaired; i++)
             Player.Frames(60);
@@ -323,7 +323,7 @@ public class TowerTests
     }
 
     /// <summary>Upgrades the selected tower through the upgrade slot and waits for the new tower.</summary>
-    static void Upgrade(TowerManager tower, UnityEngine.UI.Button slot)
+    internal static void Upgrade(TowerManager tower, UnityEngine.UI.Button slot)
     {
         Select(tower);
         slot.onClick.Invoke();
