@@ -166,10 +166,11 @@ public static partial class Scenes
         var prefab = EngineHost.CreatePrefab("BalloonBomb");
         var bomb = prefab.AddComponent<BombardierBomb>();
         bomb.colliderArea = EngineHost.CreatePrefab("BlastArea", prefab.transform);
-        bomb.colliderArea.AddComponent<SphereCollider>().isTrigger = true;
+        var blast = bomb.colliderArea.AddComponent<SphereCollider>();
+        blast.isTrigger = true;
         // The blast is the balloon's bombing area, the same shape scaled as the balloon scales it: the map's range reference
         // (130, 40, 100) times the bombing range (1.5), 40 deep.
-        bomb.colliderArea.transform.localScale = new Vector3(1.5f * 130, 40, 1.5f * 100);
+        blast.transform.localScale = new Vector3(1.5f * 130, 40, 1.5f * 100);
         bomb.colliderArea.AddComponent<ChildTrigger>();
         bomb.colliderArea.SetActive(false);
         bomb.spriteTransform = Part(prefab, "Sprite").transform;
