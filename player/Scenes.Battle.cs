@@ -100,6 +100,7 @@ public static partial class Scenes
             Add("ScoutingReportUI", typeof(ScoutingReportUI));
             Add("CombatMapManager", typeof(CombatMapManager));
             FeedbackForm();
+            BattlePanels();
             var scouting = Add("ScoutingManager", typeof(ScoutingManager)).GetComponent<ScoutingManager>();
             // The hero's battle powers: each one's button, cooldown overlay, highlight and info, by name.
             var powers = Add("CooldownAbilitiesPanelUI", typeof(CooldownAbilitiesPanelUI)).GetComponent<CooldownAbilitiesPanelUI>();
@@ -287,6 +288,8 @@ public static partial class Scenes
         manager.areaOfEffectTransform = Part(tower, "AreaOfEffect").transform;
         manager.previewAreaOfEffectTransform = Part(tower, "PreviewAreaOfEffect").transform;
         manager.healthBarScript = EngineHost.CreatePrefab("HealthBar", tower.transform).AddComponent<HealthBar>();
+        // A building's bar, which the setting of the towers' bars shows or hides.
+        manager.healthBarScript.type = BarType.BUILDING;
         manager.healthBar = manager.healthBarScript.transform;
         manager.arrowPrefab = Bundles.Prefab("Arrow", typeof(Arrow));
         manager.artilleryBulletPrefab = Bundles.Prefab("Boulder", typeof(AreaProjectile));
