@@ -399,16 +399,16 @@ public class OfficersManager : MonoBehaviour
             switch (officer.faction)
             {
                 case "People":
-                    MainCharacterManager._mcm.ModifyRelationsFolks(standingPoints);
+                    MainCharacterManager._mcm.ModifyRelationsFolks(-standingPoints);
                     break;
                 case "Army":
-                    MainCharacterManager._mcm.ModifyRelationsArmy(standingPoints);
+                    MainCharacterManager._mcm.ModifyRelationsArmy(-standingPoints);
                     break;
                 case "Church":
-                    MainCharacterManager._mcm.ModifyRelationsChurch(standingPoints);
+                    MainCharacterManager._mcm.ModifyRelationsChurch(-standingPoints);
                     break;
                 case "Crown":
-                    MainCharacterManager._mcm.ModifyRelationsCrown(standingPoints);
+                    MainCharacterManager._mcm.ModifyRelationsCrown(-standingPoints);
                     break;
             }
             TacticalMapManager.tmm.cM.Execution(officer, true, standingPoints);

@@ -54,11 +54,18 @@ public class OfficersTests
         Assert.False(candidate.underInvestigation);
         Assert.True(report.investigationSuccess ? candidate.loyaltyRevealed : candidate.loyalty == loyalty - report.loyaltyDecrease);
         // An execution frightens the others into loyalty for a few turns; a bribe buys more.
-        var executed = gm.GetOfficer(gm.GetPlayerOfficers().First(id => id != candidate.ID));
+        var executed = gm.GetOfficer(gm.GetPlayerOfficers().Last(id => id != candidate.ID));
         loyalty = candidate.GetLoyalty();
+        var hero = gm.Heimer();
+        int Relations() => new[] { hero.relationsWithFolks, hero.relationsWithArmy, hero.relationsWithChurch, hero.relationsWithCrown }[
+            System.Array.IndexOf(new[] { "People", "Army", "Church", "Crown" }, executed.faction)];
+        int relations = Relations();
         list.officersPreviews[list.IDsToIndices[executed.ID]].thisButton.onClick.Invoke();
         Confirm(Gui.officerUI.executeButton);
         Assert.DoesNotContain(executed.ID, gm.GetPlayerOfficers());
+        // His faction's relations fall by what the report tells ("Relations with the Church: -7.").
+        string lost = Gui.consequencesUI.mainText.text.Split(": -").Last().TrimEnd('.');
+        Assert.Equal(System.Math.Max(0, relations - int.Parse(lost)), Relations());
         Assert.Equal(System.Math.Min(100, loyalty + candidate.loyaltyFromFear.Key), candidate.GetLoyalty());
         entry.thisButton.onClick.Invoke();
         loyalty = candidate.GetLoyalty();
