@@ -105,7 +105,8 @@ public static class SceneFiller
             var value = field.GetValue(target);
             string key = field.DeclaringType.Name + "." + field.Name;
             bool form = Within.ContainsValue(key);
-            bool inside = panel != null && field != panelField && !Outside.Contains(key) && !form;
+            // Its animators stay beside it: the one that brings it on the screen is not disabled with it.
+            bool inside = panel != null && field != panelField && !Outside.Contains(key) && !form && field.FieldType != typeof(Animator);
             if (madePanel && inside && Shown(value) is GameObject control && control != null
                 && control.transform.parent == owner.transform && value.GetType().Assembly != game)
                 control.transform.SetParent(panel.transform, false);

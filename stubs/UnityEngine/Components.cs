@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's built-in components (Camera, Canvas, CanvasGroup, Renderer,
 // SpriteRenderer, TrailRenderer, Animator, Animation, ParticleSystem, Light, AudioSource): they keep the
 // values set on them and draw, animate or play nothing. The camera maps screen, viewport and world points
-// linearly as an orthographic camera looking along +z.
+// linearly as an orthographic camera looking along +z. An Animator starts from its default parameters each
+// time its object is enabled.
 using System;
 using System.Collections.Generic;
 
@@ -94,7 +95,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public float speed { get; set; } = 1f;
 

@@ -312,6 +312,8 @@ namespace UnityEngine
             {
                 if (nowActive && c is ParticleSystem particles)
                     particles.Play();
+                if (nowActive && c is Animator animator)
+                    animator.parameters.Clear();
                 if (!(c is MonoBehaviour m))
                     continue;
                 if (nowActive && !m.awoken)
