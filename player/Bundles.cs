@@ -9,7 +9,9 @@ using UnityEngine;
 /// The battle's asset bundles (StreamingAssets): the engine's prefabs are not here, so each asset the game asks a
 /// bundle for is built as a prefab holding the game components the code reads from it. A map bundle is the plain
 /// file StreamingAssets/maps/&lt;id&gt;: lines "hq X Y" (the castle), "builders X Y" (where builders set out, at its
-/// gate), "path NAME X,Y X,Y ..." (an enemy path and its waypoints), "tree X Y" and "rock X Y" (its props:
+/// gate), "path NAME X,Y X,Y ..." (an enemy path and its waypoints; NAME is "N_kind", as "2_tunnel"), then its marked
+/// waypoints by index in a line named after the path's list ("tunnelsEntrances NAME I ...", "tunnelsExits", "enterWaterPoints",
+/// "exitWaterPoints"), "tree X Y" and "rock X Y" (its props:
 /// lumberjacks stand by trees), then the grid that GridManager reads (a "#|height|width|cellHeight|cellWidth"
 /// header and rows).
 /// </summary>
@@ -148,6 +150,8 @@ public static class Bundles
                 }
                 map.paths.Add(path);
             }
+            else if (words.Length > 2 && typeof(PathDescriptor).GetField(words[0])?.FieldType == typeof(List<int>))
+                typeof(PathDescriptor).GetField(words[0]).SetValue(map.paths.Find(p => p.name == words[1]), words.Skip(2).Select(int.Parse).ToList());
         }
         SceneFiller.FillPrefab(go);
         return go;

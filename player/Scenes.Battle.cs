@@ -148,13 +148,14 @@ public static partial class Scenes
             BattleUnits();
             BattleTowers();
             BattleFlying();
+            BattleRaiders();
         });
     }
 
-    /// <summary>The battle's prefabs in Resources: a path's marks and the effects' blank graphics.</summary>
+    /// <summary>The battle's prefabs in Resources: a path's marks, the tunnels' entrances and the effects' blank graphics.</summary>
     static GameObject BattlePrefab(string path)
     {
-        if (path == "Special/PathElem" || path == "Buildings/Critical" || path.StartsWith("Buildings/SpecialAbilities/"))
+        if (path == "Special/PathElem" || path == "Buildings/Critical" || path.StartsWith("Buildings/SpecialAbilities/") || path.StartsWith("Maps/Props/Assets/tunnel"))
             return EngineHost.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1));
         return null;
     }
@@ -227,7 +228,7 @@ public static partial class Scenes
     /// <summary>The special units' own behaviour, by unit name.</summary>
     static readonly Dictionary<string, Type> specialUnits = new Dictionary<string, Type> { { "Marauder", typeof(Marauder) },
         { "Hussar", typeof(Hussar) }, { "Sapper", typeof(Sapper) }, { "Glider", typeof(Glider) }, { "Zeppelin", typeof(Zeppelin) },
-        { "Steam Carriage", typeof(Tank) } };
+        { "Steam Carriage", typeof(Tank) }, { "Skirmisher", typeof(Skirmisher) } };
 
     /// <summary>
     /// An enemy unit: its EnemyUnit (and its kind's behaviour), its health bar, its collider, which the towers' ranges meet, its
