@@ -24,8 +24,8 @@ public class BattleTests
         Assert.Equal(90, MapManager.mm.wood);
         Assert.Equal(90, MapManager.mm.iron);
         Assert.Equal(MapManager.mm.gold.ToString(), ResourcesPanelUI._ui.goldVal.text);
-        // Its paths: the road (base) and the flyers' air path.
-        Assert.Equal(new[] { 0, 6 }, EnemiesManager._enemiesManager.paths.Values.Select(p => p.type));
+        // Its paths: the road (base), the flyers' air path and the sappers' tunnel path.
+        Assert.Equal(new[] { 0, 6, 2 }, EnemiesManager._enemiesManager.paths.Values.Select(p => p.type));
         Game.NoErrors();
     }
 
@@ -150,6 +150,7 @@ public class BattleTests
         Battle.PlaceTower(1, -150, 20);
         Battle.PlaceTower(1, 0, 0);
         Battle.PlaceTower(2, 100, -100);
+        Battle.PlaceTower(1, 250, -10);
         Player.Frames(60 * 60);
         var em = EnemiesManager._enemiesManager;
         var ui = GUIManager.GUIMain.lowerRightUI;
