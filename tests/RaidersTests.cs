@@ -9,7 +9,7 @@ public class RaidersTests
     /// <summary>
     /// An easy battle on map 0 with the resources to build: guards along the tunnel's, the amphibians' and the air path, a scouts'
     /// tower by the road's last stretch; the fight, each wave called early, up to the fifth, until the kind enters. Each second
-    /// after, the check sees the unit until it is gone; the kill, if it was one, paid its gold.
+    /// after, the check sees the unit until it dies: the towers killed it, for its gold.
     /// </summary>
     static void Raid(string kind, Action<EnemyUnit> check)
     {
