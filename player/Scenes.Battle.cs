@@ -148,6 +148,7 @@ public static partial class Scenes
             BattleUnits();
             BattleTowers();
             BattleFlying();
+            BattleAbilities();
         });
     }
 
@@ -227,7 +228,7 @@ public static partial class Scenes
     /// <summary>The special units' own behaviour, by unit name.</summary>
     static readonly Dictionary<string, Type> specialUnits = new Dictionary<string, Type> { { "Marauder", typeof(Marauder) },
         { "Hussar", typeof(Hussar) }, { "Sapper", typeof(Sapper) }, { "Glider", typeof(Glider) }, { "Zeppelin", typeof(Zeppelin) },
-        { "Steam Carriage", typeof(Tank) } };
+        { "Steam Carriage", typeof(Tank) }, { "Medic", typeof(Medic) } };
 
     /// <summary>
     /// An enemy unit: its EnemyUnit (and its kind's behaviour), its health bar, its collider, which the towers' ranges meet, its

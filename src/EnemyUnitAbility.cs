@@ -773,6 +773,7 @@ public class EnemyUnitAbility : MonoBehaviour
                     EffectOnUnit effect = effectsContainer.GetComponent<EffectOnUnit>();
 
                     effect.InitEffect(unit);
+                    effect.noSource = true;
 
                     effect.damageModifier = damageModifier;
                     effect.armorModifier = armorModifier;
