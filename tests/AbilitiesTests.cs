@@ -12,16 +12,16 @@ public class AbilitiesTests
         GameObject.FindGameObjectsWithTag("Enemy").Select(c => c.GetComponentInParent<EnemyUnit>()).Where(e => e != null && e.unitName == kind);
 
     /// <summary>
-    /// An easy battle on the first map with towers built along the road, fought (each next wave called once offered) until the check
+    /// An easy battle on the first map with towers (the first ones of the list) built along the road, fought (each next wave called once offered) until the check
     /// holds at a step, or the castle falls; what the start printed meanwhile is returned.
     /// </summary>
-    static string Fight(Func<bool> check)
+    static string Fight(Func<bool> check, int towers = 12)
     {
         Battle.Load(0, 0);
         MapManager.mm.Gold(5000);
         MapManager.mm.Wood(5000);
         MapManager.mm.Stone(5000);
-        foreach (var (button, x, y) in new[] { (1, -400f, 100f), (2, -300f, 100f), (1, -200f, 100f), (2, -150f, 20f), (1, -60f, 20f), (1, 0f, -80f), (2, 100f, -80f), (1, 200f, -80f) })
+        foreach (var (button, x, y) in new[] { (1, -400f, 100f), (2, -300f, 100f), (1, -200f, 100f), (2, -150f, 20f), (1, -60f, 20f), (1, 0f, -80f), (2, 100f, -80f), (1, 200f, -80f), (2, -100f, -90f), (2, 50f, -100f), (2, 150f, -100f), (1, 0f, 0f) }.Take(towers))
         {
             Battle.PlaceTower(button, x, y);
             int count = MapManager.mm.towersInMap.Count;
@@ -71,6 +71,67 @@ public class AbilitiesTests
             return walked && killed;
         });
         Assert.True(smashed >= 0 && smashed <= health - 10);
+        Assert.DoesNotContain("Frozen unit", printed);
+        Game.NoErrors();
+    }
+    /// <summary>
+    /// The wood witch sends her ravens on a tower in her area (it stops shooting) and calls a bear, whose frenzy is on; the towers
+    /// kill a witch and a bear for their gold.
+    /// </summary>
+    [Fact]
+    public void TheWoodWitchSendsRavensOnATowerAndCallsAFrenziedBear()
+    {
+        var seen = new HashSet<EnemyUnit>();
+        bool ravens = false, called = false, killed = false;
+        string printed = Fight(() =>
+        {
+            ravens |= MapManager.mm.towersInMap.Any(t => t.GetComponentsInChildren<EffectOnTowers>().Any(e => e.blockingShooting));
+            // A bear first seen away from the path's start is the witch's; its frenzy is on.
+            called |= Enemies("Bear").Any(b => seen.Add(b) && b.unitTransform.position.x > -400 && Math.Abs(b.unitDamageModifier - 0.5f) < 1e-5f);
+            killed = Enemies("Wood Witch").Any(Killed) || killed;
+            return ravens && called && killed && Enemies("Bear").Any(Killed);
+        });
+        Assert.DoesNotContain("Frozen unit", printed);
+        Game.NoErrors();
+    }
+
+    /// <summary>A deserter throws his net at a tower in his area (the throwNet clip ends the action); the towers kill one for his gold.</summary>
+    [Fact]
+    public void TheKothDeserterThrowsHisNet()
+    {
+        bool net = false, placed = false;
+        string printed = Fight(() =>
+        {
+            // Fresh towers by the road's start as the wave before his comes.
+            if (!placed && (placed = EnemiesManager._enemiesManager.currWave == 3))
+            {
+                Battle.PlaceTower(1, -450, 100);
+                Battle.PlaceTower(1, -450, 28);
+            }
+            net |= Enemies("Koth Deserter").Any(d => d.activeAbility?.abilityName == "Netfighter");
+            return net && Enemies("Koth Deserter").Any(Killed);
+        });
+        Assert.DoesNotContain("Frozen unit", printed);
+        Game.NoErrors();
+    }
+
+    /// <summary>Before a few towers, the medic's healing bolt gives a wounded ally met in his area health back.</summary>
+    [Fact]
+    public void TheMedicHealsAWoundedAlly()
+    {
+        var health = new Dictionary<EnemyUnit, float>();
+        var allies = new HashSet<EnemyUnit>();
+        bool healed = false;
+        string printed = Fight(() =>
+        {
+            allies.UnionWith(Enemies("Medic").SelectMany(m => m.onAlliesInRangeAbilities[0].alliesInArea));
+            foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemy").Select(c => c.GetComponentInParent<EnemyUnit>()).Where(e => e != null))
+            {
+                healed |= allies.Contains(enemy) && health.TryGetValue(enemy, out float before) && enemy.currentHealth > before;
+                health[enemy] = enemy.currentHealth;
+            }
+            return healed;
+        }, 3);
         Assert.DoesNotContain("Frozen unit", printed);
         Game.NoErrors();
     }

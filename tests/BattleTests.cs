@@ -150,6 +150,8 @@ public class BattleTests
         Battle.PlaceTower(1, -150, 20);
         Battle.PlaceTower(1, 0, 0);
         Battle.PlaceTower(2, 100, -100);
+        Battle.PlaceTower(2, -300, 100);
+        Battle.PlaceTower(2, 200, -80);
         Player.Frames(60 * 60);
         var em = EnemiesManager._enemiesManager;
         var ui = GUIManager.GUIMain.lowerRightUI;
