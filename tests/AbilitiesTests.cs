@@ -12,8 +12,8 @@ public class AbilitiesTests
         GameObject.FindGameObjectsWithTag("Enemy").Select(c => c.GetComponentInParent<EnemyUnit>()).Where(e => e != null && e.unitName == kind);
 
     /// <summary>
-    /// An easy battle on the first map with towers (the first ones of the list) built along the road, fought (each next wave called once offered) until the check
-    /// holds at a step, or the castle falls; what the start printed meanwhile is returned.
+    /// An easy battle on the first map with towers (the first ones of the list) built along the road, fought (each next wave called
+    /// once offered) until the check holds at a step, or the castle falls; what the start printed meanwhile is returned.
     /// </summary>
     static string Fight(Func<bool> check, int towers = 12)
     {
@@ -74,6 +74,7 @@ public class AbilitiesTests
         Assert.DoesNotContain("Frozen unit", printed);
         Game.NoErrors();
     }
+
     /// <summary>
     /// The wood witch sends her ravens on a tower in her area (it stops shooting) and calls a bear, whose frenzy is on; the towers
     /// kill a witch and a bear for their gold.
@@ -95,7 +96,7 @@ public class AbilitiesTests
         Game.NoErrors();
     }
 
-    /// <summary>A deserter throws his net at a tower in his area (the throwNet clip ends the action); the towers kill one for his gold.</summary>
+    /// <summary>A deserter throws his net at a tower that enters his area; the towers kill one for his gold.</summary>
     [Fact]
     public void TheKothDeserterThrowsHisNet()
     {
@@ -115,7 +116,7 @@ public class AbilitiesTests
         Game.NoErrors();
     }
 
-    /// <summary>Before a few towers, the medic's healing bolt gives a wounded ally met in his area health back.</summary>
+    /// <summary>Before a few towers, the medic's healing bolt gives a wounded ally met in his area health back; the towers kill him for his gold.</summary>
     [Fact]
     public void TheMedicHealsAWoundedAlly()
     {
@@ -130,7 +131,7 @@ public class AbilitiesTests
                 healed |= allies.Contains(enemy) && health.TryGetValue(enemy, out float before) && enemy.currentHealth > before;
                 health[enemy] = enemy.currentHealth;
             }
-            return healed;
+            return healed && Enemies("Medic").Any(Killed);
         }, 3);
         Assert.DoesNotContain("Frozen unit", printed);
         Game.NoErrors();
