@@ -150,6 +150,7 @@ public static partial class Scenes
             BattleTowers();
             BattleFlying();
             BattleRaiders();
+            BattleAbilities();
         });
     }
 
@@ -229,7 +230,8 @@ public static partial class Scenes
     /// <summary>The special units' own behaviour, by unit name.</summary>
     static readonly Dictionary<string, Type> specialUnits = new Dictionary<string, Type> { { "Marauder", typeof(Marauder) },
         { "Hussar", typeof(Hussar) }, { "Sapper", typeof(Sapper) }, { "Glider", typeof(Glider) }, { "Zeppelin", typeof(Zeppelin) },
-        { "Steam Carriage", typeof(Tank) }, { "Skirmisher", typeof(Skirmisher) } };
+        { "Steam Carriage", typeof(Tank) }, { "Skirmisher", typeof(Skirmisher) },
+        { "Medic", typeof(Medic) } };
 
     /// <summary>
     /// An enemy unit: its EnemyUnit (and its kind's behaviour), its health bar, its collider, which the towers' ranges meet, its
