@@ -17,6 +17,9 @@ public static partial class Scenes
         // It flies drawn above its shadow: each is a sprite that plays the glider's animations.
         glider.spriteTransform = Part(prefab, "Sprite").transform;
         glider.spriteAnimator = glider.spriteTransform.gameObject.AddComponent<Animator>();
+        // The sprite's attack clip throws its bomb (UnitActions.Shoot), then ends the attack.
+        glider.spriteTransform.gameObject.AddComponent<UnitActions>().unit = glider.baseEnemy;
+        glider.spriteTransform.gameObject.AddComponent<AttackClips>().shot = true;
         glider.shadowTransform = Part(prefab, "Shadow").transform;
         glider.shadowAnimator = glider.shadowTransform.gameObject.AddComponent<Animator>();
         glider.bomb = BombPrefab();

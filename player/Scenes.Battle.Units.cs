@@ -28,11 +28,60 @@ public static partial class Scenes
         effects.effectOnTowersPrefab = Bundles.Prefab("EffectOnTowers", typeof(EffectOnTowers));
         effects.effectOnBuildersPrefab = Bundles.Prefab("EffectOnBuilders", typeof(EffectOnBuilders));
         effects.effectOnSoldiersPrefab = Bundles.Prefab("EffectOnSoldiers", typeof(EffectOnSoldiers));
-        // The marauder's elusive ability, which its behaviour queues, and the rabid hound's rabies, the first of its on-attack
-        // abilities, which its bite passes on; named as the code names them, with no values (the units' data gives none).
         var prefabs = GameObject.Find("EnemiesManager").GetComponent<EnemiesManager>().enemiesPrefabs;
-        prefabs["Marauder"].GetComponent<Marauder>().elusive = Ability(prefabs["Marauder"], "Elusive");
-        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().onAttackAbilities.Add(Ability(prefabs["Rabid Hound"], "Rabies"));
+        // The marauder's probe, a sphere around it that the towers' ranges meet before its collider; its elusive ability, which
+        // the probe sets off (a special activation: it stops, waits for the tower's shot or its wait's end, then sprints), and
+        // its looter ability, which steals gold as it hits the castle. The abilities' values are the prefab's (the units' data
+        // gives none).
+        var marauder = prefabs["Marauder"].GetComponent<EnemyUnit>();
+        var probe = Tagged(marauder.gameObject, "marauderProbe");
+        probe.GetComponent<SphereCollider>().radius = 32f;
+        probe.AddComponent<MarauderProbeCollider>().unit = marauder;
+        var elusive = Ability(marauder.gameObject, "Elusive");
+        elusive.elusiveMaxWait = 3f;
+        elusive.duration = 4f;
+        elusive.speedModifier = 0.5f;
+        marauder.marauderScript.elusive = elusive;
+        marauder.onSpecialActivationAbilities.Add(elusive);
+        var looter = Ability(marauder.gameObject, "Looter");
+        looter.minStolenGold = 10;
+        looter.maxStolenGold = 20;
+        marauder.onCastleHitAbilities.Add(looter);
+        // The rabid hound's rabies, the first of its on-attack abilities, which its bite (its attack clip) passes on: damage every
+        // second for a while.
+        var rabies = Ability(prefabs["Rabid Hound"], "Rabies");
+        rabies.duration = 5f;
+        rabies.damage = 2;
+        rabies.damageRate = 1f;
+        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().onAttackAbilities.Add(rabies);
+        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().unitSpriteTransform.GetComponent<AttackClips>().shot = false;
+        // The steam carriage's cannon range and front bumper, which its turns place and size; its attack clip is the cannon's
+        // shot, and its turning clip ends the turn.
+        var tank = prefabs["Steam Carriage"].GetComponent<Tank>();
+        var cannon = TriggerBox<UnitRangeCollider>(tank.gameObject, "ShootingCollider", Vector3.one);
+        cannon.unit = tank.thisEnemy;
+        tank.shootingCollider = cannon.GetComponent<BoxCollider>();
+        var bumper = TriggerBox<TankBumper>(tank.gameObject, "BumperCollider", Vector3.one);
+        bumper.tank = tank;
+        tank.bumperCollider = bumper.GetComponent<BoxCollider>();
+        tank.thisEnemy.unitSpriteTransform.GetComponent<AttackClips>().shot = true;
+        tank.thisEnemy.unitSpriteTransform.gameObject.AddComponent<TurnClip>();
+        // The hussar's pistol range and sword reach ahead of it, which its turns place, and the clips of its trot's shot and slash.
+        var hussar = prefabs["Hussar"].GetComponent<Hussar>();
+        var pistol = TriggerBox<HussarCollider>(hussar.gameObject, "ShootingCollider", new Vector3(100, 50, 40));
+        pistol.ranged = true;
+        pistol.unit = hussar.thisEnemy;
+        hussar.shootingCollider = pistol.transform;
+        var sword = TriggerBox<HussarCollider>(hussar.gameObject, "SwordCollider", new Vector3(40, 30, 40));
+        sword.unit = hussar.thisEnemy;
+        hussar.swordCollider = sword.transform;
+        var sprite = hussar.thisEnemy.unitSpriteTransform.gameObject;
+        var shooting = sprite.AddComponent<AttackClips>();
+        shooting.state = "trotShooting";
+        shooting.shot = true;
+        var slashing = sprite.AddComponent<AttackClips>();
+        slashing.state = "trotSlashing";
+        slashing.shot = false;
         // The knights of the hero's charge.
         var powers = Add("CooldownAbilitiesManager", typeof(CooldownAbilitiesManager)).GetComponent<CooldownAbilitiesManager>();
         powers.knightPrefab = KnightPrefab();
@@ -73,6 +122,15 @@ public static partial class Scenes
         ability.abilityName = name;
         SceneFiller.FillPrefab(unit);
         return ability;
+    }
+
+    /// <summary>A trigger box of that size, a child of the prefab, with the script that takes its messages.</summary>
+    static T TriggerBox<T>(GameObject prefab, string name, Vector3 size) where T : Component
+    {
+        var box = EngineHost.CreatePrefab(name, prefab.transform).AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = size;
+        return box.gameObject.AddComponent<T>();
     }
 
     /// <summary>An enemy's bullet: it flies to its target on its own transform, with its sprite.</summary>
@@ -147,13 +205,18 @@ public static partial class Scenes
 }
 
 /// <summary>
-/// An enemy's attack clips, which the engine's Animator stand-in does not play: the attack trigger plays the clip of the unit's
-/// state, a shot (Shoot) while it shoots (state 3) or a blow (CauseDamage) in melee, each ending with EndAttack, events called
-/// on the sprite's UnitActions as the engine calls animation events.
+/// An enemy's attack clips, which the engine's Animator stand-in does not play: the attack trigger of the sprite's animator plays
+/// the clip of the unit's state, a shot (Shoot) while it shoots (state 3) or a blow (CauseDamage) in melee, where the unit's kind
+/// has one attack (the steam carriage's cannon and the glider's bomb are shots, the rabid hound's bite a blow); a state's bool
+/// (the hussar's trotShooting, trotSlashing) plays its own clip, a shot or a blow, while it is on. Each ends with EndAttack,
+/// events called on the sprite's UnitActions as the engine calls animation events.
 /// </summary>
 public class AttackClips : MonoBehaviour
 {
     const float hitTime = 0.3f, clipTime = 0.5f;
+    /// <summary>The bool whose state plays the clip (the attack trigger where none), and whether its hit is a shot where the state does not tell it.</summary>
+    public string state;
+    public bool? shot;
     UnitActions events;
     float timer = -1;
     bool hit;
@@ -161,10 +224,11 @@ public class AttackClips : MonoBehaviour
     void Update()
     {
         events ??= GetComponent<UnitActions>();
-        var animator = events.unit.unitAnimator;
-        if (timer < 0 && animator.GetBool("attack"))
+        var animator = GetComponent<Animator>();
+        if (timer < 0 && animator.GetBool(state ?? "attack"))
         {
-            animator.ResetTrigger("attack");
+            if (state == null)
+                animator.ResetTrigger("attack");
             timer = 0;
             hit = false;
         }
@@ -174,7 +238,7 @@ public class AttackClips : MonoBehaviour
         if (!hit && timer >= hitTime)
         {
             hit = true;
-            if (events.unit.unitState == 3)
+            if (shot ?? events.unit.unitState == 3)
                 events.Shoot();
             else
                 events.CauseDamage();
@@ -183,6 +247,26 @@ public class AttackClips : MonoBehaviour
         {
             timer = -1;
             events.EndAttack();
+        }
+    }
+}
+
+/// <summary>The steam carriage's turning clip, which the engine's Animator stand-in does not play: while it turns, the clip plays and ends with UnitActions.EndOfRotation.</summary>
+public class TurnClip : MonoBehaviour
+{
+    const float clipTime = 1f;
+    UnitActions events;
+    float timer;
+
+    void Update()
+    {
+        events ??= GetComponent<UnitActions>();
+        if (events.unit.tankScript.tankState != TankState.TURNING)
+            timer = 0;
+        else if ((timer += Time.deltaTime) >= clipTime)
+        {
+            timer = 0;
+            events.EndOfRotation();
         }
     }
 }

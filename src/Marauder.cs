@@ -45,9 +45,9 @@ public class Marauder : MonoBehaviour
 
 	public void ProbePositiveArea(TowerManager tower)
 	{
-		// Triggers only while the skill is ready, the unit is not already inside any tower area,
-		// and the tower is not in state 3.
-		if (this.elusive.skillReady && this.unit.towersInAreaOf.Count <= 0 && tower.towerState != 3)
+		// Triggers only while the skill is ready, the unit is neither waiting already (a second
+		// tower's area met at once) nor inside any tower area, and the tower is not in state 3.
+		if (this.elusive.skillReady && !this.waiting && this.unit.towersInAreaOf.Count <= 0 && tower.towerState != 3)
 		{
 			this.MarauderEnterElusive(true);
 			this.observedTower = tower;
