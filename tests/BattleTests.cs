@@ -89,13 +89,18 @@ public class BattleTests
         Assert.Equal(5, em.numberOfWaves);
         Assert.NotEmpty(em.enemiesInMap);
         Assert.All(em.enemiesInMap.Values, e => Assert.True(e.unitTransform.position.x < -104 && e.unitTransform.position.y > 40));
+        // The gold the kills gave, before a marauder's looting at the castle.
+        int most = gold;
         for (int i = 0; i < 60 && MapManager.mm.currentCastleHealth == MapManager.mm.castleHealth; i++)
+        {
             Player.Frames(60);
+            most = Mathf.Max(most, MapManager.mm.gold);
+        }
         // The tower met the enemies in its range and killed some: gold and experience; the rest reached the castle.
         Assert.True(tower.experience > 0);
         Assert.True(MapManager.mm.totalKills > 0);
         Assert.True(MapManager.mm.experience > 0);
-        Assert.True(MapManager.mm.gold > gold);
+        Assert.True(most > gold);
         Assert.True(MapManager.mm.currentCastleHealth < MapManager.mm.castleHealth);
         // Next, once offered, calls the next wave early and pays the time left times the skip bonus.
         for (int i = 0; i < 120 && !em.newWaveUp; i++)
