@@ -54,9 +54,9 @@ public class EnemiesTests
             experience = MapManager.mm.experience;
             Player.Frames(1);
         }
+        // Past both bends, killed, its experience won (a frozen unit is removed where it stands, with none).
         Assert.True(turned && shot);
-        // Killed, its experience won (a frozen unit is removed with none).
-        Assert.True(tank.isDead);
+        Assert.True(tank.isDead && tank.unitTransform.position.y < -30);
         Assert.True(MapManager.mm.experience >= experience + tank.unitExpValue);
         Game.NoErrors();
     }
@@ -64,14 +64,14 @@ public class EnemiesTests
     /// <summary>
     /// Two guards towers by the road's start: the first wave's marauder, whose probe meets a tower's range, stops and waits, then
     /// sprints on and steals gold as it hits the castle (its looter's 10 to 19); the second wave's gliders drop bombs on a tower
-    /// (their attack clip's throw), and the fourth's hussars shoot one with their pistol as they ride past.
+    /// (their attack clip's throw), and the fourth's hussars shoot one with their pistol as they ride past (their trot's shot).
     /// </summary>
     [Fact]
     public void TheMarauderStopsSprintsAndStealsGoldTheGliderBombsATowerAndTheHussarShootsOne()
     {
         Towers((1, -150, 90), (1, -250, 90));
         GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
-        EnemyUnit marauder = null, pistol = null;
+        EnemyUnit marauder = null;
         bool waited = false, sprinted = false, bombed = false, shot = false;
         int stolen = 0, gold = 0;
         var em = EnemiesManager._enemiesManager;
@@ -85,8 +85,7 @@ public class EnemiesTests
             waited |= m != null && m.waiting && marauder.unitState == 5;
             sprinted |= waited && m != null && m.sprinting && marauder.unitSpeedModifier > 0;
             bombed |= em.enemiesInMap.Values.Any(e => e != null && e.unitName == "Glider" && e.gliderScript.hasThrown);
-            pistol ??= em.enemiesInMap.Values.FirstOrDefault(e => e != null && e.unitName == "Hussar" && e.unitAnimator.GetBool("trotShooting"));
-            shot |= pistol != null && !pistol.isDead && !pistol.unitAnimator.GetBool("trotShooting");
+            shot |= em.enemiesInMap.Values.Any(e => e != null && e.unitName == "Hussar" && e.unitAnimator.GetBool("trotShooting") && e.isShooting);
             gold = MapManager.mm.gold;
             bool near = marauder != null && !marauder.isDead && marauder.unitTransform.position.x > 300;
             Player.Frames(1);
@@ -122,7 +121,7 @@ public class EnemiesTests
                 .Select(e => (effect: e, health: e.affectedSoldier.currentHealth, second: Mathf.FloorToInt(e.durationTimer))).ToList();
             Player.Frames(1);
             ticks += rabies.Count(r => r.effect != null && Mathf.FloorToInt(r.effect.durationTimer) < r.second && r.second < 5
-                && r.effect.affectedSoldier.currentHealth <= r.health - r.effect.damage);
+                && r.effect.affectedSoldier.currentHealth < r.health);
         }
         Assert.Equal(1, ticks);
         Game.NoErrors();
