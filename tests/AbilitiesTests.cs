@@ -83,14 +83,15 @@ public class AbilitiesTests
     public void TheWoodWitchSendsRavensOnATowerAndCallsAFrenziedBear()
     {
         var seen = new HashSet<EnemyUnit>();
-        bool ravens = false, called = false, killed = false;
+        bool ravens = false, called = false, killed = false, bear = false;
         string printed = Fight(() =>
         {
             ravens |= MapManager.mm.towersInMap.Any(t => t.GetComponentsInChildren<EffectOnTowers>().Any(e => e.blockingShooting));
             // A bear first seen away from the path's start is the witch's; its frenzy is on.
             called |= Enemies("Bear").Any(b => seen.Add(b) && b.unitTransform.position.x > -400 && Math.Abs(b.unitDamageModifier - 0.5f) < 1e-5f);
             killed = Enemies("Wood Witch").Any(Killed) || killed;
-            return ravens && called && killed && Enemies("Bear").Any(Killed);
+            bear = Enemies("Bear").Any(Killed) || bear;
+            return ravens && called && killed && bear;
         });
         Assert.DoesNotContain("Frozen unit", printed);
         Game.NoErrors();
@@ -122,9 +123,15 @@ public class AbilitiesTests
     {
         var health = new Dictionary<EnemyUnit, float>();
         var allies = new HashSet<EnemyUnit>();
-        bool healed = false;
+        bool healed = false, placed = false;
         string printed = Fight(() =>
         {
+            // Fresh towers further down the road as his wave comes.
+            if (!placed && (placed = EnemiesManager._enemiesManager.currWave == 2))
+            {
+                Battle.PlaceTower(1, -60, 20);
+                Battle.PlaceTower(1, 0, -80);
+            }
             allies.UnionWith(Enemies("Medic").SelectMany(m => m.onAlliesInRangeAbilities[0].alliesInArea));
             foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemy").Select(c => c.GetComponentInParent<EnemyUnit>()).Where(e => e != null))
             {

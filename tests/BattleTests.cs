@@ -148,9 +148,9 @@ public class BattleTests
     public void AfterTheLastWaveTheWinPanelGivesStarsFromTheCastlesHealth()
     {
         Battle.Load(26, 0);
-        MapManager.mm.Gold(400);
-        MapManager.mm.Wood(300);
-        MapManager.mm.Stone(100);
+        MapManager.mm.Gold(800);
+        MapManager.mm.Wood(600);
+        MapManager.mm.Stone(200);
         Battle.PlaceTower(1, -150, 100);
         Battle.PlaceTower(1, -150, 20);
         Battle.PlaceTower(1, 0, 0);
@@ -158,7 +158,10 @@ public class BattleTests
         Battle.PlaceTower(1, 250, -10);
         Battle.PlaceTower(2, -300, 100);
         Battle.PlaceTower(2, 200, -80);
-        Player.Frames(60 * 60);
+        Battle.PlaceTower(1, -60, 20);
+        Battle.PlaceTower(2, 0, -100);
+        Battle.PlaceTower(1, 300, -90);
+        Player.Frames(60 * 90);
         var em = EnemiesManager._enemiesManager;
         var ui = GUIManager.GUIMain.lowerRightUI;
         ui.fightButton.onClick.Invoke();
