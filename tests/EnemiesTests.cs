@@ -36,12 +36,14 @@ public class EnemiesTests
     /// <summary>
     /// The last wave's steam carriage turns at the road's bends (its turning clip ends each turn), shoots the tower by the road in
     /// front of it (its cannon's reload bar empties) and falls to the towers along the road: a kill, not a frozen unit removed.
+    /// The towers by the road's first stretch fall to the waves' brutes before it comes; the guards tower facing the first bend,
+    /// beyond the brutes' reach, stands in front of it.
     /// </summary>
     [Fact]
     public void TheSteamCarriageTurnsShootsATowerAndIsKilled()
     {
         Towers((1, -150, 90), (1, -250, 90), (1, -350, 90), (1, -150, 20), (1, -250, 20), (1, -350, 20), (2, 0, 0), (2, 100, 0), (2, 200, 0),
-            (2, 200, -100), (2, 300, -100));
+            (2, 200, -100), (2, 300, -100), (1, 0, 64));
         GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
         Until(() => Enemy("Steam Carriage") != null, 300);
         var tank = Enemy("Steam Carriage");
@@ -64,12 +66,13 @@ public class EnemiesTests
     /// <summary>
     /// Two guards towers by the road's start: the first wave's marauder, whose probe meets a tower's range, stops and waits, then
     /// sprints on and steals gold as it hits the castle (its looter's 10 to 19); the second wave's gliders drop bombs on a tower
-    /// (their attack clip's throw), and the fourth's hussars shoot one with their pistol as they ride past (their trot's shot).
+    /// (their attack clip's throw), and the fourth's hussars shoot one with their pistol as they ride past (their trot's shot):
+    /// the scouts tower facing the first bend, beyond the brutes' reach, which outlasts the guards and shoots no marauder.
     /// </summary>
     [Fact]
     public void TheMarauderStopsSprintsAndStealsGoldTheGliderBombsATowerAndTheHussarShootsOne()
     {
-        Towers((1, -150, 90), (1, -250, 90));
+        Towers((1, -150, 90), (1, -250, 90), (0, 0, 64));
         GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
         EnemyUnit marauder = null;
         bool waited = false, sprinted = false, bombed = false, shot = false;
