@@ -8,8 +8,9 @@ public class RaidersTests
 {
     /// <summary>
     /// An easy battle on map 0 with the resources to build: guards along the tunnel's, the amphibians' and the air path, a scouts'
-    /// tower by the road's last stretch; the fight, each wave called early, up to the fifth, until the kind enters. Each second
-    /// after, the check sees the unit until it dies: the towers killed it, for its gold.
+    /// tower above the road, beyond the reach of the towers' attackers on it, whose sight meets the road from its first bend on,
+    /// catapults below the tunnel's end and the castle's approach; the fight, each wave called early, up to the fifth, until the
+    /// kind enters. Each second after, the check sees the unit until it dies: the towers killed it, for its gold.
     /// </summary>
     static void Raid(string kind, Action<EnemyUnit> check)
     {
@@ -18,7 +19,7 @@ public class RaidersTests
         MapManager.mm.Wood(5000);
         MapManager.mm.Stone(5000);
         foreach (var (button, x, y) in new[] { (1, -150f, -132f), (1, -50f, -132f), (1, 50f, -132f), (1, 140f, -190f), (1, 200f, -140f), (1, 280f, -100f),
-            (0, 200f, -10f), (1, -300f, 100f), (1, -200f, 100f), (1, -100f, 100f), (1, -150f, 20f) })
+            (0, 64f, 228f), (2, 300f, -236f), (2, -100f, -240f), (1, -300f, 100f), (1, -200f, 100f), (1, -100f, 100f), (1, -150f, 20f) })
         {
             int count = MapManager.mm.towersInMap.Count;
             Battle.PlaceTower(button, x, y);
@@ -74,7 +75,7 @@ public class RaidersTests
         Assert.True(bombs > 0);
     }
 
-    /// <summary>The diver comes by the amphibians' path: under the water between its entry and exit points, out of the towers' sight, then out and shot.</summary>
+    /// <summary>The diver comes by the amphibians' path: under the water between its entry and exit points, out of the archers' sight; the towers shoot it.</summary>
     [Fact]
     public void TheDiverSwimsUnderTheWater()
     {
