@@ -69,10 +69,8 @@ public static class Bundles
             towers.tower1_reloadRate = towers.tower2_reloadRate = 1.2f;
             for (int i = 1; i <= 2; i++)
             {
-                var point = EngineHost.CreatePrefab("Tower" + i, castle.shootingModules.transform);
+                var point = Scenes.Area(castle.shootingModules, "Tower" + i, 160f);
                 point.transform.localPosition = new Vector3(i == 1 ? -40 : 40, 24, 0);
-                point.AddComponent<SphereCollider>().isTrigger = true;
-                point.GetComponent<SphereCollider>().radius = 160f;
                 var range = point.AddComponent<HQShootingCollider>();
                 range.hq_module = towers;
                 range.tower = i;

@@ -69,8 +69,8 @@ public static partial class Scenes
             prefabs[name].GetComponent<EnemyUnit>().unitSpriteTransform.gameObject.AddComponent<SpecialActionClips>();
     }
 
-    /// <summary>An ability's area: a child trigger collider of that radius, whose script reports what enters it.</summary>
-    static GameObject Area(GameObject parent, string name, float radius)
+    /// <summary>A child trigger collider of that radius (an ability's area, a bolt's or a bomb's, a range), whose script reports what enters it.</summary>
+    internal static GameObject Area(GameObject parent, string name, float radius)
     {
         var area = EngineHost.CreatePrefab(name, parent.transform);
         var trigger = area.AddComponent<SphereCollider>();

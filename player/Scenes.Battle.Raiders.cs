@@ -46,10 +46,7 @@ public static partial class Scenes
     {
         var prefab = EngineHost.CreatePrefab("ZeppelinBomb");
         var bomb = prefab.AddComponent<ZeppelinBomb>();
-        bomb.colliderArea = EngineHost.CreatePrefab("ColliderArea", prefab.transform);
-        var blast = bomb.colliderArea.AddComponent<SphereCollider>();
-        blast.isTrigger = true;
-        blast.radius = 24f;
+        bomb.colliderArea = Area(prefab, "ColliderArea", 24f);
         bomb.colliderArea.AddComponent<ChildTrigger>();
         bomb.spriteTransform = Part(prefab, "Sprite").transform;
         SceneFiller.FillPrefab(prefab);

@@ -115,10 +115,7 @@ public static partial class Scenes
         var bolt = prefab.AddComponent<BallistaBolt>();
         bolt.boltTransform = prefab.transform;
         bolt.spriteTransform = Part(prefab, "Sprite").transform;
-        var collider = EngineHost.CreatePrefab("Collider", prefab.transform);
-        collider.AddComponent<SphereCollider>().isTrigger = true;
-        collider.GetComponent<SphereCollider>().radius = 8f;
-        collider.AddComponent<BallistaBoltCollider>().boltScript = bolt;
+        Area(prefab, "Collider", 8f).AddComponent<BallistaBoltCollider>().boltScript = bolt;
         SceneFiller.FillPrefab(prefab);
         return prefab;
     }

@@ -195,10 +195,7 @@ public static partial class Scenes
         var manager = knight.AddComponent<Knight>();
         manager.unitTransform = knight.transform;
         manager.spriteTransform = Part(knight, "Sprite").transform;
-        var collider = EngineHost.CreatePrefab("Collider", knight.transform);
-        collider.AddComponent<SphereCollider>().isTrigger = true;
-        collider.GetComponent<SphereCollider>().radius = 8f;
-        collider.AddComponent<KnightCollider>().knight = manager;
+        Area(knight, "Collider", 8f).AddComponent<KnightCollider>().knight = manager;
         SceneFiller.FillPrefab(knight);
         return knight;
     }

@@ -287,9 +287,7 @@ public static partial class Scenes
         EngineHost.CreatePrefab("Interaction", tower.transform).AddComponent<TowerInteractionHandler>();
         var manager = tower.AddComponent<TowerManager>();
         // The towers and soldiers within 100 units are its neighbours.
-        var sight = EngineHost.CreatePrefab("RangeOfSight", tower.transform);
-        sight.AddComponent<SphereCollider>().isTrigger = true;
-        sight.GetComponent<SphereCollider>().radius = 100f;
+        var sight = Area(tower, "RangeOfSight", 100f);
         sight.AddComponent<TowerRangeOfSight>().ownerTower = manager;
         manager.sightRangeCollider = sight.transform;
         manager.towerTransform = tower.transform;
