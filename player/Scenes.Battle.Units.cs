@@ -19,6 +19,8 @@ public static partial class Scenes
         var builder = soldiers.builderObject.GetComponent<Builder>();
         builder.colliderObject = Tagged(soldiers.builderObject, "Builder");
         soldiers.builderObject.AddComponent<BuilderActions>().builder = builder;
+        // A free enemy that meets the builder (its trigger, off with the collider while he is dead) strikes him.
+        Area(builder.colliderObject, "BuilderCollider", 8f).AddComponent<BuilderCollider>().builder = builder;
         soldiers.builderObject.AddComponent<DeathClip>();
         Tagged(GameObject.Find("MainBuildingManager").GetComponent<MainBuildingManager>().towerPrefab, "buildingCollider");
         // The effects that auras, curses and slows put on their targets.
@@ -55,6 +57,8 @@ public static partial class Scenes
         rabies.damageRate = 1f;
         prefabs["Rabid Hound"].GetComponent<EnemyUnit>().onAttackAbilities.Add(rabies);
         prefabs["Rabid Hound"].GetComponent<EnemyUnit>().unitSpriteTransform.GetComponent<AttackClips>().shot = false;
+        // A bite reaches no further than the hound: it has no range trigger, and meets builders through theirs and soldiers through theirs.
+        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().rangeCollider.enabled = false;
         // The steam carriage's cannon range and front bumper, which its turns place and size; its attack clip is the cannon's
         // shot, and its turning clip ends the turn.
         var tank = prefabs["Steam Carriage"].GetComponent<Tank>();

@@ -145,7 +145,8 @@ public class HQShootingModule : MonoBehaviour
                 tower1_isReloading = false;
                 tower1_reloadTimer = 0.0f;
                 // After reloading, fires only at the first enemy in range; with nobody in range
-                // the tower stays ready until the next entry.
+                // the tower stays ready until the next entry. The dead send no exit, so they leave here.
+                enemiesInRangeTower1.RemoveAll(e => e == null || e.isDead);
                 if (enemiesInRangeTower1.Count > 0 && enemiesInRangeTower1[0] != null) ShootTower1(enemiesInRangeTower1[0]);
             }
         }
@@ -169,6 +170,7 @@ public class HQShootingModule : MonoBehaviour
             {
                 tower2_isReloading = false;
                 tower2_reloadTimer = 0.0f;
+                enemiesInRangeTower2.RemoveAll(e => e == null || e.isDead);
                 if (enemiesInRangeTower2.Count > 0 && enemiesInRangeTower2[0] != null) ShootTower2(enemiesInRangeTower2[0]);
             }
         }

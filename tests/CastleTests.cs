@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -6,10 +7,11 @@ public class CastleTests
 {
     /// <summary>
     /// The castle's arrow towers, researched in the arcade's tree (5 points from both Shifts and 0; two tier 1 buildings' upgrades
-    /// open tier 2, where they are): in the battle on map 0, with no tower built, they shoot the first wave's enemies in their range.
+    /// open tier 2, where they are): in the battle on map 0, with no tower built, they kill the first wave's first enemy in their range and
+    /// go on shooting the next ones.
     /// </summary>
     [Fact]
-    public void TheResearchedArrowTowersOfTheCastleShootTheEnemiesInTheirRange()
+    public void TheResearchedArrowTowersOfTheCastleShootTheEnemiesInTheirRangeAfterTheirFirstKill()
     {
         Game.Boot();
         Player.Run(new[] { "click arcadeModeButton", "scene 02_ArcadeMenu", "wait 30", "click ArcadeUIManager/researchButton", "wait 1",
@@ -21,16 +23,18 @@ public class CastleTests
             "seconds 3", "key Space", "click MicroTutorial/closeButton", "click LowerRightUI/fightButton" });
         var towers = HQManager._manager.hq.shootingModules.GetComponent<HQShootingModule>();
         Assert.True(towers.gameObject.activeInHierarchy);
-        bool seen = false, shot = false;
-        for (int i = 0; i < 60 * 90 && !shot; i++)
+        // The dead send no exit from the towers' ranges: after the first kill the next enemies in range are shot all the same.
+        var shot = new HashSet<EnemyUnit>();
+        bool killed = false;
+        for (int i = 0; i < 60 * 90 && shot.Count < 4; i++)
         {
             Player.Frames(1);
             var inRange = towers.enemiesInRangeTower1.Concat(towers.enemiesInRangeTower2).Where(enemy => enemy != null).ToList();
-            seen |= inRange.Count > 0;
-            shot = inRange.Any(enemy => enemy.currentHealth < enemy.unitHealth);
+            killed |= inRange.Any(enemy => enemy.currentHealth <= 0);
+            if (killed)
+                shot.UnionWith(inRange.Where(enemy => enemy.currentHealth > 0 && enemy.currentHealth < enemy.unitHealth));
         }
-        Assert.True(seen);
-        Assert.True(shot);
+        Assert.Equal(4, shot.Count);
         Game.NoErrors();
     }
 

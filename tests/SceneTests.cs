@@ -99,6 +99,40 @@ public class SceneTests
         Game.NoErrors();
     }
 
+    /// <summary>
+    /// The second wave's hounds outrun the rest to the castle: a site placed as one nears the gate, with the others 60 or more behind,
+    /// sends a builder out into it, and the hound takes him as its melee target and bites him, which leaves its rabies on him.
+    /// </summary>
+    [Fact]
+    public void AHoundMeetingABuilderBitesHimWithRabies()
+    {
+        Battle.Load(0, 0);
+        GUIManager.GUIMain.lowerRightUI.fightButton.onClick.Invoke();
+        var em = EnemiesManager._enemiesManager;
+        bool HoundLeads()
+        {
+            var front = em.enemiesInMap.Values.OrderByDescending(e => e.unitTransform.position.x).FirstOrDefault();
+            return front?.unitName == "Rabid Hound" && front.unitTransform.position.x > 320
+                && em.enemiesInMap.Values.All(e => e.unitName == "Rabid Hound" || e.unitTransform.position.x < 260);
+        }
+        for (int i = 0; i < 60 * 180 && !HoundLeads(); i++)
+            Player.Frames(1);
+        Battle.PlaceTower(1, 250, 20);
+        var builder = SoldierUnitsManager._sum.buildersPool[0];
+        EnemyUnit hound = null;
+        EffectOnBuilders rabies = null;
+        for (int i = 0; i < 60 * 5 && rabies == null; i++)
+        {
+            Player.Frames(1);
+            hound ??= em.enemiesInMap.Values.FirstOrDefault(e => e.attackingBuilder && e.targetBuilder == builder);
+            rabies = builder.GetComponentInChildren<EffectOnBuilders>();
+        }
+        Assert.Equal("Rabid Hound", hound?.unitName);
+        Assert.True(builder.currHealth < builder.health);
+        Assert.True(rabies.causingDamage);
+        Game.NoErrors();
+    }
+
     /// <summary>With no tribute under way the tribute counter is hidden: its button is off the screen and the tribute panel stays closed.</summary>
     [Fact]
     public void TheHiddenTributeCounterRefusesItsButton()
