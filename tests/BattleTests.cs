@@ -144,31 +144,32 @@ public class BattleTests
         Game.NoErrors();
     }
 
+    /// <summary>
+    /// Easy arcade map 0 played as a new player plays it: three guards' towers bought from the starting resources, out of the
+    /// infantry's reach beside the road's bend and last stretch, then a catapult from the gold of the first kills; each next wave is called
+    /// as soon as the road is clear. The castle holds with half its health or more.
+    /// </summary>
     [Fact]
     public void AfterTheLastWaveTheWinPanelGivesStarsFromTheCastlesHealth()
     {
-        Battle.Load(26, 0);
-        MapManager.mm.Gold(800);
-        MapManager.mm.Wood(600);
-        MapManager.mm.Stone(200);
-        Battle.PlaceTower(1, -150, 100);
-        Battle.PlaceTower(1, -150, 20);
-        Battle.PlaceTower(1, 0, 0);
-        Battle.PlaceTower(2, 100, -100);
-        Battle.PlaceTower(1, 250, -10);
-        Battle.PlaceTower(2, -300, 100);
-        Battle.PlaceTower(2, 200, -80);
-        Battle.PlaceTower(1, -60, 20);
-        Battle.PlaceTower(2, 0, -100);
-        Battle.PlaceTower(1, 300, -90);
-        Player.Frames(60 * 90);
+        Battle.Load(0, 0);
+        Battle.PlaceTower(1, -30, 20);
+        Battle.PlaceTower(1, 50, -110);
+        Battle.PlaceTower(1, -180, -20);
+        var mm = MapManager.mm;
         var em = EnemiesManager._enemiesManager;
         var ui = GUIManager.GUIMain.lowerRightUI;
         ui.fightButton.onClick.Invoke();
-        for (int i = 0; i < 900 && !MapManager.mm.mapEnded; i++)
+        bool catapult = false;
+        for (int i = 0; i < 900 && !mm.mapEnded; i++)
         {
             Player.Frames(60);
-            if (em.newWaveUp)
+            if (!catapult && mm.gold >= 90 && mm.wood >= 60)
+            {
+                Battle.PlaceTower(2, -30, 130);
+                catapult = true;
+            }
+            if (em.newWaveUp && em.enemiesInMap.Count == 0)
                 ui.nextButton.onClick.Invoke();
         }
         var win = GUIManager.GUIMain.victoryPanel;
@@ -177,7 +178,7 @@ public class BattleTests
         Assert.True(win.gameObject.activeSelf);
         Assert.Null(Player.Find("nextButton"));
         int health = MapManager.mm.currentCastleHealth, full = MapManager.mm.castleHealth;
-        Assert.InRange(health, 1, full);
+        Assert.InRange(health, full / 2, full);
         Assert.Equal(health == full ? 3 : health >= full / 2f ? 2 : 1, win.stars);
         Assert.Equal(health + "/" + full, win.health.text);
         Assert.True(int.Parse(win.total.text) > 0);

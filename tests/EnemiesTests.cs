@@ -121,9 +121,9 @@ public class EnemiesTests
         for (int i = 0; i < 120 * 60 && ticks == 0; i++)
         {
             var rabies = soldiers.Where(s => s != null && !s.isDead).SelectMany(s => s.GetComponentsInChildren<EffectOnSoldiers>()).Where(e => e.causingDamage)
-                .Select(e => (effect: e, health: e.affectedSoldier.currentHealth, second: Mathf.FloorToInt(e.durationTimer))).ToList();
+                .Select(e => (effect: e, health: e.affectedSoldier.currentHealth, timer: e.damageTimer)).ToList();
             Player.Frames(1);
-            ticks += rabies.Count(r => r.effect != null && Mathf.FloorToInt(r.effect.durationTimer) < r.second && r.second < 5
+            ticks += rabies.Count(r => r.effect != null && r.effect.damageTimer > r.timer && r.effect.durationTimer < 4.5f
                 && r.effect.affectedSoldier.currentHealth < r.health);
         }
         Assert.Equal(1, ticks);

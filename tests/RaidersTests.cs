@@ -7,7 +7,8 @@ using Xunit;
 public class RaidersTests
 {
     /// <summary>
-    /// An easy battle on map 0 with the resources to build: guards along the tunnel's, the amphibians' and the air path, a scouts'
+    /// An easy battle on map 0 with the resources to build: guards along the tunnel's and the amphibians' path, whose ranges meet the
+    /// air path's last stretch too (the sapper digs the tunnel's entrance out of their reach), a scouts'
     /// tower above the road, beyond the reach of the towers' attackers on it, whose sight meets the road from its first bend on,
     /// catapults below the tunnel's end and the castle's approach; the fight, each wave called early, up to the fifth, until the
     /// kind enters. Each second after, the check sees the unit until it dies: the towers killed it, for its gold.
@@ -18,8 +19,8 @@ public class RaidersTests
         MapManager.mm.Gold(5000);
         MapManager.mm.Wood(5000);
         MapManager.mm.Stone(5000);
-        foreach (var (button, x, y) in new[] { (1, -150f, -132f), (1, -50f, -132f), (1, 50f, -132f), (1, 140f, -190f), (1, 200f, -140f), (1, 280f, -100f),
-            (0, 64f, 228f), (2, 300f, -236f), (2, -100f, -240f), (1, -300f, 100f), (1, -200f, 100f), (1, -100f, 100f), (1, -150f, 20f) })
+        foreach (var (button, x, y) in new[] { (1, -50f, -132f), (1, 50f, -132f), (1, 140f, -190f), (1, 200f, -140f), (1, 280f, -100f),
+            (0, 64f, 228f), (2, 300f, -236f), (2, -100f, -240f) })
         {
             int count = MapManager.mm.towersInMap.Count;
             Battle.PlaceTower(button, x, y);
