@@ -57,7 +57,7 @@ public static partial class Scenes
         rabies.damageRate = 1f;
         prefabs["Rabid Hound"].GetComponent<EnemyUnit>().onAttackAbilities.Add(rabies);
         prefabs["Rabid Hound"].GetComponent<EnemyUnit>().unitSpriteTransform.GetComponent<AttackClips>().shot = false;
-        // A bite reaches no further than the hound: it has no range trigger, and meets builders through theirs and soldiers through theirs.
+        // A bite reaches no further than the hound: its range trigger is off, and it meets builders and soldiers through their triggers.
         prefabs["Rabid Hound"].GetComponent<EnemyUnit>().rangeCollider.enabled = false;
         // The steam carriage's cannon range and front bumper, which its turns place and size; its attack clip is the cannon's
         // shot, and its turning clip ends the turn.
