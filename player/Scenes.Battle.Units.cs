@@ -51,14 +51,15 @@ public static partial class Scenes
         marauder.onCastleHitAbilities.Add(looter);
         // The rabid hound's rabies, the first of its on-attack abilities, which its bite (its attack clip) passes on: damage every
         // second for a while.
-        var rabies = Ability(prefabs["Rabid Hound"], "Rabies");
+        var hound = prefabs["Rabid Hound"].GetComponent<EnemyUnit>();
+        var rabies = Ability(hound.gameObject, "Rabies");
         rabies.duration = 5f;
         rabies.damage = 2;
         rabies.damageRate = 1f;
-        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().onAttackAbilities.Add(rabies);
-        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().unitSpriteTransform.GetComponent<AttackClips>().shot = false;
+        hound.onAttackAbilities.Add(rabies);
+        hound.unitSpriteTransform.GetComponent<AttackClips>().shot = false;
         // A bite reaches no further than the hound: its range trigger is off, and it meets builders and soldiers through their triggers.
-        prefabs["Rabid Hound"].GetComponent<EnemyUnit>().rangeCollider.enabled = false;
+        hound.rangeCollider.enabled = false;
         // The steam carriage's cannon range and front bumper, which its turns place and size; its attack clip is the cannon's
         // shot, and its turning clip ends the turn.
         var tank = prefabs["Steam Carriage"].GetComponent<Tank>();
