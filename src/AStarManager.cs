@@ -32,9 +32,9 @@ public class CellGrid {
             mod = 1.0f;
         }
 
-        // The id is the decimal digits of Y followed by those of X. For example, y=3 and x=12 give
-        // "312", which parses to 312. The open and closed id sets rely on this number.
-        cellId = int.Parse(y.ToString() + x.ToString());
+        // The id pairs Y and X into one number that differs for every pair of non-negative Y and
+        // X. The open and closed id sets rely on this number.
+        cellId = (y + x) * (y + x + 1) / 2 + x;
     }
 }
 
@@ -239,7 +239,7 @@ public class AStarManager : MonoBehaviour
             int[] testCell = new int[2];
             testCell[0] = BuilderPath[i].Y;
             testCell[1] = BuilderPath[i].X;
-            if (buildingSite.Contains(testCell)) {
+            if (buildingSite.Exists(c => c[0] == testCell[0] && c[1] == testCell[1])) {
                 BuilderPath.RemoveAt(i);
             } else {break;}
         }
@@ -391,12 +391,10 @@ public class AStarManager : MonoBehaviour
                             comeFrom.Add(neighbor, currentA);
 
                             // The neighbour's gScore was first set in GetNeighbors to its step
-                            // length from current, so this test only replaces that step length
-                            // with the full cost from the start when the full cost is lower.
-                            if (tentativeGScore < gScore[neighbor]) {
-                                gScore[neighbor] = tentativeGScore;
-                                fScore[neighbor] = gScore[neighbor] + DistanceNodes(neighbor, arrivalPoint);
-                            }
+                            // length from current, so it is replaced here with the full cost
+                            // from the start.
+                            gScore[neighbor] = tentativeGScore;
+                            fScore[neighbor] = gScore[neighbor] + DistanceNodes(neighbor, arrivalPoint);
                         }
                     }
                 }
@@ -421,10 +419,8 @@ public class AStarManager : MonoBehaviour
                             openSetBIds.Add(neighbor.cellId);
                             comeFromB.Add(neighbor, currentB);
 
-                            if (tentativeGScore < gScoreB[neighbor]) {
-                                gScoreB[neighbor] = tentativeGScore;
-                                fScoreB[neighbor] = gScoreB[neighbor] + DistanceNodes(neighbor, arrivalPoint);
-                            }
+                            gScoreB[neighbor] = tentativeGScore;
+                            fScoreB[neighbor] = gScoreB[neighbor] + DistanceNodes(neighbor, arrivalPoint);
                         }
                     }
                 }
@@ -696,10 +692,8 @@ public class AStarManager : MonoBehaviour
                         openSetIds.Add(neighbor.cellId);
                         comeFrom.Add(neighbor, currentA);
 
-                        if (tentativeGScore < gScore[neighbor]) {
-                            gScore[neighbor] = tentativeGScore;
-                            fScore[neighbor] = gScore[neighbor] + DistanceNodes(neighbor, arrival); 
-                        }
+                        gScore[neighbor] = tentativeGScore;
+                        fScore[neighbor] = gScore[neighbor] + DistanceNodes(neighbor, arrival); 
                     }
                 }
             }
@@ -768,13 +762,16 @@ public class AStarManager : MonoBehaviour
 
     /// <summary>
     /// Follows comeFrom back from the goal. The list begins with the goal and excludes the start
-    /// instance, and it stops early at any cell with no recorded parent. The goal must have a
-    /// parent entry. If the goal is the start itself, the lookup of its parent fails.
+    /// instance, and it stops early at any cell with no recorded parent. A goal with no parent
+    /// entry, such as the start itself, gives a list holding only the goal.
     /// </summary>
     public List<CellGrid> ReconstructPath(CellGrid lastElem, CellGrid startElem) {
 
         List<CellGrid> reversePath = new List<CellGrid>();
         reversePath.Add(lastElem);
+        if (!comeFrom.ContainsKey(lastElem)) {
+            return reversePath;
+        }
         CellGrid current = comeFrom[lastElem];
 
         while(true) {
