@@ -65,6 +65,7 @@ public class AbilitiesTooltip : MonoBehaviour
 	/// </summary>
 	public void SetTooltip(CooldownAbilityStats ability, bool isMainMap)
 	{
+		goldCost.transform.parent.gameObject.SetActive(true);
 		if (!isMainMap)
         {
 			type = 2;
@@ -320,6 +321,7 @@ public class AbilitiesTooltip : MonoBehaviour
 		}
 		else
 		{
+			goldCost.transform.parent.gameObject.SetActive(true);
 			int ability_str = Mathf.CeilToInt(ability.abilityCost * (1f + BattleModifiersManager._bmm.specialAbilitiesCost));
 			goldCost.text = ability_str.ToString();
 		}
@@ -461,6 +463,7 @@ public class AbilitiesTooltip : MonoBehaviour
 		abilityIcon.sprite = GeneralMagicManager._gmm.templePowersIcons[abilityChar];
 		ActivateStats(0);
 		goldIcon.gameObject.SetActive(true);
+		goldCost.transform.parent.gameObject.SetActive(true);
 		goldCost.text = GeneralMagicManager._gmm.templeSkillsDescriptors[abilityChar].Value.ToString();
 		InitTooltip();
 	}
