@@ -520,15 +520,15 @@ public class AchievementsManager : MonoBehaviour {
 
 		//debug shortcuts
 		var spaceKey = Input.GetKeyDown(KeyCode.Space);
-		// Holding A and LeftShift, then pressing J, wipes this account's stats and achievements on
-		// the platform.
-		if (Input.GetKey(KeyCode.A) && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.J))
+		// In debug builds, holding A and LeftShift, then pressing J, wipes this account's stats and
+		// achievements on the platform.
+		if (Debug.isDebugBuild && Input.GetKey(KeyCode.A) && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.J))
 		{
 			ResetAccountStatsAchiev();
 		}
-		// Holding Space and LeftShift, then pressing P, grants a fixed set of achievements and
-		// posts a random campaign score.
-		if (Input.GetKey(KeyCode.Space) && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.P))
+		// In debug builds, holding Space and LeftShift, then pressing P, grants a fixed set of
+		// achievements and posts a random campaign score.
+		if (Debug.isDebugBuild && Input.GetKey(KeyCode.Space) && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.P))
 		{
 			SetAchievement(Achievement.A_00);
 			SetAchievement(Achievement.A_01);
@@ -902,6 +902,8 @@ public class AchievementsManager : MonoBehaviour {
 				SteamUserStats.GetStat("builtCannon", out builtCannon);
 				SteamUserStats.GetStat("builtBombard", out builtBombard);
 				SteamUserStats.GetStat("builtBombardier", out builtBombardier);
+				SteamUserStats.GetStat("hangedOfficer", out hangedOfficer);
+				SteamUserStats.GetStat("goldMedals", out goldMedals);
 
 			}
 		}
@@ -986,7 +988,7 @@ public class AchievementsManager : MonoBehaviour {
 	int builtBombardier;
 	int hangedOfficer;
 	/// <summary>
-	/// Written by the store step but not read back in OnUserStatsReceived, and the same holds for
+	/// Written by the store step and read back in OnUserStatsReceived, and the same holds for
 	/// hangedOfficer.
 	/// </summary>
 	int goldMedals;

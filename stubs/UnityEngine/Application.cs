@@ -27,6 +27,8 @@ namespace UnityEngine
 
     public static class Debug
     {
+        // The start runs as a release player.
+        public static bool isDebugBuild => false;
         public static void Log(object message) => Console.Out.WriteLine(message ?? "Null");
         public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + (message ?? "Null"));
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + (message ?? "Null"));
