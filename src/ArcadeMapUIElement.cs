@@ -57,8 +57,11 @@ public class ArcadeMapUIElement : MonoBehaviour
             mapPicture.sprite = AssetsBundleManager._abm.mapPreviews[mapIndex];
         }
 
-        // Medals are only switched on here, never off. A reused element relies on Init having
-        // hidden them, so a map without medals can still show the last map's medals.
+        // Medals are hidden first, then switched on for this map, so a reused element never
+        // shows the last map's medals.
+        goldMedal.SetActive(false);
+        silverMedal.SetActive(false);
+        bronzeMedal.SetActive(false);
         if (ArcadeManager._manager.MapResults(mapIndex).maxStarsEasy >= 3)
         {
             bronzeMedal.SetActive(true);
