@@ -91,6 +91,11 @@ public class ArcadeTechDetailsPanel : MonoBehaviour
                         status.gameObject.SetActive(true);
                         status.text = LocalizationManager.GetTranslation("Already researched");
                     }
+                    else
+                    {
+                        status.gameObject.SetActive(false);
+                        researchButton.gameObject.SetActive(true);
+                    }
                 }
                 // Case alrealdy researched without level
                 else
