@@ -492,7 +492,7 @@ public class ArcadeTechManager : MonoBehaviour
         ArcadeManager._manager._data.unlockedBuildings = new HashSet<string>();
         ArcadeManager._manager._data.unlockedTowers = new HashSet<string>();
         ArcadeManager._manager._data.unlockedTowerAbilities = new HashSet<string>();
-        ArcadeManager._manager._data.unlockedBuildings = new HashSet<string>();
+        ArcadeManager._manager._data.unlockedCooldownAbilities = new HashSet<string>();
         ArcadeManager._manager._data.unlockedCastle = new HashSet<string>();
         ArcadeManager._manager._data.unlockedCastleAbilities = new HashSet<string>();
         ArcadeManager._manager._data.unlockedAbilities = new Dictionary<string, int>();
