@@ -153,8 +153,8 @@ public class ArcadeUIManager : MonoBehaviour
 
         GameObject mElement = Instantiate(mapElementPrefab, contentPanelTransform);
         ArcadeMapUIElement mapElementNew = mElement.GetComponent<ArcadeMapUIElement>();
-        // Elements created here skip Init, so their button has no click listener and their
-        // uiManager is not set.
+        // Elements created here get the same Init as the pooled ones.
+        mapElementNew.Init(this);
         mapElements.Add(mapElementNew);
         mapElementNew.Activate(mapInfo);
 
