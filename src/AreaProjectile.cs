@@ -74,6 +74,7 @@ public class AreaProjectile : MonoBehaviour
         enemiesInArea = new List<EnemyUnit> ( );
 
         timeVal = 0f;
+        myProj = initPosition;
         spriteTransform.localPosition = new Vector3 (   0f,
                                                         0f,
                                                         - GridManager.gm.GetCellByY ( projectileTransform.position.y) * 2 - 12f);

@@ -157,6 +157,7 @@ public class Arrow : MonoBehaviour
         tempDir = arrowTransform.position;
 
         timeVal = 0f;
+        myProj = initPosition;
 
         spriteTransform = arrowSprite.transform;
         spriteTransform.localPosition = new Vector3 (   0f,
