@@ -340,10 +340,10 @@ public class ArtilleryManager : MonoBehaviour
         // = 4.5.
         float a = MapManager.mm.rangeReference.x * tower.towerRange * (1 + tower.rangeModifier) / 2;
         float b = MapManager.mm.rangeReference.z * tower.towerRange * (1 + tower.rangeModifier) / 2;
-        // At 0 degrees R = a and at 90 degrees R = b. The diagonal vectors are not normalized, so
-        // the point for diagonal directions lands sqrt(2) times R away.
+        // At 0 degrees R = a and at 90 degrees R = b. The facing vector is normalized, so the
+        // point lands R away in every direction.
         float R = (float)(a * b / Mathf.Sqrt(Mathf.Pow(a, 2) * Mathf.Pow(Mathf.Sin(angle * Mathf.Deg2Rad), 2) + Mathf.Pow(b, 2) * Mathf.Pow(Mathf.Cos(angle * Mathf.Deg2Rad), 2)));
-        lockedVector = tower.areaOfEffectColliderTransform.position + vectorOfFacingDirection * R;
+        lockedVector = tower.areaOfEffectColliderTransform.position + vectorOfFacingDirection.normalized * R;
     }
 
     /// <summary>
