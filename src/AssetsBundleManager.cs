@@ -447,7 +447,7 @@ public class AssetsBundleManager : MonoBehaviour
 		// The previews dictionary is built fresh only when the package is not yet loaded, so a
 		// repeat call keeps the existing previews.
 		mapPreviews = new Dictionary<int, Sprite>();
-		AssetBundleCreateRequest bundleLoadRequest = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath + "/Maps", "mapspreview"));
+		AssetBundleCreateRequest bundleLoadRequest = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath + "/maps", "mapspreview"));
 		yield return bundleLoadRequest;
 		AssetBundle assetBundle = bundleLoadRequest.assetBundle;
 		if (assetBundle == null)
@@ -497,7 +497,7 @@ public class AssetsBundleManager : MonoBehaviour
 		string stringID = mapID.ToString();
 		if (!CheckIfLoaded(stringID))
 		{
-			AssetBundleCreateRequest bundleLoadRequest = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath + "/Maps", stringID));
+			AssetBundleCreateRequest bundleLoadRequest = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath + "/maps", stringID));
 			yield return bundleLoadRequest;
 			AssetBundle assetBundle = bundleLoadRequest.assetBundle;
 			if (assetBundle == null)
