@@ -104,7 +104,7 @@ public class AssetsManager : MonoBehaviour {
             a.ID = id;
             id++;
             a.BonusToStats(bonusToStats);
-            assets.Add(name, a);
+            assets[name] = a;
         }
     }
 }
