@@ -94,8 +94,9 @@ public class AttackActionProgressElement : MonoBehaviour
         {
             progressMarker.gameObject.SetActive(true);
         }
-        // Adds a listener on every Activate without removing the earlier one, so a reused row runs
-        // AbortAction once per past activation.
+        // Clears the runtime listener from any earlier Activate, so a reused row runs AbortAction
+        // once per click.
+        abortAction.onClick.RemoveAllListeners();
         abortAction.onClick.AddListener(delegate { AbortAction(); });
         // Shows elapsed share of the action: 2 of 5 turns done gives 0.4. A zero turnsTotal makes
         // this divide by zero, so callers must pass a positive duration.
