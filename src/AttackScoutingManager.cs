@@ -328,6 +328,7 @@ public class AttackScoutingManager : MonoBehaviour
 		ProvinceAccess.pa.Burn(province, false);
 		TacticalMapManager.tmm.AttachSmoke(province);
 		Destroy(parchmentBurningSettlements[province]);
+		parchmentBurningSettlements.Remove(province);
 	}
 
 	public void WinRiot(int province) {
@@ -463,10 +464,9 @@ public class AttackScoutingManager : MonoBehaviour
 		if (GameDataManager._gm.GetReadyActions().Count > 0)
 		{
 			List<int> toRemove = new List<int>();
-			bool hasEnemyAttacks = false;
 			foreach (int action in GameDataManager._gm.GetReadyActions())
 			{
-
+				bool hasEnemyAttacks = false;
 				// A hostile attack that is already ready is aborted when its source is now owned
 				// by 1, or when a source owned by 2 targets a province owned by 2 or 0.
 				if (GameDataManager._gm.Actions()[action].type == 1 && GameDataManager._gm.Actions()[action].hostile)
@@ -512,8 +512,8 @@ public class AttackScoutingManager : MonoBehaviour
 					}
 				}
 
-				// hasEnemyAttacks is declared outside this loop, so once any action sets it, every
-				// later ready action in this pass skips this cleanup.
+				// hasEnemyAttacks is reset for each ready action, so only an aborted action skips
+				// this cleanup.
 				if (!hasEnemyAttacks)
 				{
 					try
@@ -537,6 +537,7 @@ public class AttackScoutingManager : MonoBehaviour
 					GameDataManager._gm.AllActionsSolved(true);
 				TacticalGUIManager.tgm.UpdateNewTurnButton();
 			}
+			toAbort.Clear();
 			foreach (int i in toRemove)
 			{
 				GameDataManager._gm.RemoveReadyAction(i);
@@ -1406,7 +1407,7 @@ public class AttackScoutingManager : MonoBehaviour
 				prov.productionScouted = true;
 				prov.lootScouted = true;
 				prov.settlementScouted = true;
-				GameDataManager._gm.GetProvince(thisAction.targetProvince).scoutingResults.scoutedStatus = 2;
+				GameDataManager._gm.GetProvince(thisAction.targetProvince).scoutedStatus = 2;
 				ProvinceAccess.pa.Expose(thisAction.targetProvince, true);
 				TacticalMapManager.tmm.SwitchOnLights(thisAction.targetProvince);
 				TacticalMapManager.tmm.AddNews(3, "Scouting successfull!", "The scouting of #A fully succeeded. All the information about the province has been retrieved by the scouts.", thisAction.targetProvince,
