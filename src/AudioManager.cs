@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine.Audio;
 using UnityEngine;
@@ -399,7 +400,7 @@ public class AudioManager : MonoBehaviour
                             break;
 
                         case "length":
-                            length = float.Parse(pl.InnerText);
+                            length = float.Parse(pl.InnerText, CultureInfo.InvariantCulture);
                             break;
                         case "attributes":
                             foreach (XmlNode pd in pl.ChildNodes)
@@ -493,11 +494,11 @@ public class AudioManager : MonoBehaviour
                                 break;
 
                             case "startTime":
-                                myStart = float.Parse(pla.InnerText);
+                                myStart = float.Parse(pla.InnerText, CultureInfo.InvariantCulture);
                                 break;
 
                             case "endTime":
-                                myEnd = float.Parse(pla.InnerText);
+                                myEnd = float.Parse(pla.InnerText, CultureInfo.InvariantCulture);
                                 break;
 
                             case "weight":
@@ -611,7 +612,7 @@ public class AudioManager : MonoBehaviour
                 returnVal = del[r];
                 del.RemoveAt(r);
                 // checks for same track as last track
-                if(!refilled || lastIndex != returnVal || lastIndex == -1)
+                if(!refilled || lastIndex != returnVal || lastIndex == -1 || del.Count == 0)
                 {
                     break;
                 }
