@@ -82,6 +82,7 @@ public class BallistaBolt : MonoBehaviour
             originalBulletSpeed = modifiedSpeed = 3.2f;
             shotToFlying = isFlying;
             targetReached = false;
+            myProj = tempShootingPosition;
             // The direction is taken from the artillery position, but the end point is measured
             // from the area-of-effect collider, so the bolt always flies to the full range in that
             // direction rather than stopping at the target.
