@@ -13,7 +13,7 @@ public class BattleCostsPanel : MonoBehaviour
     public Animator panelAnimator;
 
     /// <summary>
-    /// Scroll text saved when the panel shows the shortage warning, restored on close.
+    /// Scroll text saved when the panel opens, restored on close.
     /// </summary>
     private string storeMsg = "";
 
@@ -81,12 +81,12 @@ public class BattleCostsPanel : MonoBehaviour
         {
             // Costs are passed negated to preview the spend; ClosePanel resets them.
             TacticalGUIManager.tgm.SetTempCosts(-costs[0], -costs[1], -costs[2], -costs[3]);
+            storeMsg = TacticalGUIManager.tgm.scrollUI.storeOriginal;
             TacticalGUIManager.tgm.scrollUI.SwapText(TacticalGUIManager.tgm.scrollUI.storeOriginal);
         }
         else
         {
-            // The original text is kept only on this path, so ClosePanel restores whatever
-            // storeMsg last held, empty if the shortage branch never ran.
+            // The original text is kept on both paths, so ClosePanel restores it.
             storeMsg = TacticalGUIManager.tgm.scrollUI.storeOriginal;
             TacticalGUIManager.tgm.scrollUI.SwapText("Not enough resources available");
         }
