@@ -79,7 +79,7 @@ public class BattleMapScriptsManager : MonoBehaviour
         // active; otherwise its GameObject is destroyed.
         if (_techManager != null && ArcadeTechManager._atm == null && _techManager.gameObject.activeInHierarchy)
             _techManager.RegisterToManager();
-        else
+        else if (_techManager != null)
             Destroy(_techManager.gameObject);
         if(_bim.gameObject.activeSelf)
             _bim.RegisterToManager();
