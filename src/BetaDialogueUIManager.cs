@@ -800,6 +800,12 @@ public class BetaDialogueUIManager : MonoBehaviour
         statsToIncrease.Clear();
         relationsToChange.Clear();
         statsToChange.Clear();
+        takeAction = false;
+        takeEmpathyAction = false;
+        takeTacticsAction = false;
+        takeLeadershipAction = false;
+        takeBattleAction = false;
+        takeNoAction = false;
     }
     #endregion
 

@@ -607,9 +607,9 @@ public class DialogueUIManager : MonoBehaviour
     {
         currentEntry = entry;
 
-        // These choice flags are cleared for every new entry. PickOption must therefore run all
-        // the Check* methods before it calls NextEntry, or the flags set by ChoiceConsequences
-        // would be wiped before they are applied.
+        // These choice and action flags are cleared for every new entry. PickOption must therefore
+        // run all the Check* methods before it calls NextEntry, or the flags set by
+        // ChoiceConsequences and ActionConsequences would be wiped before they are applied.
         isTutorialChoice = false;
         isPlunderChoice = false;
         isIncreaseStats = false;
@@ -620,6 +620,8 @@ public class DialogueUIManager : MonoBehaviour
         isChangeProvinceStat = false;
         killTheArchbishopChoice = false;
         letKrovansWinChoice = false;
+        takeAction = false;
+        takeEmpathyAction = takeTacticsAction = takeLeadershipAction = takeBattleAction = takeNoAction = false;
 
         activeNotifications = 0;
 
