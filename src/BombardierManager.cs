@@ -77,14 +77,14 @@ public class BombardierManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// With a tower, this subtracts one base amount from the scaled damage. Example: 10 with a 0.25
-	/// modifier gives 12.5 - 10 = 2.5, rounded to 2. With no tower, it is half of base.
+	/// With a tower, this subtracts half the base amount from the scaled damage. Example: 10 with a
+	/// 0.25 modifier gives 12.5 - 5 = 7.5, rounded to 8. With no tower, it is half of base.
 	/// </summary>
 	public int GetHalvedBombDamage()
 	{
 		if (this.ownerTower != null)
 		{
-			return Mathf.RoundToInt((float)this.bombingDamage * (1f + this.ownerTower.damageModifier) - (float)this.bombingDamage);
+			return Mathf.RoundToInt((float)this.bombingDamage * (1f + this.ownerTower.damageModifier) - (float)this.bombingDamage / 2f);
 		}
 		return Mathf.RoundToInt((float)this.bombingDamage / 2f);
 	}
@@ -630,7 +630,7 @@ public class BombardierManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Assumes ShootFromPool returns an arrow. It returns null once both pooled arrows are in
+	/// Skips the shot if ShootFromPool returns null, which happens once both pooled arrows are in
 	/// flight. Penetration uses ownerTower without a null check.
 	/// </summary>
 	public void Shoot(EnemyUnit target)
@@ -639,6 +639,10 @@ public class BombardierManager : MonoBehaviour
 		Vector3 position = new Vector3(this.balloonTransform.position.x - 35f, this.balloonTransform.position.y + 26f, this.balloonTransform.position.z);
 		Vector3 direction = position - target.targetItem.position;
 		Arrow arrow = this.ShootFromPool();
+		if (arrow == null)
+		{
+			return;
+		}
 		arrow.DynamicShootingPosition(new Vector3(this.balloonTransform.position.x, this.balloonTransform.position.y + 80f, this.balloonTransform.position.z));
 		int damage = 0;
 		if (this.ownerTower != null)
@@ -899,7 +903,10 @@ public class BombardierManager : MonoBehaviour
 		this.HideAreasOfEffect();
 		MainBuildingManager._mbm.balloonMarker.DeactivateMarker();
 		MapManager.mm.hasBalloonSelected = false;
-		this.ownerTower.HideArea();
+		if (this.ownerTower != null)
+		{
+			this.ownerTower.HideArea();
+		}
 	}
 
 	public void Highlight()
