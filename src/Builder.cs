@@ -183,9 +183,9 @@ public class Builder : MonoBehaviour
 	public int GetArmor()
 	{
 		if (ArcadeTechManager._atm == null)
-			return Mathf.CeilToInt(armor * (1 + armorModifier)) + TechnologyManager.techCtrl.MenArmorBonus();
+			return Mathf.CeilToInt(armor * (1 + armorModifier) + armorBonus) + TechnologyManager.techCtrl.MenArmorBonus();
 		else
-			return Mathf.CeilToInt(armor * (1 + armorModifier)) + ArcadeTechManager._atm.MenArmorBonus();
+			return Mathf.CeilToInt(armor * (1 + armorModifier) + armorBonus) + ArcadeTechManager._atm.MenArmorBonus();
 	}
 	//Returns magic resistance including modifiers and bonus
 	public float GetMagicResistance()

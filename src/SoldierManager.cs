@@ -159,13 +159,13 @@ public class SoldierManager : MonoBehaviour {
 	public int GetArmor(){
         if (ArcadeTechManager._atm == null)
         {
-            // Percentage modifiers scale the armour and round up, then the flat tech bonus is
-            // added: 3 × 1.1 = 3.3, Ceil 4, plus 1 gives 5.
-            return Mathf.CeilToInt(armor * (1 + armorModifier + BattleModifiersManager._bmm.towerDefenseModifier)) + TechnologyManager.techCtrl.MenArmorBonus();
+            // Percentage modifiers scale the armour, the flat aura bonus is added and the sum
+            // rounds up, then the flat tech bonus is added: 3 × 1.1 = 3.3, Ceil 4, plus 1 gives 5.
+            return Mathf.CeilToInt(armor * (1 + armorModifier + BattleModifiersManager._bmm.towerDefenseModifier) + armorBonus) + TechnologyManager.techCtrl.MenArmorBonus();
         }
         else
         {
-            return Mathf.CeilToInt(armor * (1 + armorModifier)) + ArcadeTechManager._atm.MenArmorBonus();
+            return Mathf.CeilToInt(armor * (1 + armorModifier) + armorBonus) + ArcadeTechManager._atm.MenArmorBonus();
         }
 	}
 
