@@ -354,8 +354,8 @@ public class CameraEffects : MonoBehaviour
     {
         mainCamera.orthographicSize = Mathf.Clamp(orthoSize, orthographicSizeMin, orthographicSizeMax);
 
-        // MainMapTutorial._mmt is dereferenced here without the null check used elsewhere.
-        if (MainMapTutorial._mmt.tutorialActive)
+        // While the tutorial is active its camera mirrors the main camera.
+        if (MainMapTutorial._mmt != null && MainMapTutorial._mmt.tutorialActive)
         {
             tutorialCamera.orthographicSize = mainCamera.orthographicSize;
             tutorialCamera.transform.position = mainCamera.transform.position;
@@ -380,12 +380,15 @@ public class CameraEffects : MonoBehaviour
 
         if (!isBattleMap)
         {
-            // Starts a fade even when the correct map is already shown.
+            // Starts a fade only when the other map is currently shown.
             if (mainCamera.orthographicSize <= mapSwapPoint)
             {
-                StartCoroutine(FadeParchmentTo3D());
+                if (!isColorMap)
+                {
+                    StartCoroutine(FadeParchmentTo3D());
+                }
             }
-            else
+            else if (isColorMap)
             {
                 StartCoroutine(Fade3DtoParchment());
             }
