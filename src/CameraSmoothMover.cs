@@ -20,6 +20,7 @@ public class CameraSmoothMover : MonoBehaviour
     private bool movingLerpRight;
 
     Vector3 velocity = Vector3.zero;
+    Vector3 velocity3D = Vector3.zero;
     void Start()
     {
         
@@ -47,7 +48,7 @@ public class CameraSmoothMover : MonoBehaviour
             // Speed is capped at 55 units per second. smoothTime is roughly the time taken to
             // arrive.
             cameraParchment.position = Vector3.SmoothDamp(cameraParchment.position, target.position, ref velocity, smoothTime, 55.0f);
-            camera3D.position = Vector3.SmoothDamp(camera3D.position, target.position, ref velocity, smoothTime, 55.0f);
+            camera3D.position = Vector3.SmoothDamp(camera3D.position, target.position, ref velocity3D, smoothTime, 55.0f);
         }
 
 
@@ -88,7 +89,7 @@ public class CameraSmoothMover : MonoBehaviour
         if (movingRight)
         {
             cameraParchment.position = Vector3.SmoothDamp(cameraParchment.position, target2.position, ref velocity, smoothTime, 55.0f);
-            camera3D.position = Vector3.SmoothDamp(camera3D.position, target2.position, ref velocity, smoothTime, 55.0f);
+            camera3D.position = Vector3.SmoothDamp(camera3D.position, target2.position, ref velocity3D, smoothTime, 55.0f);
         }
 
 
