@@ -1202,14 +1202,14 @@ public class CampaignManager : MonoBehaviour {
                     DialogueUIManager._manager.OpenDialogue("Mathias/3_8");
                 }
 
-                // Unlike chapters 2 and 4, nothing in this method sets thirdTaskCompleted.
-                // CheckTaskThree runs again on every non-scripted turn and can book the end dialog
-                // again.
+                // As in chapter 4, thirdTaskCompleted is set here once CheckTaskThree passes, so
+                // the end dialog is booked once.
                 if (!ThirdTaskCompleted())
                 {
                     if (CheckTaskThree())
                     {
                         EndOfChapter3Dialog(newTurn + 1);
+                        ThirdTaskCompletedDone();
                     }
                 }
             }
