@@ -243,6 +243,7 @@ public class CooldownAbilitiesManager : MonoBehaviour
                         LootTheCorpses(true);
                         break;
                     case "Call the charge!":
+                        abilitiesStates[abName] = 2;
                         StartCoroutine(CallTheCharge());
                         break;
                 }
@@ -560,6 +561,7 @@ public class CooldownAbilitiesManager : MonoBehaviour
                 s.SetDamageModifier(-cooldownAbilities["Shouting and bullying"].damageModifier);
             }
         }
+        StopAbility("Shouting and bullying");
     }
     #endregion
 
