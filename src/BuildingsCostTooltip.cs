@@ -216,7 +216,7 @@ public class BuildingsCostTooltip : MonoBehaviour {
 			Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition) - new Vector3(xShift, yShift, 0.0f);
 
 			float extremeXPos = pos.x - width/2;
-			if(extremeXPos <= - canvasWidth/2) pos.x -= extremeXPos;
+			if(extremeXPos <= - canvasWidth/2) pos.x += - canvasWidth/2 - extremeXPos;
 
 			extremeXPos = pos.x + width/2;
 			if(extremeXPos > canvasWidth/2) pos.x -= (extremeXPos - canvasWidth/2);
@@ -298,7 +298,7 @@ public class BuildingsCostTooltip : MonoBehaviour {
 				Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition) - new Vector3(xShift, yShift, 0.0f);
 
 				float extremeXPos = pos.x - width/2;
-				if(extremeXPos <= - canvasWidth/2) pos.x -= extremeXPos;
+				if(extremeXPos <= - canvasWidth/2) pos.x += - canvasWidth/2 - extremeXPos;
 
 				extremeXPos = pos.x + width/2;
 				if(extremeXPos > canvasWidth/2) pos.x -= (extremeXPos - canvasWidth/2);

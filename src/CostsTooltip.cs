@@ -317,7 +317,7 @@ public class CostsTooltip : MonoBehaviour
             float l = (pos.x - width / 2f);
             if (l <= -canvasWidth / 2f)
             {
-                pos.x += -l;
+                pos.x += -canvasWidth / 2f - l;
             }
             l = (pos.x + width / 2f);
             if (l > canvasWidth / 2f)
@@ -419,7 +419,7 @@ public class CostsTooltip : MonoBehaviour
                 float l = (pos.x - width / 2f);
                 if (l <= -canvasWidth / 2f)
                 {
-                    pos.x += -l;
+                    pos.x += -canvasWidth / 2f - l;
                 }
                 l = (pos.x + width / 2f);
                 if (l > canvasWidth / 2f)
