@@ -22,7 +22,7 @@ public class DialogBoxUI : MonoBehaviour
 
     /// <summary>
     /// Set by the InitDialog overloads and read by Confirm and Cancel. InitNotificationDialog
-    /// leaves it as it was.
+    /// clears it.
     /// </summary>
     UnityAction<bool> cancelConfirmCallback;
     UnityAction<bool, int> cancelConfirmGovernorCallback;
@@ -213,6 +213,7 @@ public class DialogBoxUI : MonoBehaviour
         dialogText.text = I2.Loc.LocalizationManager.GetTranslation(text);
 
         // Notification only: the confirm button is hidden, so Cancel is the only way to close it.
+        cancelConfirmCallback = null;
         confirm.gameObject.SetActive(false);
 
         gameObject.SetActive(true);
