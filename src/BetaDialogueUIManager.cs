@@ -565,7 +565,7 @@ public class BetaDialogueUIManager : MonoBehaviour
                         leftOpt2.gameObject.SetActive(false);
                         leftOpt3.gameObject.SetActive(false);
                         leftOpt4.gameObject.SetActive(false);
-                        totalAmount = leftMain.rectTransform.anchoredPosition.y + leftMain.preferredHeight;
+                        totalAmount = -leftMain.rectTransform.anchoredPosition.y + leftMain.preferredHeight;
 
                         leftContentPanel.sizeDelta = new Vector2(leftContentPanel.sizeDelta.x, totalAmount);
                         if (totalAmount <= leftMaskPanel.sizeDelta.y)
@@ -704,7 +704,7 @@ public class BetaDialogueUIManager : MonoBehaviour
                         rightOpt2.gameObject.SetActive(false);
                         rightOpt3.gameObject.SetActive(false);
                         rightOpt4.gameObject.SetActive(false);
-                        totalAmount = rightMain.rectTransform.anchoredPosition.y + rightMain.preferredHeight;
+                        totalAmount = -rightMain.rectTransform.anchoredPosition.y + rightMain.preferredHeight;
 
                         rightContentPanel.sizeDelta = new Vector2(rightContentPanel.sizeDelta.x, totalAmount);
                         if (totalAmount <= rightMaskPanel.sizeDelta.y)

@@ -876,7 +876,7 @@ public class DialogueUIManager : MonoBehaviour
                         leftOpt3.gameObject.SetActive(false);
                         leftOpt4.gameObject.SetActive(false);
 
-                        height = leftMain.rectTransform.anchoredPosition.y + leftMain.preferredHeight;
+                        height = -leftMain.rectTransform.anchoredPosition.y + leftMain.preferredHeight;
 
                         leftContentPanel.sizeDelta = new Vector2(leftContentPanel.sizeDelta.x, height);
 
@@ -1075,7 +1075,7 @@ public class DialogueUIManager : MonoBehaviour
                         rightOpt3.gameObject.SetActive(false);
                         rightOpt4.gameObject.SetActive(false);
 
-                        height = rightMain.rectTransform.anchoredPosition.y + rightMain.preferredHeight;
+                        height = -rightMain.rectTransform.anchoredPosition.y + rightMain.preferredHeight;
 
                         rightContentPanel.sizeDelta = new Vector2(rightContentPanel.sizeDelta.x, height);
 
