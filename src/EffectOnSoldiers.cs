@@ -84,14 +84,7 @@ public class EffectOnSoldiers : MonoBehaviour
             affectedSoldier.SetMoralModifier(moralModifier);
         }
 
-        // The damage modifier is applied a second time here, while RemoveModifiers takes it off
-        // only once.
-        if (damageModifier != 0)
-        {
-            affectedSoldier.SetDamageModifier(damageModifier);
-        }
-
-        // The magic modifier is applied here, but RemoveModifiers never removes it.
+        // The magic modifier is applied here and taken back in RemoveModifiers.
         if (magicModifier != 0)
         {
             affectedSoldier.SetMagicResistanceModifier(magicModifier);
@@ -155,6 +148,11 @@ public class EffectOnSoldiers : MonoBehaviour
             if (moralModifier != 0)
             {
                 affectedSoldier.SetMoralModifier(-moralModifier);
+            }
+
+            if (magicModifier != 0)
+            {
+                affectedSoldier.SetMagicResistanceModifier(-magicModifier);
             }
 
             if (defenseBonus != 0)
