@@ -176,6 +176,11 @@ public class EffectOnUnit : MonoBehaviour {
 			affectedUnit.ModifyAnimationSpeed();
 		}
 		
+		if(rangeModifier != 0){
+			affectedUnit.SetRangeModifier(rangeModifier);
+			affectedUnit.UpdateRangeCollider();
+		}
+		
 		if(armorModifier != 0){
 			affectedUnit.SetArmorModifier(armorModifier);
 		}
@@ -239,19 +244,12 @@ public class EffectOnUnit : MonoBehaviour {
             affectedUnit.ModifyAnimationSpeed();
         }
 
-        // ApplyModifiers never adds rangeModifier, so this subtracts a value it did not apply.
+        // Reverses the range modifier added in ApplyModifiers.
         if (rangeModifier != 0) {
 
             affectedUnit.SetRangeModifier(-rangeModifier);
             affectedUnit.UpdateRangeCollider();
 
-        }
-
-        // The health modifier is removed a second time here, after the first block.
-        if (healthModifier != 0)
-        {
-            affectedUnit.SetHealthModifier(-healthModifier);
-            affectedUnit.UpdateHealth();
         }
 		
 
