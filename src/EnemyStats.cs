@@ -53,6 +53,7 @@ public class TowerStats
         this.stone = stone;
         this.iron = iron;
         this.maxLevel = maxLevel;
+        this.damageType = attackType;
         this.attackFlying = attackFlying;
         this.category = category;
         towerType = type;
