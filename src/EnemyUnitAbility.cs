@@ -147,7 +147,7 @@ public class EnemyUnitAbility : MonoBehaviour
             if (abilityID == 17)
             {
                 // The healer only starts its action if an ally actually needs healing.
-                if (MedicHasValidTargets() != -1)
+                if ((validAllyTargetIndex = MedicHasValidTargets()) != -1)
                 {
                     ActivateAbility();
                 }
@@ -570,7 +570,7 @@ public class EnemyUnitAbility : MonoBehaviour
                 if (abilityID == 17)
                 {
                     // The found index is stored so that MedicHealing, called later through the
-                    // delegate, heals the same ally; it is only written here, not in AllyInArea.
+                    // delegate, heals the same ally; AllyInArea writes it the same way.
                     if ((validAllyTargetIndex = MedicHasValidTargets()) != -1)
                     {
                         ActivateAbility();
