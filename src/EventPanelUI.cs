@@ -474,10 +474,11 @@ public class EventPanelUI : MonoBehaviour
                     }
                     break;
 
-                // "duration" also ends up here, and at that point it hides the slot at the current
-                // index. A known effect that comes after it in the list reuses that index and
-                // fills it, but the fill only sets the sprite and text and never reactivates the
-                // slot, so order in the list matters.
+                // "duration" takes no slot, so it leaves the slot at the current index untouched
+                // for the next known effect.
+                case "duration":
+                    break;
+
                 default:
                     //si el efecto no se ha usado, desactivar su slot;
                     //no suponemos nada porque puede haber más de 4 efectos en un printEffects, los cuales son ignorados por la GUI
