@@ -528,7 +528,7 @@ public class GUIManager : MonoBehaviour {
         string[] lines = descriptions.text.Split('\n');
         foreach (string line in lines)
         {
-            if (line.Length > 0 && line[0] != '#')
+            if (line.TrimEnd('\r').Length > 0 && line[0] != '#')
             {
                 ReadResourcesDescription(line);
             }
@@ -556,7 +556,7 @@ public class GUIManager : MonoBehaviour {
         string[] lines = descriptions.text.Split('\n');
         foreach (string line in lines)
         {
-            if (line.Length > 0 && line[0] != '#')
+            if (line.TrimEnd('\r').Length > 0 && line[0] != '#')
             {
                 ReadTowerDescription(line);
             }
@@ -580,7 +580,7 @@ public class GUIManager : MonoBehaviour {
         string[] lines = descriptions.text.Split('\n');
         foreach (string line in lines)
         {
-            if (line.Length > 0 && line[0] != '#')
+            if (line.TrimEnd('\r').Length > 0 && line[0] != '#')
             {
                 ReadAbilityDetail(line);
             }
