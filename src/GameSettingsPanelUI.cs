@@ -549,6 +549,8 @@ public class GameSettingsPanelUI : MonoBehaviour
         {
             Resolution newResolution = sortedResolutions[change.value];
             previousResolution = GameSettings.settings.GetResolution();
+            if (previousResolution.width == 0)
+                previousResolution = new Resolution { width = Screen.width, height = Screen.height };
             indexPrevious = IndexOfResolution(previousResolution);
             tempResolution = newResolution;
 
