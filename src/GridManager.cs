@@ -219,8 +219,23 @@ public class GridManager : MonoBehaviour
         colorGrid.GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
     }
 
+    private void ReleaseOccupied()
+    {
+        if (occupied == null)
+        {
+            return;
+        }
+        SpriteRenderer spriteRenderer = colorGrid.GetComponent<SpriteRenderer>();
+        if (spriteRenderer.sprite != null && spriteRenderer.sprite.texture == occupied)
+        {
+            Destroy(spriteRenderer.sprite);
+        }
+        Destroy(occupied);
+    }
+
     public void DrawSoldierGridPosition(BarracksManager barracks)
     {
+        ReleaseOccupied();
         // cellWidth and cellHeight come from the grid header. With 16 by 8 cells each block is 128
         // pixels.
         greenCell = new Color[(int)(cellWidth * cellHeight)];
@@ -266,6 +281,7 @@ public class GridManager : MonoBehaviour
 
     public void DrawGridResourcesPositionLand(string type)
     {
+        ReleaseOccupied();
         greenCell = new Color[(int)(cellWidth * cellHeight)];
         redCell = new Color[(int)(cellWidth * cellHeight)];
         for (int i = 0; i < (int)(cellWidth * cellHeight); i++)
@@ -338,6 +354,7 @@ public class GridManager : MonoBehaviour
 
     public void DrawGridPositionsLand()
     {
+        ReleaseOccupied();
         greenCell = new Color[(int)(cellWidth * cellHeight)];
         redCell = new Color[(int)(cellWidth * cellHeight)];
         for (int i = 0; i < (int)(cellWidth * cellHeight); i++)
