@@ -59,6 +59,10 @@ public class Harpoon : MonoBehaviour
 
     public void DrawRope(Vector3 start, Vector3 end)
     {
+        if (rope != null)
+        {
+            VectorLine.Destroy(ref rope);
+        }
         // Each call builds a new two-point line. Vectrosity measures its 5f width in pixels.
         rope = new VectorLine("Rope", new List<Vector3>(2) { start, end }, ropeTexture, 5f, LineType.Continuous);
         rope.continuousTexture = false;

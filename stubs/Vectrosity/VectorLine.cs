@@ -71,6 +71,12 @@ namespace Vectrosity
             drawAuto = true;
         }
 
+        public static void Destroy(ref VectorLine line)
+        {
+            Destroy(new[] { line });
+            line = null;
+        }
+
         public static void Destroy(VectorLine[] lines)
         {
             foreach (VectorLine line in lines)
