@@ -139,7 +139,7 @@ public class HealthBar : MonoBehaviour
             else
             {
                 // When bars are not always shown, a damaged unit shows its bar; at full health the
-                // flag drops but the object stays active.
+                // flag drops and the object is hidden.
                 if (ratio < 1f)
                 {
                     if (!visible)
@@ -151,6 +151,7 @@ public class HealthBar : MonoBehaviour
                 else
                 { 
                     visible = false;
+                    gameObject.SetActive(false);
                 }
             }
         }
