@@ -334,8 +334,9 @@ public class HeimerPanelUI : MonoBehaviour
         else
         {
             pointsToDistributeBox.gameObject.SetActive(true);
-            // A plus button needs the base skill below 100 and at least one point left to spend.
-            if (MainCharacterManager._mcm.GetLeadership() < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
+            // A plus button needs the base skill plus pending points below 100 and at least one
+            // point left to spend.
+            if (MainCharacterManager._mcm.GetLeadership() + GameDataManager._gm.Heimer().pointsToLeadership < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
             {
                 plusLeadership.gameObject.SetActive(true);
             }
@@ -344,7 +345,7 @@ public class HeimerPanelUI : MonoBehaviour
                 plusLeadership.gameObject.SetActive(false);
             }
 
-            if (MainCharacterManager._mcm.GetEmpathy() < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
+            if (MainCharacterManager._mcm.GetEmpathy() + GameDataManager._gm.Heimer().pointsToEmpathy < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
             {
                 plusEmpathy.gameObject.SetActive(true);
             }
@@ -353,7 +354,7 @@ public class HeimerPanelUI : MonoBehaviour
                 plusEmpathy.gameObject.SetActive(false);
             }
 
-            if (MainCharacterManager._mcm.GetTactics() < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
+            if (MainCharacterManager._mcm.GetTactics() + GameDataManager._gm.Heimer().pointsToTactics < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
             {
                 plusTactics.gameObject.SetActive(true);
             }
@@ -362,7 +363,7 @@ public class HeimerPanelUI : MonoBehaviour
                 plusTactics.gameObject.SetActive(false);
             }
 
-            if (MainCharacterManager._mcm.GetManagement() < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
+            if (MainCharacterManager._mcm.GetManagement() + GameDataManager._gm.Heimer().pointsToManagement < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
             {
                 plusManagement.gameObject.SetActive(true);
             }
@@ -700,7 +701,7 @@ public class HeimerPanelUI : MonoBehaviour
             case 0:
                 pointsToDistribute.text = GameDataManager._gm.Heimer().pointsToDistribute.ToString() + "/" + GameDataManager._gm.Heimer().maxPointsToDistribute.ToString();
                 leadership.text = Mathf.Clamp(MainCharacterManager._mcm.GetLeadership() + GameDataManager._gm.LeadershipModifierRE() + GameDataManager._gm.Heimer().pointsToLeadership, 0, 100) + "%";
-                // Unlike OpenPanel, the upper limit here counts the pending points, so plus hides
+                // As in OpenPanel, the upper limit here counts the pending points, so plus hides
                 // once base plus pending reaches 100.
                 if (MainCharacterManager._mcm.GetLeadership() + GameDataManager._gm.Heimer().pointsToLeadership < 100 && GameDataManager._gm.Heimer().pointsToDistribute > 0)
                 {
@@ -876,16 +877,16 @@ public class HeimerPanelUI : MonoBehaviour
         UpdateModSkill(skill);
 
         // With points back in the pool, the level up counts as incomplete again, and every plus
-        // button is reshown whatever that skill's limit is.
+        // button is reshown unless that skill has reached its limit.
         if (GameDataManager._gm.Heimer().pointsToDistribute > 0)
         {
             confirmLevelUp.gameObject.SetActive(false);
             levelUpComplete = false;
             levelUpConfirmed = false;
-            plusEmpathy.gameObject.SetActive(true);
-            plusLeadership.gameObject.SetActive(true);
-            plusTactics.gameObject.SetActive(true);
-            plusManagement.gameObject.SetActive(true);
+            plusEmpathy.gameObject.SetActive(MainCharacterManager._mcm.GetEmpathy() + GameDataManager._gm.Heimer().pointsToEmpathy < 100);
+            plusLeadership.gameObject.SetActive(MainCharacterManager._mcm.GetLeadership() + GameDataManager._gm.Heimer().pointsToLeadership < 100);
+            plusTactics.gameObject.SetActive(MainCharacterManager._mcm.GetTactics() + GameDataManager._gm.Heimer().pointsToTactics < 100);
+            plusManagement.gameObject.SetActive(MainCharacterManager._mcm.GetManagement() + GameDataManager._gm.Heimer().pointsToManagement < 100);
         }
     }
 
