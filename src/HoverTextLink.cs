@@ -74,6 +74,7 @@ public class HoverTextLink : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         {
             // Check if Mouse intersects any link.
             int linkIndex = TMP_TextUtilities.FindIntersectingLink(m_TextMeshPro, Input.mousePosition, m_Camera);
+            int previousLink = m_selectedLink;
             // When the link under the pointer differs from the selected one, the selection is
             // cleared here so the check below treats it as a fresh hover and tints it once,
             // instead of every frame.
@@ -104,7 +105,7 @@ public class HoverTextLink : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
             {
                 TacticalGUIManager.tgm.mmttp.HideTooltip();
                 try{
-                    RestoreBlackText(m_TextMeshPro.textInfo.linkInfo[0]);
+                    RestoreBlackText(m_TextMeshPro.textInfo.linkInfo[previousLink != -1 ? previousLink : 0]);
                 }
                 catch(System.Exception e){
                     Debug.Log(e);
