@@ -174,11 +174,14 @@ public class LeaderboardsManager : MonoBehaviour
     {
         if (SteamManager.Initialized)
         {
+            mapLeaderboard = new SteamLeaderboard_t();
             SteamAPICall_t mapLeaderboardFindCall = SteamUserStats.FindLeaderboard(board);
             OnMapLeaderboardFindResultCallResult.Set(mapLeaderboardFindCall);
-            // This is a fixed 0.2 second wait for the find result, not a check that it arrived.
+            // The handle is reset first, then the upload waits until the pending find has returned.
             // The upload goes to whatever mapLeaderboard holds when the wait ends.
             yield return new WaitForSeconds(0.2f);
+            while (OnMapLeaderboardFindResultCallResult.IsActive())
+                yield return null;
             SteamUserStats.UploadLeaderboardScore(mapLeaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, score, null, 0);
         }
 

@@ -58,6 +58,12 @@ namespace Steamworks
             if (call != 0)
                 SteamAPI.waiting[call] = result => { call = 0; func((T)result, false); };
         }
+
+        /// <summary>Whether a call's result is still awaited.</summary>
+        public bool IsActive()
+        {
+            return call != 0 && SteamAPI.waiting.ContainsKey(call);
+        }
     }
 
     public static class SteamAPI
