@@ -57,12 +57,12 @@ public class LowerBarManager : MonoBehaviour
         float i = Mathf.Clamp((float)tower.ironValue / (float)tower.towerHealth, 0, float.MaxValue) * 0.75f;
 
         // How many points each resource alone could pay for. A resource whose per-point price is
-        // zero divides to infinity, so it never becomes the limit.
+        // zero counts as unlimited, so it never becomes the limit.
         List<int> maxs = new List<int>();
-        maxs.Add(Mathf.FloorToInt(MapManager.mm.gold / g));
-        maxs.Add(Mathf.FloorToInt(MapManager.mm.wood / w));
-        maxs.Add(Mathf.FloorToInt(MapManager.mm.stone / s));
-        maxs.Add(Mathf.FloorToInt(MapManager.mm.iron / i));
+        maxs.Add(g > 0 ? Mathf.FloorToInt(MapManager.mm.gold / g) : int.MaxValue);
+        maxs.Add(w > 0 ? Mathf.FloorToInt(MapManager.mm.wood / w) : int.MaxValue);
+        maxs.Add(s > 0 ? Mathf.FloorToInt(MapManager.mm.stone / s) : int.MaxValue);
+        maxs.Add(i > 0 ? Mathf.FloorToInt(MapManager.mm.iron / i) : int.MaxValue);
 
         // The scarcest resource sets the limit, capped at the missing health. Example: 90 gold at
         // 1.5 per point buys 60, and if 40 health is missing the result is 40.
