@@ -735,6 +735,18 @@ public class MagicTowerManager : MonoBehaviour
                 }
             }
         }
+
+        if (unitsInArea.Count > 0)
+        {
+            for (int i = unitsInArea.Count - 1; i >= 0; i--)
+            {
+                if (!unitsInArea[i].hasTempleCurse)
+                {
+                    AuraOnEnemy(unitsInArea[i]);
+                    unitsInArea.RemoveAt(i);
+                }
+            }
+        }
     }
 
     /// <summary>
