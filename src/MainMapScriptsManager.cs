@@ -46,13 +46,15 @@ public class MainMapScriptsManager : MonoBehaviour
     public ScenesManager _sm = null;
     public LoadingScreensManager _lsm = null;
 
+    private static MainMapScriptsManager instance = null;
+
     //This function ensures that only one instance of this component exists, so if it appears again we need to delete it.
     private void Awake()
     {
-        // The check reads a serialized field, so it only holds one instance back if that field is
-        // left empty in the editor; a second copy with its own empty field keeps running.
-        if (sm == null)
+        // The check reads a static field shared by every copy, so a second copy is removed.
+        if (instance == null)
         {
+            instance = this;
             sm = this;
         }
         else
@@ -123,11 +125,11 @@ public class MainMapScriptsManager : MonoBehaviour
         {
             Destroy(_sm.gameObject);
         }
-        if (cm.gameObject.activeInHierarchy)
+        if (cm != null && cm.gameObject.activeInHierarchy)
         {
             cm.RegisterToManager();
         }
-        else
+        else if (cm != null)
         {
             Destroy(cm.gameObject);
         }
@@ -162,7 +164,7 @@ public class MainMapScriptsManager : MonoBehaviour
     {
         // These managers are guarded by their own initialized flags, so loading the scene again
         // does not re-run Init on instances that survived from before.
-        if (!Difficulty.diff.initialized)
+        if (Difficulty.diff != null && !Difficulty.diff.initialized)
         {
             dm.Init();
         }
