@@ -343,8 +343,7 @@ public class MainMapTooltip : MonoBehaviour
 
     }
     /// <summary>
-    /// Unlike SetTooltip, these values are inserted untranslated, and no positioning call follows;
-    /// the panel is placed by Update only if inside was already true.
+    /// Unlike SetTooltip, these values are inserted untranslated.
     /// </summary>
     public void SetTooltipBelow(string text, string[] values)
     {
@@ -377,6 +376,17 @@ public class MainMapTooltip : MonoBehaviour
         }
 
         thisText.text = t.Replace("\\n", "\n");
+        switch (GUIMode)
+        {
+            case RenderMode.ScreenSpaceOverlay:
+                OnScreenOverlaySpace();
+                break;
+            case RenderMode.ScreenSpaceCamera:
+                OnScreenSpaceCamera();
+                break;
+            default:
+                break;
+        }
     }
 
     public void UpdateText(string text)
