@@ -170,7 +170,7 @@ public class MapManager : MonoBehaviour
             Destroy(gameObject);
         }
 
-        // The pseudo-random flag comes from the temporary player data. It is then forced off
+        // The pseudo-random flag starts from the temporary player data, until InitMap sets it. It is then forced off
         // whenever a persistent player controller exists, so the order of these two checks
         // matters.
         if (TempPlayerManager.tPM != null)
@@ -183,8 +183,8 @@ public class MapManager : MonoBehaviour
             isPseudoRandom = false;
         }
 
-		// Reset to 1 here. InitMap receives the chosen difficulty as a parameter and leaves this
-		// field unchanged.
+		// Reset to 1 here. InitMap receives the chosen difficulty as a parameter and stores it in
+		// this field.
 		diffLevel = 1;
     }
 
@@ -239,15 +239,18 @@ public class MapManager : MonoBehaviour
     {
         scoutTowersInMap = 0;
         rangeReference = new Vector3(130f, 40f, 100f);
-        EnemiesManager._enemiesManager.wavesTotalController.timeBetweenWaves = (int) Difficulty.diff.mods.timeBetweenWaves;
-        EnemiesManager._enemiesManager.wavesTotalController.bonusToSkipWaves = Difficulty.diff.mods.bonusToSkipWaves;
-        // This must run after InitMap has set the difficulty's base resources, because it scales
-        // them. Only gold adds the battle gold modifier. For example, gold 200 with
-        // battleStartResources 1.0 and goldModifier 0.1 gives 220, while wood 120 stays 120.
-        gold = Mathf.RoundToInt((float)gold * (Difficulty.diff.mods.battleStartResources + BattleModifiersManager._bmm.goldModifier));
-        wood = Mathf.RoundToInt((float)wood * Difficulty.diff.mods.battleStartResources);
-        stone = Mathf.RoundToInt((float)stone * Difficulty.diff.mods.battleStartResources);
-        iron = Mathf.RoundToInt((float)iron * Difficulty.diff.mods.battleStartResources);
+        if (Difficulty.diff != null)
+        {
+            EnemiesManager._enemiesManager.wavesTotalController.timeBetweenWaves = (int) Difficulty.diff.mods.timeBetweenWaves;
+            EnemiesManager._enemiesManager.wavesTotalController.bonusToSkipWaves = Difficulty.diff.mods.bonusToSkipWaves;
+            // This must run after InitMap has set the difficulty's base resources, because it scales
+            // them. Only gold adds the battle gold modifier. For example, gold 200 with
+            // battleStartResources 1.0 and goldModifier 0.1 gives 220, while wood 120 stays 120.
+            gold = Mathf.RoundToInt((float)gold * (Difficulty.diff.mods.battleStartResources + BattleModifiersManager._bmm.goldModifier));
+            wood = Mathf.RoundToInt((float)wood * Difficulty.diff.mods.battleStartResources);
+            stone = Mathf.RoundToInt((float)stone * Difficulty.diff.mods.battleStartResources);
+            iron = Mathf.RoundToInt((float)iron * Difficulty.diff.mods.battleStartResources);
+        }
         GUIManager.GUIMain.resourcesPanel.GoldUI();
 
         // Map 26 always loads the castle at tier 2. Other maps use the unlocked castle tier from
@@ -495,6 +498,8 @@ public class MapManager : MonoBehaviour
     //the main init
     public void InitMap(int diffLevel, bool wavePseudoRandom)
     {
+        this.diffLevel = diffLevel;
+        isPseudoRandom = wavePseudoRandom;
         InitBaseMap();
 
         //Init the towers and set them the actualValues from linkedList
@@ -621,10 +626,9 @@ public class MapManager : MonoBehaviour
         // interval is therefore counted in fixed steps, and the payout tick is one of them.
         if (woodSubtimer <= 0)
         {
-            // The timer modifier is applied again on every reset, on top of the one already
-            // applied in InitMap. For example, with time 4 and modifier -0.25 the first payout
-            // comes after 3 s and later ones every 2.25 s.
-            woodSubtimer = woodTimer * (1f + resourcesTimerModifier);
+            // The subtimer resets to woodTimer, which already holds the timer modifier applied
+            // in InitMap. For example, with time 4 and modifier -0.25 every payout comes after 3 s.
+            woodSubtimer = woodTimer;
 
             int woodIncrease = 0;
 
@@ -652,7 +656,7 @@ public class MapManager : MonoBehaviour
     {
         if (stoneSubtimer <= 0)
         {
-            stoneSubtimer = stoneTimer * (1f + resourcesTimerModifier);
+            stoneSubtimer = stoneTimer;
 
             int stoneIncrease = 0;
 
@@ -677,7 +681,7 @@ public class MapManager : MonoBehaviour
     {
         if (ironSubtimer <= 0)
         {
-            ironSubtimer = ironTimer * (1f + resourcesTimerModifier);
+            ironSubtimer = ironTimer;
 
             int ironIncrease = 0;
 
@@ -1488,8 +1492,8 @@ public class MapManager : MonoBehaviour
 
     public void SelectURSite(UpgradeRepairSiteManager site)
     {   
-        // Any mismatch with the site's tower clears the current tower selection and returns.
-        if (selectedTower != site.tower)
+        // A selected tower other than the site's tower loses its selection, and the method returns.
+        if (selectedTower != null && selectedTower != site.tower)
         {
             if (showOnlySelectedArea)
             {
