@@ -96,6 +96,7 @@ public class Net : MonoBehaviour
                 if (timer <= 0)
                 {
                     Detach();
+                    enabled = false;
                 }
             }
             else {
