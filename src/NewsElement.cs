@@ -100,6 +100,7 @@ public class NewsElement : MonoBehaviour
             else
             {
                 // Show province text
+                provinceText.transform.parent.gameObject.SetActive(true);
                 if (ranEv.effectiveAffectedProvinces > 1)
                 {
                     if(ranEv.expansionMethod == (int)ExpansionMethods.Random)
