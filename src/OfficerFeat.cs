@@ -57,6 +57,7 @@ public class OfficerFeat
                 // The case labels must match modName exactly, including spacing and case. A feat
                 // is only applied to this field if its string is written the same way.
                 case "scoutsRange ":
+                case "scoutsRange":
                     if (owner.scoutsRangeModifier.Value == 0)
                     {
                         owner.scoutsRangeModifier = f2;
