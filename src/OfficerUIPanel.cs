@@ -540,13 +540,14 @@ public class OfficerUIPanel : MonoBehaviour
 		{
 			//We spend the gold on that functions.
 			TacticalMapManager.tmm.officerManager.HireOfficer (officer);
+			bool wasFormerEnemy = formerEnemy;
 
 			// Reopening with hiring false switches the panel to the owned-officer layout with
 			// fire, bribe and other buttons.
 			TacticalGUIManager.tgm.officerUI.OpenPanel (false, officer);
 			TacticalGUIManager.tgm.UpdateResources ();
 
-			if (formerEnemy)
+			if (wasFormerEnemy)
 			{
 				if(!ProvinceAccess.pa.IsBurning(formerProvince))
 				{
