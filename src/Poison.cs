@@ -21,12 +21,12 @@ public class Poison : MonoBehaviour
         this.duration = duration;
         // Battle bonus raises damage per tick; e.g. 10 with bonus 0.2 gives 12.
         this.damage = damage * (1f + BattleModifiersManager._bmm.bonusPoisonDamage);
-        // The stored rate is the reciprocal of the argument, but the first countdown below uses
-        // the argument itself.
+        // The stored rate is the reciprocal of the argument, and the first countdown below uses
+        // it as well.
         this.damageRate = 1f / damageRate;
 
         timerDuration = duration;
-        timerDamageRate = damageRate;
+        timerDamageRate = this.damageRate;
 
         this.targetScript = targetScript;
         this.sourceTower = sourceTower;
