@@ -90,10 +90,11 @@ public class PriorityQueuesUI : MonoBehaviour
 
         UpdatePanel();
 
-        // When the province has no governor, the portrait, name and loyalty fields keep whatever
-        // the previously opened province left in them.
+        // When the province has no governor, the portrait is hidden and the name and loyalty
+        // fields are cleared.
         governor = ProvinceAccess.pa.GetGovernor(province);
         if (governor != null){
+            officerPortrait.gameObject.SetActive(true);
             officerPortrait.Init(ProvinceAccess.pa.GetGovernor(province));
             governorName.text = LocalizationManager.GetTranslation( governor.familyName );
 
@@ -101,6 +102,11 @@ public class PriorityQueuesUI : MonoBehaviour
                 loyalty.text = governor.GetLoyalty() + "%";
             else
                 loyalty.text = "?";
+        }
+        else{
+            officerPortrait.gameObject.SetActive(false);
+            governorName.text = "";
+            loyalty.text = "";
         }
         
         panel.SetActive(true);
@@ -175,9 +181,10 @@ public class PriorityQueuesUI : MonoBehaviour
                 TacticalGUIManager.tgm.mmttp.SetTooltip("Close");
                 break;
 
-            // governor is read without a null check, so hovering here after opening a province
-            // with no governor would throw.
+            // No tooltip is shown when the province has no governor.
             case "Loyalty":
+                if(governor == null)
+                    break;
                 if(governor.loyaltyRevealed)
                     TacticalGUIManager.tgm.mmttp.SetTooltip("Governor loyalty: #A% (#B)", new string[]{ governor.GetLoyalty().ToString(), governor.loyaltyDescriptor} );
                 else
