@@ -3247,8 +3247,9 @@ public class Province
         }
         {
             count = AmountOfAssets();
+            int tiersToDraw = Mathf.Min(tiersToDestroy, count);
             // Each tier is drawn on its own, and never more than the total number of built tiers.
-            for (int i = 0; i < Mathf.Min(tiersToDestroy, count); i++)
+            for (int i = 0; i < tiersToDraw; i++)
             {
                 if (count > 0)
                 {
