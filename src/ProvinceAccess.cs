@@ -532,7 +532,7 @@ public class ProvinceAccess : MonoBehaviour
 
     public int GetFoodSurplus(int province)
     {
-        return GetRequiredFoodProduction(province) - GetPopulation(province);
+        return GetFoodProduction(province) - GetRequiredFoodProduction(province);
     }
 
     public int GetBaseResearch(int province)
@@ -1418,8 +1418,8 @@ public class ProvinceAccess : MonoBehaviour
             }
             else
             {
-                // Once any step yields -1 the total is reset to -1, but later steps still add to
-                // it. A -1 followed by a 4 therefore ends as 3, not -1.
+                // Once any step yields -1 the total is set to -1 and stays there. A -1 followed
+                // by a 4 therefore ends as -1.
                 turns = -1;
             }
         }
@@ -1429,7 +1429,7 @@ public class ProvinceAccess : MonoBehaviour
         for (int i = 0; i <= positionInQueue; i++)
         {
             int ifBuildingInQueue = Turns(province, BuildingQueue(province).ToArray()[i]);
-            if (ifBuildingInQueue > -1)
+            if (ifBuildingInQueue > -1 && turns > -1)
             {
                 turns += ifBuildingInQueue;
             }
