@@ -77,8 +77,12 @@ public class ProvinceLabelUI: MonoBehaviour {
 
         switch(hovered.name){
             case "OwnerLogo":
-                // The tooltip shows the real owner even while the logo is masked as unscouted.
-                TacticalGUIManager.tgm.mmttp.SetTooltip(Ico._i.factionToName[ProvinceAccess.pa.GetOwner(ID)]);
+                // The tooltip follows the same masking as the logo.
+                int owner = ProvinceAccess.pa.GetOwner(ID);
+                if(GameDataManager._gm.GetProvince(ID).scoutedStatus <= 0 && owner != 1)
+                    TacticalGUIManager.tgm.mmttp.SetTooltip("Unknown");
+                else
+                    TacticalGUIManager.tgm.mmttp.SetTooltip(Ico._i.factionToName[owner]);
                 break;
 
             case "Settlement":
