@@ -515,8 +515,8 @@ public class ProvinceModifiers
     }
 
     /// <summary>
-    /// Sets modifier to newValue and follows the same remove, set and apply order as
-    /// ModifyModifier. The stored value is replaced by newValue.
+    /// Adds newValue to modifier and follows the same remove, set and apply order as
+    /// ModifyModifier. The stored value is increased by newValue.
     /// </summary>
     public void AddToModifier(int category, int type, int id, int newValue)
     {
@@ -526,7 +526,7 @@ public class ProvinceModifiers
                 if (goldProductionModifiers.ContainsKey(type + "_" + id))
                 {
                     goldProductionModifiers[type + "_" + id].RemoveEffects();
-                    goldProductionModifiers[type + "_" + id].modifier = newValue;
+                    goldProductionModifiers[type + "_" + id].modifier += newValue;
                     goldProductionModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -534,7 +534,7 @@ public class ProvinceModifiers
                 if (woodProductionModifiers.ContainsKey(type + "_" + id))
                 {
                     woodProductionModifiers[type + "_" + id].RemoveEffects();
-                    woodProductionModifiers[type + "_" + id].modifier = newValue;
+                    woodProductionModifiers[type + "_" + id].modifier += newValue;
                     woodProductionModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -542,7 +542,7 @@ public class ProvinceModifiers
                 if (stoneProductionModifiers.ContainsKey(type + "_" + id))
                 {
                     stoneProductionModifiers[type + "_" + id].RemoveEffects();
-                    stoneProductionModifiers[type + "_" + id].modifier = newValue;
+                    stoneProductionModifiers[type + "_" + id].modifier += newValue;
                     stoneProductionModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -550,7 +550,7 @@ public class ProvinceModifiers
                 if (ironProductionModifiers.ContainsKey(type + "_" + id))
                 {
                     ironProductionModifiers[type + "_" + id].RemoveEffects();
-                    ironProductionModifiers[type + "_" + id].modifier = newValue;
+                    ironProductionModifiers[type + "_" + id].modifier += newValue;
                     ironProductionModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -558,7 +558,7 @@ public class ProvinceModifiers
                 if (attackModifiers.ContainsKey(type + "_" + id))
                 {
                     attackModifiers[type + "_" + id].RemoveEffects();
-                    attackModifiers[type + "_" + id].modifier = newValue;
+                    attackModifiers[type + "_" + id].modifier += newValue;
                     attackModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -566,7 +566,7 @@ public class ProvinceModifiers
                 if (defenseModifiers.ContainsKey(type + "_" + id))
                 {
                     defenseModifiers[type + "_" + id].RemoveEffects();
-                    defenseModifiers[type + "_" + id].modifier = newValue;
+                    defenseModifiers[type + "_" + id].modifier += newValue;
                     defenseModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -574,7 +574,7 @@ public class ProvinceModifiers
                 if (espionageModifiers.ContainsKey(type + "_" + id))
                 {
                     espionageModifiers[type + "_" + id].RemoveEffects();
-                    espionageModifiers[type + "_" + id].modifier = newValue;
+                    espionageModifiers[type + "_" + id].modifier += newValue;
                     espionageModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -582,7 +582,7 @@ public class ProvinceModifiers
                 if (authorityModifiers.ContainsKey(type + "_" + id))
                 {
                     authorityModifiers[type + "_" + id].RemoveEffects();
-                    authorityModifiers[type + "_" + id].modifier = newValue;
+                    authorityModifiers[type + "_" + id].modifier += newValue;
                     authorityModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -590,7 +590,7 @@ public class ProvinceModifiers
                 if (rebellionModifiers.ContainsKey(type + "_" + id))
                 {
                     rebellionModifiers[type + "_" + id].RemoveEffects();
-                    rebellionModifiers[type + "_" + id].modifier = newValue;
+                    rebellionModifiers[type + "_" + id].modifier += newValue;
                     rebellionModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -598,7 +598,7 @@ public class ProvinceModifiers
                 if (happinessModifiers.ContainsKey(type + "_" + id))
                 {
                     happinessModifiers[type + "_" + id].RemoveEffects();
-                    happinessModifiers[type + "_" + id].modifier = newValue;
+                    happinessModifiers[type + "_" + id].modifier += newValue;
                     happinessModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -608,7 +608,7 @@ public class ProvinceModifiers
                 if (foodProductionModifiers.ContainsKey(type + "_" + id))
                 {
                     foodProductionModifiers[type + "_" + id].RemoveEffects();
-                    foodProductionModifiers[type + "_" + id].modifier = newValue;
+                    foodProductionModifiers[type + "_" + id].modifier += newValue;
                     foodProductionModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
@@ -616,7 +616,7 @@ public class ProvinceModifiers
                 if (researchProductionModifiers.ContainsKey(type + "_" + id))
                 {
                     researchProductionModifiers[type + "_" + id].RemoveEffects();
-                    researchProductionModifiers[type + "_" + id].modifier = newValue;
+                    researchProductionModifiers[type + "_" + id].modifier += newValue;
                     researchProductionModifiers[type + "_" + id].ApplyEffects();
                 }
                 break;
