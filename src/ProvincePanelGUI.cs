@@ -271,9 +271,9 @@ public class ProvincePanelGUI : MonoBehaviour
 		provinceAuthority.text = (ProvinceAccess.pa.GetAuthorityNoGuards(provinceID) + authValue).ToString() + "%";
 		provinceAttack.text = (ProvinceAccess.pa.GetAttackNoGuards(provinceID) + switchValue).ToString() + "%";
 		provinceDefense.text = (ProvinceAccess.pa.GetDefenseNoGuards(provinceID) + switchValue).ToString() + "%";
-		// Confirm and Cancel appear only when the rounded slider value differs from
+		// Confirm and Cancel appear only when the rounded slider value differs from the negated
 		// MilitaryModifier. changeConfirmed is cleared only when a change is currently allowed.
-		if ( Mathf.CeilToInt(guardsSlider.value) != ProvinceAccess.pa.MilitaryModifier(provinceID) )
+		if ( Mathf.CeilToInt(guardsSlider.value) != -ProvinceAccess.pa.MilitaryModifier(provinceID) )
         {
 			confirmGuardsButton.transform.parent.gameObject.SetActive(true);
 			cancelGuardsButton.transform.parent.gameObject.SetActive(true);
@@ -284,7 +284,7 @@ public class ProvincePanelGUI : MonoBehaviour
         {
 			confirmGuardsButton.transform.parent.gameObject.SetActive(false);
 			cancelGuardsButton.transform.parent.gameObject.SetActive(false);
-			if (!ProvinceAccess.pa.CanChangeGuards(provinceID))
+			if (ProvinceAccess.pa.CanChangeGuards(provinceID))
 				changeConfirmed = true;
 		}
 	}
@@ -300,8 +300,7 @@ public class ProvincePanelGUI : MonoBehaviour
 	}
 	/// <summary>
 	/// Confirm path for navigation. closing is set so ConfirmChanges then runs closingToConfirm.
-	/// Callers set closingToConfirm before this, except ClosePanel, which reuses the last stored
-	/// value.
+	/// Callers set closingToConfirm before this.
 	/// </summary>
 	public void CheckSliderChangeAndClose()
 	{
@@ -1281,13 +1280,14 @@ public class ProvincePanelGUI : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Hands off to the confirmation dialog when a split is pending. closingToConfirm is not set
-	/// here, so the stored value from the last navigation decides what happens after confirming.
+	/// Hands off to the confirmation dialog when a split is pending. closingToConfirm is set to
+	/// closing here, so confirming closes the panel.
 	/// </summary>
 	public void ClosePanel()
     {
 		if (guardsSlider.interactable && !changeConfirmed)
 		{
+			closingToConfirm = CC.closing;
 			CheckSliderChangeAndClose();
 		}
 		else
@@ -1884,8 +1884,8 @@ public class ProvincePanelGUI : MonoBehaviour
 		}
     }
 	/// <summary>
-	/// The branches follow the flags set by RecallTroops. The else branch below runs whenever
-	/// reinforcementsOnTheWay is false.
+	/// The branches follow the flags set by RecallTroops. The else branch below runs when
+	/// neither attackingTroops nor reinforcementsOnTheWay is set.
 	/// </summary>
 	public void ConfirmRecallTroops(bool confirmed)
     {
@@ -1913,7 +1913,7 @@ public class ProvincePanelGUI : MonoBehaviour
 				toBeRecalled = null;
 			}
 
-            if (reinforcementsOnTheWay)
+            else if (reinforcementsOnTheWay)
             {
 				GameDataManager._gm.RemoveAction(toBeRecalled.actionID);
 				GameDataManager._gm.GetProvince(provinceID).RemoveAction(toBeRecalled);
