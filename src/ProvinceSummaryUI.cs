@@ -387,8 +387,8 @@ public class ProvinceSummaryUI : MonoBehaviour {
 
             // 2a. Go through all the provinces that are not owned by the player
             foreach (int pro in GameDataManager._gm.NonPlayerProvinces()) {
-                // 9a. Take the provinces that are exposed and available, or that border the player
-                if ((GameDataManager._gm.GetProvince(pro).exposed && CampaignManager.campaign.IsProvinceAvailable(pro)) || ProvinceAccess.pa.ProvinceHasPlayerNeighbor(pro)) {
+                // 9a. Take the provinces that are exposed, or that border the player
+                if (GameDataManager._gm.GetProvince(pro).exposed || ProvinceAccess.pa.ProvinceHasPlayerNeighbor(pro)) {
                     // 10a. Check that the province is unlocked in the campaign, or available otherwise
                     if (CampaignManager.campaign.IsCampaignActive() ? CampaignManager.campaign.ProvinceUnlocked(pro) : CampaignManager.campaign.IsProvinceAvailable(pro)) {
                         if (GameDataManager._gm.GetProvince(pro).scoutingResults.scoutedStatus > 0) {
