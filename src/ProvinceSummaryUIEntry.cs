@@ -278,7 +278,14 @@ public class ProvinceSummaryUIEntry : MonoBehaviour
 
             if (provinceData.settlementScouted)
             {
-                settlementLogo.sprite = Ico._i.settlementIcon[(SettlementType)ProvinceAccess.pa.GetSettlementType(provinceID)];
+                try
+                {
+                    settlementLogo.sprite = Ico._i.settlementIcon[(SettlementType)ProvinceAccess.pa.GetSettlementType(provinceID)];
+                }
+                catch (Exception)
+                {
+                    settlementLogo.sprite = Ico._i.settlementIcon[SettlementType.NONE];
+                }
                 settlementLogo.gameObject.SetActive(true);
             }
             else { settlementLogo.gameObject.SetActive(false); }
