@@ -112,6 +112,8 @@ public class ProvincesLabelsUI : MonoBehaviour{
 			if ((!ProvinceAccess.pa.BelongsToPlayer(a) && !ProvinceAccess.pa.ProvinceHasPlayerNeighbor(a)) || (CampaignManager.campaign.IsCampaignActive() ? !CampaignManager.campaign.ProvinceUnlocked(a) : !CampaignManager.campaign.IsProvinceAvailable(a) )){
 			
 				provinceLabels[a].ToggleLabel(false);
+				provinceLabels[a].ToggleEvent(false);
+				rebelliousEventsMarkers[a].SetActive(false);
 				provinceMarkers[a].SetActive(false);
 				provinceNames[a].SetActive(false);
 			
@@ -147,15 +149,15 @@ public class ProvincesLabelsUI : MonoBehaviour{
 				
 				// Unrest markers and settlement upgrade hints show only for provinces the player
 				// owns. The upgrade arrows are looked up by province name, not by index.
+				bool isQuelling = ProvinceAccess.pa.BelongsToPlayer(a) && GameDataManager._gm.GetProvince(a).activeEvents > 0;
+				
+				provinceLabels[a].ToggleEvent(isQuelling);
+				
+				provinceNames[a].GetComponent<Animator>().SetBool("blinking", isQuelling);
+				
+				rebelliousEventsMarkers[a].SetActive(isQuelling);
+				
 				if (ProvinceAccess.pa.BelongsToPlayer(a)) {
-					
-					bool isQuelling = GameDataManager._gm.GetProvince(a).activeEvents > 0;
-					
-					provinceLabels[a].ToggleEvent(isQuelling);
-					
-					provinceNames[a].GetComponent<Animator>().SetBool("blinking", isQuelling);
-					
-					rebelliousEventsMarkers[a].SetActive(isQuelling);
 					
 					
 					provinceLabels[a].UpdateSettlementType(ProvinceAccess.pa.GetSettlementType(a));
