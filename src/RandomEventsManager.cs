@@ -260,6 +260,10 @@ public class RandomEventsManager : MonoBehaviour
 					GameDataManager._gm.EmpathyModifierRE(item.effectValue);
 					break;
 
+				case "selfControl":
+					GameDataManager._gm.SelfControlModifierRE(item.effectValue);
+					break;
+
 				case "management":
 					GameDataManager._gm.ManagementModifierRE(item.effectValue);
 					break;
@@ -389,16 +393,15 @@ public class RandomEventsManager : MonoBehaviour
 							availableNeighbors--;
 						}while(rev.provincesAffected.Contains(provID) && availableNeighbors > 0);
 
-						// Only when every neighbor try was spent does the counter go below zero,
-						// so a random player province is picked instead.
-						if(availableNeighbors < 0){
-							do{
-								if(rev.special == -1){
-									provID = GetRandomPlayerProvince();
-								}else{
-									provID = GetRandomSpecialProvince(rev.special);
-								}
-							}while(rev.provincesAffected.Contains(provID));
+						// When no unaffected player neighbor was drawn, a random unaffected player
+						// province is picked instead; when there is none, the event stays where it is.
+						if(rev.provincesAffected.Contains(provID) || !GameDataManager._gm.IsPlayerProvince(provID)){
+							List<int> unaffected = rev.special == -1 ? new List<int>(GameDataManager._gm.PlayerProvinces()) : GetPlayerProvincesWith(rev.special);
+							unaffected.RemoveAll(p => rev.provincesAffected.Contains(p));
+							if(unaffected.Count == 0){
+								break;
+							}
+							provID = GetRandomProvinceFromSpecials(unaffected);
 						}
 
 						RemoveLocalRandomEvent(rev, rev.currentProvince);
@@ -434,7 +437,7 @@ public class RandomEventsManager : MonoBehaviour
 								provinceFound = false;
 								break;
 							}
-						}while(rev.provincesAffected.Contains(provID));
+						}while(rev.provincesAffected.Contains(provID) || provID == -1);
 
 						if(!provinceFound){
 							RemoveLocalRandomEvent(rev, rev.currentProvince);
@@ -647,8 +650,8 @@ public class RandomEventsManager : MonoBehaviour
 		switch(special){
 		    case 4:{ //Random Coastal Province
 				int province = -1;
-				// Tries as many random draws as the player has provinces and returns -1 if none
-				// qualify, even if a qualifying province was never drawn.
+				// Tries as many random draws as the player has provinces, then picks from all
+				// qualifying provinces; returns -1 only if none qualify.
 				while(playerTotalProvinces > 0){
 					province = GameDataManager._gm.PlayerProvinces()[UnityEngine.Random.Range(0, GameDataManager._gm.PlayerProvinces().Count())];
 					if(GameDataManager._gm.GetProvince(province).hasWaterBodies){
@@ -658,6 +661,10 @@ public class RandomEventsManager : MonoBehaviour
 					}
 				}
 				
+				List<int> withSpecial = GetPlayerProvincesWith(special);
+				if(withSpecial.Count > 0){
+					return GetRandomProvinceFromSpecials(withSpecial);
+				}
 				return -1;
 			}
 
@@ -672,6 +679,10 @@ public class RandomEventsManager : MonoBehaviour
 					}
 				}
 				
+				List<int> withSpecial = GetPlayerProvincesWith(special);
+				if(withSpecial.Count > 0){
+					return GetRandomProvinceFromSpecials(withSpecial);
+				}
 				return -1;
 			}
 
