@@ -314,7 +314,7 @@ public class ResourcesBuildingPanelGUI : MonoBehaviour {
     /// buildingName.
     /// </summary>
     void Update() {
-        if (buildingName.text == "Builder's Tent")
+        if (buildingName.text == LocalizationManager.GetTranslation("Builder's Tent"))
             workersVar.text = MapManager.mm.FreeBuildersCount() + "/" + MapManager.mm.allBuilders;
     }
 
