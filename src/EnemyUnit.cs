@@ -1605,7 +1605,7 @@ public class EnemyUnit : MonoBehaviour
         }
 
 
-        if (unitType == 'S')
+        if (unitType == 'S' && EnemiesManager._enemiesManager.workingSappers.ContainsKey(path) && EnemiesManager._enemiesManager.workingSappers[path] == sapperScript)
         {
             EnemiesManager._enemiesManager.workingSappers.Remove(path);
         }

@@ -301,8 +301,9 @@ public class Sapper : MonoBehaviour
     public void DeathDetails()
     {
         // Freeing the path's worker slot lets the next sapper to arrive become the main worker
-        // instead of waiting on a dead one.
-        EnemiesManager._enemiesManager.workingSappers.Remove(path);
+        // instead of waiting on a dead one; only the slot's own holder frees it.
+        if (EnemiesManager._enemiesManager.workingSappers.ContainsKey(path) && EnemiesManager._enemiesManager.workingSappers[path] == this)
+            EnemiesManager._enemiesManager.workingSappers.Remove(path);
 
         // Remove this unit from the group of working units
         EnemiesManager._enemiesManager.RemoveSapperFromPath(path, this);
@@ -514,8 +515,8 @@ public class Sapper : MonoBehaviour
     // Function that handles when this unit exists the tunnel
     public bool ExitTunnel()
     {
-        // Tag unit as underCover
-        baseEnemy.isUnderCover = true;
+        // Clear the underCover tag
+        baseEnemy.isUnderCover = false;
 
         // Lets the unit being targeted by towers again
         baseEnemy.canShoot = true;
