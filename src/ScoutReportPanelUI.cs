@@ -402,6 +402,7 @@ public class ScoutReportPanelUI : MonoBehaviour
         // Resources scouted?
         if (provinceData.resourcesScouted)
         {
+            unscoutedResources.gameObject.SetActive(false);
             if (GameDataManager._gm.GetProvince(province).hasGreenland)
             {
                 grassLand.gameObject.SetActive(true);
@@ -449,8 +450,9 @@ public class ScoutReportPanelUI : MonoBehaviour
         }
         else
         {
-            // Without scouted resources every resource icon is hidden; the unscouted icon itself
-            // is not toggled here.
+            // Without scouted resources every resource icon is hidden and the unscouted icon is
+            // shown.
+            unscoutedResources.gameObject.SetActive(true);
             grassLand.gameObject.SetActive(false);
             forests.gameObject.SetActive(false);
             waterBodies.gameObject.SetActive(false);
