@@ -92,8 +92,8 @@ public class ScoutTooltip : MonoBehaviour
         float offsetDistance = 0;
 
         // Horizontal layout check - the tooltip goes out of the right-most side of the screen
-        borderCoordinate = GUICamera.ViewportToScreenPoint(point).x +  tooltipRealWidth * xPivot;
-        // The right edge is the pointer x plus the scaled width times the x pivot; any overflow is
+        borderCoordinate = GUICamera.ViewportToScreenPoint(point).x +  tooltipRealWidth * (1 - xPivot);
+        // The right edge is the pointer x plus the scaled width times one minus the x pivot; any overflow is
         // a negative offset that moves the point left by that amount.
         if (borderCoordinate > upperRight.x){
             offsetDistance = upperRight.x - borderCoordinate;
