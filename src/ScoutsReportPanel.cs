@@ -362,6 +362,7 @@ public class ScoutsReportPanel : MonoBehaviour {
         }
 
         GameObject newTower = new GameObject(tower.towerName);
+        oldIcons.Add(newTower);
         Image towerImage = newTower.AddComponent<Image>();
         towerImage.sprite = scoutTowerSprite;
         towerImage.preserveAspect = true;
