@@ -845,12 +845,13 @@ public class SoldierManager : MonoBehaviour {
 
             experience = 0;
 
-            // Adds 5 and then rescales by UpdateHealth, so existing modifiers compound on each
-            // level.
-            health += 5;
-            currentHealth += 5;
-
-            UpdateHealth();
+            // Adds 5 scaled by the current health modifiers, leaving the already scaled values as
+            // they are.
+            int healthGain = ArcadeTechManager._atm == null
+                ? Mathf.CeilToInt(5 * (1 + healthModifier + BattleModifiersManager._bmm.healthModifier + TechnologyManager.techCtrl.MenHealthModifier()))
+                : Mathf.CeilToInt(5 * (1 + healthModifier + ArcadeTechManager._atm.MenHealthModifier()));
+            health += healthGain;
+            currentHealth += healthGain;
 
             // rankIcons must have an entry for every level up to 10.
             rankItem.sprite = GUIManager.GUIMain.rankIcons[level];
@@ -1257,6 +1258,8 @@ public class SoldierManager : MonoBehaviour {
 		}
 
 		FreePosition();
+
+		SoldierUnitsManager._sum.RemoveSoldier(instanceID);
 
 		// The short delay leaves time for the release calls above before the object is destroyed.
 		Destroy(gameObject, 1f);
