@@ -283,8 +283,15 @@ public class SpecialAbility : MonoBehaviour
 				smokeVisible = false;
 				fadingOutSmoke = false;
 				// Disabling the collider does not fire OnTriggerExit in Unity, so enemies listed
-				// when the cloud vanishes keep the speed penalty and stay in the list.
+				// when the cloud vanishes get their speed back and are dropped here.
 				colliderTransform.gameObject.SetActive (false);
+				for (int i = 0; i < enemiesInSpecialArea.Count; i++) {
+					if (enemiesInSpecialArea [i] != null) {
+						enemiesInSpecialArea [i].GetComponent<EnemyUnit> ().modSpeed += smokeSpeedMod;
+					}
+				}
+				enemiesInSpecialArea.Clear ();
+				enemiesTimers.Clear ();
 				smokeReloadTimer = smokeRate;
 			}
 			float newAlpha = Mathf.Lerp (0f, 1f, smokeFadeTimer);
@@ -639,7 +646,7 @@ public class SpecialAbility : MonoBehaviour
 						// before the next.
 						Destroy (Instantiate (oilSprite, this.transform.position, Quaternion.identity), 2f);
 						reloading = true;
-						for (int i = 0; i < enemiesInSpecialArea.Count; i++) {
+						for (int i = enemiesInSpecialArea.Count - 1; i >= 0; i--) {
 							GameObject enemy = enemiesInSpecialArea [i];
 							if (enemy != null) {
 								if (!enemy.GetComponent<EnemyUnit> ().DealDamage (oilDamage, 0,0f)) {
@@ -710,6 +717,7 @@ public class SpecialAbility : MonoBehaviour
 					} else {
 						if (!shootingPhase) {
 							//fill decks
+							targets = ownerTower.enemiesInRange.Count;
 							if (targets > 0) {
 								// With at least as many enemies as shots, each of the first
 								// barrageShots enemies takes one arrow.
