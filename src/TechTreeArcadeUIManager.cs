@@ -277,6 +277,8 @@ public class TechTreeArcadeUIManager : MonoBehaviour
     public void OpenArcadeResearch()
     {
         // Resets to the first tab; arrows are drawn only when a tab is opened.
+        tiersLines[openCategory].SetBool("visible", false);
+        categoryCanvas[openCategory].SetBool("visible", false);
         openCategory = 0;
         ClearLines();
         arcadeResearchCanvasAnimator.SetBool("open", true);
