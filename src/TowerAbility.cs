@@ -157,6 +157,7 @@ public class TowerAbility : MonoBehaviour {
 				DetachAllCloudEffects();
 				break;
 		}
+		enemiesInArea.Clear();
 	}
 	
 	/// <summary>
@@ -242,7 +243,7 @@ public class TowerAbility : MonoBehaviour {
 						break;
 					case TowerAbilityIDs.NETS:
 						if(isReady) {
-							ThrowNet(enemy);
+							PickNetTarget();
 						}
 						break;
 					case TowerAbilityIDs.HARPOON:
