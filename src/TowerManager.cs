@@ -1565,8 +1565,12 @@ public class TowerManager : MonoBehaviour
 
     public void RemoveModifier(string name, string source, float value)
     {
-        // The flat field is reduced even if the source was never added, so a remove without a
-        // matching add leaves a negative modifier behind.
+        // A source that was never added is ignored, so the flat field only drops by what was
+        // actually added.
+        if (!modifiersExpanded[name].ContainsKey(source))
+        {
+            return;
+        }
         if (modifiersExpanded[name].ContainsKey(source))
         {
             modifiersExpanded[name][source] -= value;
@@ -1802,6 +1806,7 @@ public class TowerManager : MonoBehaviour
         {
             Destroy(pooledArrows[i].gameObject);
         }
+        pooledArrows.RemoveRange(pooledArrows.Count - size, size);
         pooledArrows.TrimExcess();
     }
 
@@ -2458,7 +2463,11 @@ public class TowerManager : MonoBehaviour
                 break;
             case "Repeating Ballista":
                 List<BallistaBolt> secondBolt = ShootTwoBoltsFromPool();
-                // Assumes both bolts are free. ShootTwoBoltsFromPool can return fewer than two.
+                // ShootTwoBoltsFromPool can return fewer than two, and then the volley is skipped.
+                if (secondBolt.Count < 2)
+                {
+                    return;
+                }
                 boltInstance = secondBolt[0];
                 secondBoltInstance = secondBolt[1];
                 //Adjust second bolt position, if the ballista is repeating
@@ -2626,7 +2635,7 @@ public class TowerManager : MonoBehaviour
                     }
                 }
                 //Hit
-                if (!target.isDead)
+                if (!target.isDead && arrowInstance != null)
                 {
                     arrowInstance.ShootArrow(target, dmg, GetPenetration());
                     arrowInstance.isCritical = isCrit;
@@ -2692,7 +2701,7 @@ public class TowerManager : MonoBehaviour
                     {
                         if (!MapManager.mm.surrenderToKrovans)
                         {
-                            Shoot(targetEnemy);
+                            ShootPosition(target.targetItem.position, target.unitType == 'F');
                         }
                         artilleryShooting = true;
                         fire = true;
@@ -2895,10 +2904,10 @@ public class TowerManager : MonoBehaviour
             switch (damageType)
             {
                 case 0://Armored or piercing
-                    // The resistance matching the damage type, rounded up after its modifier, is
-                    // subtracted, and the result is never below 0. For example, 30 piercing
-                    // against armor 5 with modifier 0.2 takes ceil(6) = 6 and deals 24.
-                    d = (int)Mathf.Clamp(damage - Mathf.CeilToInt(towerArmor * (1 + armorModifier)), 0, float.MaxValue);
+                    // The resistance matching the damage type is subtracted, and the result is
+                    // never below 0. Piercing uses the armor shown by GetArmor. For example, 30
+                    // piercing against armor 5 with modifier 1 and no bonus takes 6 and deals 24.
+                    d = (int)Mathf.Clamp(damage - GetArmor(), 0, float.MaxValue);
                     currentHealth -= d;
                     MapManager.mm.totalDamageToTowers += d;
                     break;
@@ -3091,6 +3100,7 @@ public class TowerManager : MonoBehaviour
                     RemoveAllRankModifiers();
                     ResetModifiers();
                     InitModifiers();
+                    AddBattleModifiers();
                     UpdatesFromResearch();
 
                 }
