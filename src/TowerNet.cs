@@ -61,6 +61,7 @@ public class TowerNet : MonoBehaviour, EffectOfAbility
     {
         isActive            = false;
         attached            = false;
+        timeVal             = 0f;
         gameObject.SetActive(false);
         transform.parent    = null;
     }
