@@ -33,8 +33,8 @@ public class TowerRangeColliderManager: MonoBehaviour {
 			    }
 		    }
 	    }
-	    // The fixed-point marker is only validated against the selected tower, but line 80
-	    // invalidates it for any artillery tower it leaves.
+	    // The fixed-point marker is only validated against the selected tower, and exit
+	    // invalidates it only for that tower as well.
 	    if(tower.category == "Artillery" && collider.gameObject.tag == "markerFixedPoint" && MapManager.mm.selectedTower == tower)
 	    {
 		    MainBuildingManager._mbm.fixedPointMarker.ValidPosition(true);
@@ -87,7 +87,7 @@ public class TowerRangeColliderManager: MonoBehaviour {
 				}
 			}
 		}
-		if(tower.category == "Artillery" && collider.gameObject.tag == "markerFixedPoint")
+		if(tower.category == "Artillery" && collider.gameObject.tag == "markerFixedPoint" && MapManager.mm.selectedTower == tower)
 		{
 			MainBuildingManager._mbm.fixedPointMarker.ValidPosition(false);
 		}
