@@ -90,6 +90,10 @@ public class TowerSettingsPanel : MonoBehaviour
         // Hidden until OpenSettingsPanel fills it in.
         content.SetActive(false);           //Start with context hidden; while the panel background is seen.
     }
+    void OnDestroy()
+    {
+        I2.Loc.LocalizationManager.OnLocalizeEvent -= LocalizeListShootingMode;
+    }
     public void OpenSettingsPanel(TowerManager tower)            //to open panel from tower, the towermanager needs to recall openpanel
     {
         darkPanel.Open();
