@@ -482,9 +482,9 @@ public class TowerStatsPanel : MonoBehaviour
             rankVar.sprite = GUIManager.GUIMain.rankIcons[(tower.rank - 1)];
             if (tower.rankReached)
             {
-                UpdateDamage(tower);
-                UpdateFireRate(tower);
-                UpdateRange(tower);
+                if (tower.category != "Scout" && tower.category != "Magic" && tower.bombardierManager == null) UpdateDamage(tower);
+                if (tower.category != "Scout" && tower.bombardierManager == null) UpdateFireRate(tower);
+                if (tower.bombardierManager == null) UpdateRange(tower);
 
                 // The flag is cleared here, so the damage, fire rate and range refresh runs once
                 // per rank-up, not on every frame.
