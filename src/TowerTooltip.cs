@@ -449,7 +449,7 @@ public class TowerTooltip : MonoBehaviour
             float diff = newPos.x - width / 2f;
             if (diff <= -canvasWidth/2)
             {
-                newPos.x += -diff;
+                newPos.x += -canvasWidth / 2 - diff;
             }
             
             diff = newPos.x + width / 2f;
@@ -560,7 +560,7 @@ public class TowerTooltip : MonoBehaviour
                 float diff = newPos.x - width / 2f;
                 if (diff <= -canvasWidth / 2)
                 {
-                    newPos.x += -diff;
+                    newPos.x += -canvasWidth / 2 - diff;
                 }
 
                 diff = newPos.x + width / 2f;
