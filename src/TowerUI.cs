@@ -262,6 +262,7 @@ public class TowerUI : MonoBehaviour
                     }
 
                     repairRefillBalloon.gameObject.SetActive(false);
+                    cancelRepairRefillBalloon.gameObject.SetActive(false);
                 }
                 else
                 {
