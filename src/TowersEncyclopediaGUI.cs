@@ -298,7 +298,7 @@ public class TowersEncyclopediaGUI : MonoBehaviour {
             penetrationVar.text = penetrationValue.ToString();
         }
 
-        armorVar.text = tower.armor + "/-";
+        armorVar.text = armorValue + "/-";
         healthVar.text = healthValue.ToString();
         moralVar.text = moralValue.ToString();
         // Building time is shown as five times the modified value, e.g. 3 becomes "15".
