@@ -64,9 +64,9 @@ public class TributesTimerUIManager : MonoBehaviour
         AudioController.Play("UIClick");
         AudioController.Play("GenericReport");
         
-        // The panel opens in payment mode on the tribute turn, and also on turn 53; on any other
+        // The panel opens in payment mode on the tribute turn; on any other
         // turn it only shows a prediction.
-        TacticalGUIManager.tgm.tributeUI.OpenPanel((GameDataManager._gm.GetCurrentTurn() == GameDataManager._gm.TributeTurn()) || (GameDataManager._gm.GetCurrentTurn() == 53));
+        TacticalGUIManager.tgm.tributeUI.OpenPanel(GameDataManager._gm.GetCurrentTurn() == GameDataManager._gm.TributeTurn());
     }
 
    public void OnPointerEnter(GameObject hovered)
