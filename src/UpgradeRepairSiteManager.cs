@@ -427,7 +427,7 @@ public class UpgradeRepairSiteManager : Site {
                 tower.towerCollider.gameObject.SetActive(true);
 
                 if (tower.category == "Artillery" && tower.towerState != 3) {
-                    if (tower.bombardierManager != null) {
+                    if (tower.towerName == "Bombardier" && tower.bombardierManager == null) {
                         tower.SpawnBalloon();
                     }
                     else {
@@ -554,11 +554,11 @@ public class UpgradeRepairSiteManager : Site {
 
         ToggleScaffolding(false);
 
-        if (tower.towerSelected) {
-            gameObject.SetActive(true);
-        }
+        gameObject.SetActive(true);
 
-        MapManager.mm.SelectURSite(this);
+        if (tower.towerSelected) {
+            MapManager.mm.SelectURSite(this);
+        }
 
         Highlight();
         DisplayPath();
