@@ -70,6 +70,23 @@ public class EventsTests
         Game.NoErrors();
     }
 
+    /// <summary>A spreading event whose only player province is already hit has nowhere to go, and stays there.</summary>
+    [Fact]
+    public void ASpreadingEventMovesOnlyToThePlayersProvinces()
+    {
+        NewSandbox(1, false, false);
+        var gm = GameDataManager._gm;
+        var plague = TacticalMapManager.tmm.negativeRandomEvents.First(e => e.expansionMethod == 1 && e.special == -1);
+        TacticalMapManager.tmm.rem.InitLocalRandomEvent(plague);
+        var ev = gm.Events(false).Values.Single(e => e.name == plague.name);
+        Assert.Single(gm.PlayerProvinces());
+        TacticalMapManager.tmm.rem.CheckLocalEvents();
+        Assert.Contains(ev.currentProvince, gm.PlayerProvinces());
+        Assert.Contains(ev.ID, gm.GetProvince(ev.currentProvince).activeRandomEvents);
+        Assert.All(gm.NonPlayerProvinces(), p => Assert.DoesNotContain(ev.ID, gm.GetProvince(p).activeRandomEvents));
+        Game.NoErrors();
+    }
+
     [Fact]
     public void RandomEventsApplyTheirModifiersForTheirTurns()
     {

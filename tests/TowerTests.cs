@@ -143,6 +143,9 @@ public class TowerTests
             Player.Frames(60);
         Assert.True(tower.currentHealth < tower.towerHealth);
         Assert.Equal(tower.towerHealth - tower.currentHealth, MapManager.mm.totalDamageToTowers);
+        // The guards cost no stone nor iron: with none in stock they are still repaired.
+        MapManager.mm.Stone(-MapManager.mm.stone);
+        MapManager.mm.Iron(-MapManager.mm.iron);
         Select(tower);
         int gold = MapManager.mm.gold, damage = tower.towerHealth - tower.currentHealth;
         Player.Run(new[] { "click repairTowerButton" });
@@ -151,6 +154,30 @@ public class TowerTests
         Assert.Equal(tower.towerHealth, tower.currentHealth);
         Assert.True(MapManager.mm.gold < gold);
         Assert.Equal(damage, MapManager.mm.totalDamageRepaired);
+        Game.NoErrors();
+    }
+
+    /// <summary>A catapult's pooled shell, fired again, flies to its new point before it explodes.</summary>
+    [Fact]
+    public void ACatapultsReusedShellFliesToItsPointAgain()
+    {
+        LoadBattle();
+        var catapult = Build(2, -60, 110);
+        var point = new Vector3(-104, 56, 0);
+        catapult.ShootPosition(point, false);
+        Player.Frames(600);
+        Assert.Null(Object.FindObjectOfType(typeof(UnitBomb)));
+        catapult.ShootPosition(point, false);
+        Player.Frames(5);
+        Assert.Null(Object.FindObjectOfType(typeof(UnitBomb)));
+        UnitBomb bomb = null;
+        for (int i = 0; i < 120 && bomb == null; i++)
+        {
+            Player.Frames(1);
+            bomb = (UnitBomb)Object.FindObjectOfType(typeof(UnitBomb));
+        }
+        Assert.NotNull(bomb);
+        Assert.True(Vector3.Distance(point, new Vector3(bomb.transform.position.x, bomb.transform.position.y, 0)) < 20);
         Game.NoErrors();
     }
 

@@ -22,6 +22,19 @@ public class UnitsTests
         Player.Frames(1);
     }
 
+    /// <summary>A soldier's path to the cell he stands on, as to a shooter in his own cell, is that cell.</summary>
+    [Fact]
+    public void APathToTheCellItStartsOnIsThatCell()
+    {
+        Battle.Load(3, 2);
+        int[] cell = { 10, 10 };
+        AStarManager.asm.DestroyPath();
+        var path = AStarManager.asm.BuildPath(cell, cell, new System.Collections.Generic.HashSet<int>(MouseManager.mm.terrainsForSoldier));
+        Assert.Single(path);
+        Assert.Equal((10, 10), (path[0].Y, path[0].X));
+        Game.NoErrors();
+    }
+
     /// <summary>
     /// The build menu's info buttons open the encyclopedia of a tower (its stats from the towers' data) and of a building (its
     /// costs); a built tower, clicked, shows its own stats in TowerStatsPanel, and its upgrade's encyclopedia from TowerUI.
