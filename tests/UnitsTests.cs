@@ -112,7 +112,12 @@ public class UnitsTests
         Player.Frames(60 * 80);
         Assert.Equal(0, powers.abilitiesStates["Call the charge!"]);
         int kills = MapManager.mm.totalKills;
+        // Pressed twice while paused, the charge starts once.
+        GUIManager.GUIMain.speedUI.pauseButton.onClick.Invoke();
         Key(KeyCode.Alpha6);
+        Assert.Equal(2, powers.abilitiesStates["Call the charge!"]);
+        Key(KeyCode.Alpha6);
+        GUIManager.GUIMain.speedUI.pauseButton.onClick.Invoke();
         Player.Frames(60 * 5);
         var knight = GameObject.Find("Knight(Clone)").GetComponent<Knight>();
         Assert.Equal(EnemiesManager._enemiesManager.paths[knight.path].waypoints.Last(), knight.pathWaypoints[0]);
