@@ -2601,16 +2601,16 @@ public class Province
                     // them with level × base value. Example: base 4 at level 3 gives 12.
                     if (this.commandPostLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.commandPostLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.commandPostLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2621,16 +2621,16 @@ public class Province
                     this.guardsPostLvl++;
                     if (this.guardsPostLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.guardsPostLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.guardsPostLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2641,16 +2641,16 @@ public class Province
                     this.scoutsPostLvl++;
                     if (this.scoutsPostLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.scoutsPostLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.scoutsPostLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2661,16 +2661,16 @@ public class Province
                     this.barracksLvl++;
                     if (this.barracksLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.barracksLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.barracksLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2681,16 +2681,16 @@ public class Province
                     this.fortificationLvl++;
                     if (this.fortificationLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.fortificationLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.fortificationLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2727,16 +2727,16 @@ public class Province
                     this.laboratoryLvl++;
                     if (this.laboratoryLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.laboratoryLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.laboratoryLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2747,16 +2747,16 @@ public class Province
                     this.templeLvl++;
                     if (this.templeLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.templeLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.templeLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2767,16 +2767,16 @@ public class Province
                     this.infrastructuresLvl++;
                     if (this.infrastructuresLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.infrastructuresLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.infrastructuresLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2787,16 +2787,16 @@ public class Province
                     this.taxOfficeLvl++;
                     if (this.taxOfficeLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.taxOfficeLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.taxOfficeLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2807,16 +2807,16 @@ public class Province
                     this.marketLvl++;
                     if (this.marketLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.marketLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.marketLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2832,16 +2832,16 @@ public class Province
                         CampaignManager.campaign.AddMine(1);
                     if (this.mineLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.mineLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.mineLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2854,16 +2854,16 @@ public class Province
                         CampaignManager.campaign.AddQuarry(1);
                     if (this.quarryLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.quarryLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.quarryLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2874,16 +2874,16 @@ public class Province
                     this.loggingCampLvl++;
                     if (this.loggingCampLvl == 1)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.AddModifier(provinceID, bnstsc.Key, 7, beingBuilt.ID, bnstsc.Value, beingBuilt.name, 1);
+                            this.AddModifier(provinceID, bonusToStat.Key, 7, beingBuilt.ID, bonusToStat.Value, beingBuilt.name, 1);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in beingBuilt.values)
+                        foreach (KeyValuePairIntInt bonusToStat in beingBuilt.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, beingBuilt.ID, this.loggingCampLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, beingBuilt.ID, this.loggingCampLvl * bonusToStat.Value);
                         }
                     }
                 }
@@ -2964,16 +2964,16 @@ public class Province
                     this.commandPostLvl = this.assetsLevels[assetName];
                     if (this.commandPostLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.commandPostLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.commandPostLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -2981,16 +2981,16 @@ public class Province
                     this.guardsPostLvl = this.assetsLevels[assetName];
                     if (this.guardsPostLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.guardsPostLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.guardsPostLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -2998,16 +2998,16 @@ public class Province
                     this.scoutsPostLvl = this.assetsLevels[assetName];
                     if (this.scoutsPostLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.scoutsPostLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.scoutsPostLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3015,16 +3015,16 @@ public class Province
                     this.barracksLvl = this.assetsLevels[assetName];
                     if (this.barracksLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.barracksLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.barracksLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3032,16 +3032,16 @@ public class Province
                     this.fortificationLvl = this.assetsLevels[assetName];
                     if (this.fortificationLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.fortificationLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.fortificationLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3063,16 +3063,16 @@ public class Province
                     this.laboratoryLvl = this.assetsLevels[assetName];
                     if (this.laboratoryLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.laboratoryLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.laboratoryLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3080,16 +3080,16 @@ public class Province
                     this.templeLvl = this.assetsLevels[assetName];
                     if (this.templeLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.templeLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.templeLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3097,16 +3097,16 @@ public class Province
                     this.infrastructuresLvl = this.assetsLevels[assetName];
                     if (this.infrastructuresLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.infrastructuresLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.infrastructuresLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3115,16 +3115,16 @@ public class Province
                     this.taxOfficeLvl = this.assetsLevels[assetName];
                     if (this.taxOfficeLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.taxOfficeLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.taxOfficeLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3132,16 +3132,16 @@ public class Province
                     this.marketLvl = this.assetsLevels[assetName];
                     if (this.marketLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.marketLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.marketLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3151,16 +3151,16 @@ public class Province
                         CampaignManager.campaign.AddMine(-tiersDestroyed);
                     if (this.mineLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.mineLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.mineLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3170,16 +3170,16 @@ public class Province
                         CampaignManager.campaign.AddQuarry(-tiersDestroyed);
                     if (this.quarryLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.quarryLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.quarryLvl * bonusToStat.Value);
                         }
                     }
                     break;
@@ -3187,16 +3187,16 @@ public class Province
                     this.loggingCampLvl = this.assetsLevels[assetName];
                     if (this.loggingCampLvl == 0)
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.RemoveModifier(bnstsc.Key, 7, asset.ID);
+                            this.RemoveModifier(bonusToStat.Key, 7, asset.ID);
                         }
                     }
                     else
                     {
-                        foreach (KeyValuePairIntInt bnstsc in asset.values)
+                        foreach (KeyValuePairIntInt bonusToStat in asset.values)
                         {
-                            this.ModifyModifier(bnstsc.Key, 7, asset.ID, this.loggingCampLvl * bnstsc.Value);
+                            this.ModifyModifier(bonusToStat.Key, 7, asset.ID, this.loggingCampLvl * bonusToStat.Value);
                         }
                     }
                     break;
