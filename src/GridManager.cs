@@ -395,42 +395,42 @@ public class GridManager : MonoBehaviour
     /// <summary>
     /// Lines starting with '#' are headers of the form "#|height|width|cellHeight|cellWidth" and
     /// allocate the grid, so a header must come before any data rows. Each other line is one
-    /// comma-separated row. An empty line throws on text2[0], and a value that is not an integer
+    /// comma-separated row. An empty line throws on line[0], and a value that is not an integer
     /// throws in int.Parse.
     /// </summary>
     public void LoadMapGrid(string fileName)
     {
-        int num = 0;
-        string[] array3 = LevelManager._manager._mapAssetBundle.mapGrid.text.Split(new char[]
+        int row = 0;
+        string[] lines = LevelManager._manager._mapAssetBundle.mapGrid.text.Split(new char[]
         {
             '\n'
         });
-        foreach (string text2 in array3)
+        foreach (string line in lines)
         {
-            if (text2[0] != '#')
+            if (line[0] != '#')
             {
-                string[] array4 = text2.Split(new char[]
+                string[] cells = line.Split(new char[]
                 {
                     ','
                 });
-                int num2 = 0;
-                foreach (string value2 in array4)
+                int column = 0;
+                foreach (string value in cells)
                 {
-                    grid[num, num2] = int.Parse(value2);
-                    num2++;
+                    grid[row, column] = int.Parse(value);
+                    column++;
                 }
-                num++;
+                row++;
             }
             else
             {
-                string[] array4 = text2.Split(new char[]
+                string[] header = line.Split(new char[]
                 {
                     '|'
                 });
-                height = int.Parse(array4[1]);
-                width = int.Parse(array4[2]);
-                cellHeight = float.Parse(array4[3]);
-                cellWidth = float.Parse(array4[4]);
+                height = int.Parse(header[1]);
+                width = int.Parse(header[2]);
+                cellHeight = float.Parse(header[3]);
+                cellWidth = float.Parse(header[4]);
                 grid = new int[height, width];
             }
         }
@@ -451,16 +451,16 @@ public class GridManager : MonoBehaviour
 		// Rounds down to a multiple of XValue, or one step above that if upper is set. The cast
 		// truncates toward zero, so negative inputs round up. For example, 37 with 8 gives 32, or
 		// 40 with upper set.
-		int num = (int)number % XValue;
-		int num2 = (int)number - num;
+		int remainder = (int)number % XValue;
+		int roundedDown = (int)number - remainder;
 		int result;
 		if (!upper)
 		{
-			result = num2;
+			result = roundedDown;
 		}
 		else
 		{
-			result = num2 + XValue;
+			result = roundedDown + XValue;
 		}
 		return (float)result;
 	}
@@ -498,70 +498,70 @@ public class GridManager : MonoBehaviour
 		// Gizmos assume a fixed origin at the top-left corner (-512, 256) and use the loaded cell
 		// size. Each cell value gets its own colour and depth so overlapping outlines stay
 		// distinguishable.
-		float num = -512f;
-		float num2 = 256f;
+		float left = -512f;
+		float top = 256f;
 		if (this.grid != null)
 		{
 			for (int i = 0; i < this.height; i++)
 			{
 				for (int j = 0; j < this.width; j++)
 				{
-					Vector3 vector;
-					Vector3 vector2;
-					Vector3 vector3;
-					Vector3 vector4;
+					Vector3 topLeft;
+					Vector3 bottomLeft;
+					Vector3 bottomRight;
+					Vector3 topRight;
 					if (this.grid[i, j] == 0)
 					{
 						Gizmos.color = Color.red;
-						vector = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight, -1f);
-						vector2 = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1f);
-						vector3 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1f);
-						vector4 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight, -1f);
+						topLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight, -1f);
+						bottomLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1f);
+						bottomRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1f);
+						topRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight, -1f);
 					}
 					else if (this.grid[i, j] == 1)
 					{
 						Gizmos.color = Color.green;
-						vector = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight, -1.2f);
-						vector2 = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.2f);
-						vector3 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.2f);
-						vector4 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight, -1.2f);
+						topLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight, -1.2f);
+						bottomLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.2f);
+						bottomRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.2f);
+						topRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight, -1.2f);
 					}
 					else if (this.grid[i, j] == 2)
 					{
 						Gizmos.color = Color.blue;
-						vector = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight, -1.4f);
-						vector2 = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.4f);
-						vector3 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.4f);
-						vector4 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight, -1.4f);
+						topLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight, -1.4f);
+						bottomLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.4f);
+						bottomRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.4f);
+						topRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight, -1.4f);
 					}
 					else if (this.grid[i, j] == 3)
 					{
 						Gizmos.color = Color.magenta;
-						vector = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight, -1.6f);
-						vector2 = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.6f);
-						vector3 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.6f);
-						vector4 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight, -1.6f);
+						topLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight, -1.6f);
+						bottomLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.6f);
+						bottomRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.6f);
+						topRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight, -1.6f);
 					}
 					else if (this.grid[i, j] == 4)
 					{
 						Gizmos.color = Color.gray;
-						vector = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight, -1.6f);
-						vector2 = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.6f);
-						vector3 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -1.6f);
-						vector4 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight, -1.6f);
+						topLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight, -1.6f);
+						bottomLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.6f);
+						bottomRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -1.6f);
+						topRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight, -1.6f);
 					}
 					else
 					{
 						Gizmos.color = Color.yellow;
-						vector = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight, -2.8f);
-						vector2 = new Vector3(num + (float)j * this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -2.8f);
-						vector3 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight - this.cellHeight, -2.8f);
-						vector4 = new Vector3(num + (float)j * this.cellWidth + this.cellWidth, num2 - (float)i * this.cellHeight, -2.8f);
+						topLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight, -2.8f);
+						bottomLeft = new Vector3(left + (float)j * this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -2.8f);
+						bottomRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight - this.cellHeight, -2.8f);
+						topRight = new Vector3(left + (float)j * this.cellWidth + this.cellWidth, top - (float)i * this.cellHeight, -2.8f);
 					}
-					Gizmos.DrawLine(vector, vector2);
-					Gizmos.DrawLine(vector2, vector3);
-					Gizmos.DrawLine(vector3, vector4);
-					Gizmos.DrawLine(vector4, vector);
+					Gizmos.DrawLine(topLeft, bottomLeft);
+					Gizmos.DrawLine(bottomLeft, bottomRight);
+					Gizmos.DrawLine(bottomRight, topRight);
+					Gizmos.DrawLine(topRight, topLeft);
 				}
 			}
 		}
