@@ -159,118 +159,118 @@ public class RandomEventPanelUI : MonoBehaviour
 		{
 			CurrentPanel.gameObject.SetActive(false);
 		}
-		string text2 = "";
-		int num = 0;
-        // num counts filled slots, so effects and effectsTexts must each have at least as many
+		string sign = "";
+		int effectCounter = 0;
+        // effectCounter counts filled slots, so effects and effectsTexts must each have at least as many
         // entries as recognised effects on one event, or indexing throws. Unrecognised effect
         // names take no slot.
-        foreach (EffectModifier effect2 in param.effects)
+        foreach (EffectModifier effect in param.effects)
         {
             // Positive values get an explicit "+"; negative ones already carry "-" from ToString,
             // and zero shows no sign.
-            if (effect2.effectValue > 0)
+            if (effect.effectValue > 0)
             {
-                text2 = "+";
+                sign = "+";
             }
             else
             {
-                text2 = "";
+                sign = "";
             }
-            switch (effect2.effectName)
+            switch (effect.effectName)
             {
                 case "food":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.provinceStats["Food"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.provinceStats["Food"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "authority":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.provinceStats["Authority"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.provinceStats["Authority"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "population":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.provinceStats["Population"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.provinceStats["Population"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "governors_loyalty":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.variousMainMap["Loyalty"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.variousMainMap["Loyalty"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "random_event_chance":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.variousMainMap["RandomEvent"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.variousMainMap["RandomEvent"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "happiness":
                 // Temporary and permanent happiness share the same icon and display.
                 case "happiness_permanent":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.provinceStats["Happiness"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.provinceStats["Happiness"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "gold":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.resources["Gold"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.resources["Gold"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "rebellious_activity":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.provinceStats["Rebellion"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.provinceStats["Rebellion"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "research_global":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.provinceStats["Research"];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.provinceStats["Research"];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "luck":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.heimerStats[HeimerStats.LUCK];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.heimerStats[HeimerStats.LUCK];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "leadership":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.heimerStats[HeimerStats.LEADERSHIP];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.heimerStats[HeimerStats.LEADERSHIP];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "empathy":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.heimerStats[HeimerStats.EMPATHY];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.heimerStats[HeimerStats.EMPATHY];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "management":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.heimerStats[HeimerStats.MANAGEMENT];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.heimerStats[HeimerStats.MANAGEMENT];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "tactics":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.heimerStats[HeimerStats.TACTICS];
-                    effectsTexts[num].text = text2 + effect2.effectValue + "%";
-                    num++;
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.heimerStats[HeimerStats.TACTICS];
+                    effectsTexts[effectCounter].text = sign + effect.effectValue + "%";
+                    effectCounter++;
                     break;
                 case "destruction":
-                    effects[num].gameObject.SetActive(true);
-                    effects[num].sprite = Ico._i.variousMainMap["DestroyAssets"];
+                    effects[effectCounter].gameObject.SetActive(true);
+                    effects[effectCounter].sprite = Ico._i.variousMainMap["DestroyAssets"];
                     // Destruction is shown as a plain amount, without the "%" used by every other
                     // effect.
-                    effectsTexts[num].text = text2 + effect2.effectValue;
-                    num++;
+                    effectsTexts[effectCounter].text = sign + effect.effectValue;
+                    effectCounter++;
                     break;
             }
         }
