@@ -235,71 +235,71 @@ public class LoadingScreensManager : MonoBehaviour
     {
         quotes = new List<KeyValuePair<string, string>>();
 
-        string a;
-        string b;
+        string author;
+        string quoteKey;
 
         //HEIMER
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_0";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_1";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_2";
-        quotes.Add(new KeyValuePair<string, string>(a,b));        
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_3";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_4";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_5";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_6";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_0";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_1";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_2";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));        
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_3";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_4";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_5";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_6";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_7";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_7";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_8";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_8";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
-        a = "Sgt. Hans Heimer";
-        b = "QUOTE_9";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Sgt. Hans Heimer";
+        quoteKey = "QUOTE_9";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
         //TURG
-        a = "Corporal Frederick Turg";
-        b = "QUOTE_10";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Corporal Frederick Turg";
-        b = "QUOTE_11";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Corporal Frederick Turg";
+        quoteKey = "QUOTE_10";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Corporal Frederick Turg";
+        quoteKey = "QUOTE_11";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
         //VUNSTENBERG
-        a = "Scouts Sgt. Mathias Vunstenberg";
-        b = "QUOTE_12";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Scouts Sgt. Mathias Vunstenberg";
-        b = "QUOTE_13";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
-        a = "Scouts Sgt. Mathias Vunstenberg";
-        b = "QUOTE_14";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Scouts Sgt. Mathias Vunstenberg";
+        quoteKey = "QUOTE_12";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Scouts Sgt. Mathias Vunstenberg";
+        quoteKey = "QUOTE_13";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
+        author = "Scouts Sgt. Mathias Vunstenberg";
+        quoteKey = "QUOTE_14";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
         //MEGLER
-        a = "Engineer Chief Gottfried Megler";
-        b = "QUOTE_15";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Engineer Chief Gottfried Megler";
+        quoteKey = "QUOTE_15";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
-        a = "Engineer Chief Gottfried Megler";
-        b = "QUOTE_16";
-        quotes.Add(new KeyValuePair<string, string>(a,b));
+        author = "Engineer Chief Gottfried Megler";
+        quoteKey = "QUOTE_16";
+        quotes.Add(new KeyValuePair<string, string>(author,quoteKey));
 
     }
 
