@@ -207,11 +207,11 @@ public class Glider : MonoBehaviour
 							{
 								this.bombingReady = false;
 								this.hasThrown = true;
-								GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.baseEnemy.bullet, this.spriteTransform.position, Quaternion.identity);
+								GameObject thrownBomb = UnityEngine.Object.Instantiate<GameObject>(this.baseEnemy.bullet, this.spriteTransform.position, Quaternion.identity);
 								// Uses the holder's x with the sprite's y, so the bomb lands where
 								// the balloon is drawn rather than at its ground anchor.
 								Vector3 targetPosition = new Vector3(this.balloonTargets[0].ballonHolder.position.x, this.balloonTargets[0].spriteTransform.position.y, 0f);
-								gameObject.GetComponent<UnitBomb>().InitBalloonTarget(this.baseEnemy, this.balloonTargets[0], targetPosition, this.baseEnemy.unitDamage, this.baseEnemy.unitDamageType, this.baseEnemy.unitDirection);
+								thrownBomb.GetComponent<UnitBomb>().InitBalloonTarget(this.baseEnemy, this.balloonTargets[0], targetPosition, this.baseEnemy.unitDamage, this.baseEnemy.unitDamageType, this.baseEnemy.unitDirection);
 							}
 							else
 							{
