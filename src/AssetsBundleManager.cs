@@ -295,8 +295,8 @@ public class AssetsBundleManager : MonoBehaviour
 			}
 			if (allAsset.name == "BalloonPositionMarker")
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate((GameObject)allAsset, activateAndDeactivate);
-				MainBuildingManager._mbm.balloonMarker = gameObject.GetComponent<BalloonPositionMarker>();
+				GameObject marker = UnityEngine.Object.Instantiate((GameObject)allAsset, activateAndDeactivate);
+				MainBuildingManager._mbm.balloonMarker = marker.GetComponent<BalloonPositionMarker>();
 			}
 		}
 	}
