@@ -111,10 +111,10 @@ public class GridManager : MonoBehaviour
         }
         if (CampaignManager.campaign == null)
         {
-            needsEnhancedColors = Difficulty.diff.hasSnow || rockyMaps.Contains((int)Difficulty.diff.chosenMap);
+            needsEnhancedColors = Difficulty.diff.hasSnow || rockyMaps.Contains(Difficulty.diff.chosenMap);
             return;
         }
-        needsEnhancedColors = (BattleModifiersManager._bmm.hasSnow || rockyMaps.Contains((int)BattleModifiersManager._bmm.chosenMap));
+        needsEnhancedColors = (BattleModifiersManager._bmm.hasSnow || rockyMaps.Contains(BattleModifiersManager._bmm.chosenMap));
 	}
 
     public void BuildMineQuarryCells()
@@ -469,20 +469,20 @@ public class GridManager : MonoBehaviour
 	{
 		// The row is counted from the top: y = 0 gives (0+256)/8 = 32, so row 64-32-1 = 31. The
 		// result is clamped to a 64 by 64 index range whatever the loaded height and width are.
-		resIndex[0] = Mathf.Clamp(64 - (int)((float)this.RoundToX(y + this.mapHalfHeigth, 8, false) / 8f) - 1, 0, 63);
-		resIndex[1] = Mathf.Clamp((int)((float)this.RoundToX(x + this.mapHalfWidth, 16, false) / 16f), 0, 63);
+		resIndex[0] = Mathf.Clamp(64 - (int)(this.RoundToX(y + this.mapHalfHeigth, 8, false) / 8f) - 1, 0, 63);
+		resIndex[1] = Mathf.Clamp((int)(this.RoundToX(x + this.mapHalfWidth, 16, false) / 16f), 0, 63);
     }
 
     public int GetCellByY(float y){
         // Same formula as swapCoordToGrid but unclamped, so positions off the map give indexes
         // outside 0 to 63.
-        return 64 - (int)((float)this.RoundToX(y + this.mapHalfHeigth, 8, false) / 8f) - 1;
+        return 64 - (int)(this.RoundToX(y + this.mapHalfHeigth, 8, false) / 8f) - 1;
   }
 
     public int[] GetCell(float y, float x)
     {
-        return new int[] {64 - (int)((float)this.RoundToX(y + this.mapHalfHeigth, 8, false) / 8f) - 1,
-            (int)((float)this.RoundToX(x + this.mapHalfWidth, 16, false) / 16f)};
+        return new int[] {64 - (int)(this.RoundToX(y + this.mapHalfHeigth, 8, false) / 8f) - 1,
+            (int)(this.RoundToX(x + this.mapHalfWidth, 16, false) / 16f)};
 	}
 
 	public void swapGridToCoor(int y, int x, float[] resCoord)
