@@ -1804,7 +1804,7 @@ public class MapManager : MonoBehaviour
         // result is rounded up. For example: experience 1000, health 100/100 gives 1.2, kills
         // 45/50 give 0.9, 3 killed workers and 10 repaired with modifier 1 give ceil(2100 - 6 +
         // 20) = 2114.
-        return Mathf.CeilToInt((experience * ((float)castleHealthScore + (float)killsScore) - (killedWorkers * 2) + (totalDamageRepaired * 2)) * Difficulty.diff.mods.scoreModifier);
+        return Mathf.CeilToInt((experience * (castleHealthScore + killsScore) - (killedWorkers * 2) + (totalDamageRepaired * 2)) * Difficulty.diff.mods.scoreModifier);
     }
 
     private bool LoadUpgradeCosts(string fileName)
