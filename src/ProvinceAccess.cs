@@ -527,7 +527,7 @@ public class ProvinceAccess : MonoBehaviour
     {
         // This is half the population, rounded down by the integer division before FloorToInt
         // runs.
-        return (int) Mathf.FloorToInt((int) GameDataManager._gm.GetProvince(province).population / 2);
+        return Mathf.FloorToInt(GameDataManager._gm.GetProvince(province).population / 2);
     }
 
     public int GetFoodSurplus(int province)
