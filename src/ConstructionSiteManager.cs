@@ -402,7 +402,7 @@ public class ConstructionSiteManager : Site
     public void FromSiteToTower(string name, float x, float y, List<int[]> occupiedCells, int[] coords)
     {
         //First, spawn an actual tower in that spot.
-        GameObject tower = Instantiate(MainBuildingManager._mbm.towerPrefab, new Vector2(x, y), Quaternion.identity) as GameObject;
+        GameObject tower = Instantiate(MainBuildingManager._mbm.towerPrefab, new Vector2(x, y), Quaternion.identity);
         tower.GetComponent<TowerManager>().InitNewTower(MainBuildingManager._mbm.towerStatistics[towerToBuildName], new Vector2(x, y), coords);
         MapManager.mm.towersInMap.Add(tower.GetComponent<TowerManager>());
 
