@@ -55,8 +55,7 @@ public class MainCharacterManager : MonoBehaviour
 	/// </summary>
 	public void AddToEmpathy(int mod)
 	{
-		int value = Mathf.Clamp(GameDataManager._gm.Heimer().empathy + mod, 0, 100);
-		GameDataManager._gm.Heimer().empathy = value;
+		GameDataManager._gm.Heimer().empathy = Mathf.Clamp(GameDataManager._gm.Heimer().empathy + mod, 0, 100);
 		GameDataManager._gm.Heimer().RefreshEmpathyBonuses();
 	}
 
@@ -67,8 +66,7 @@ public class MainCharacterManager : MonoBehaviour
 
 	public void AddToLeadership(int mod)
 	{
-		int value = Mathf.Clamp(GameDataManager._gm.Heimer().leadership + mod, 0, 100);
-		GameDataManager._gm.Heimer().leadership = value;
+		GameDataManager._gm.Heimer().leadership = Mathf.Clamp(GameDataManager._gm.Heimer().leadership + mod, 0, 100);
 		GameDataManager._gm.Heimer().RefreshLeadershipBonuses();
 	}
 
@@ -79,8 +77,7 @@ public class MainCharacterManager : MonoBehaviour
 
 	public void AddToTactics(int mod)
 	{
-		int value = Mathf.Clamp(GameDataManager._gm.Heimer().tactics + mod, 0, 100);
-		GameDataManager._gm.Heimer().tactics = value;
+		GameDataManager._gm.Heimer().tactics = Mathf.Clamp(GameDataManager._gm.Heimer().tactics + mod, 0, 100);
 		GameDataManager._gm.Heimer().RefreshTacticsBonuses();
 	}
 
@@ -91,8 +88,7 @@ public class MainCharacterManager : MonoBehaviour
 
 	public void AddToManagement(int mod)
 	{
-		int value = Mathf.Clamp(GameDataManager._gm.Heimer().management + mod, 0, 100);
-		GameDataManager._gm.Heimer().management = value;
+		GameDataManager._gm.Heimer().management = Mathf.Clamp(GameDataManager._gm.Heimer().management + mod, 0, 100);
 		GameDataManager._gm.Heimer().RefreshManagementBonuses();
 	}
 
