@@ -152,8 +152,8 @@ public class EnemiesManager : MonoBehaviour {
         enemiesTotalOnStandardPaths = new Dictionary<int, int>();
         foreach (BasePathClass path in pathsTotalController.paths) {
             paths.Add(path.number, path);
-            if(path.type == 1 || path.type == 2 || path.type == 3) sappersOnPaths.Add(path.number, new List<Sapper>());
-            if (path.type == 0) enemiesTotalOnStandardPaths.Add(path.number, 0);
+            if(path.type == PathsTotalManager.BLOW_PATH || path.type == PathsTotalManager.TUNNEL_PATH || path.type == PathsTotalManager.FOREST_PATH) sappersOnPaths.Add(path.number, new List<Sapper>());
+            if (path.type == PathsTotalManager.BASE_PATH) enemiesTotalOnStandardPaths.Add(path.number, 0);
         }
 
         wavesTotalController = gameObject.AddComponent<WavesTotalManager>();
@@ -491,7 +491,7 @@ public class EnemiesManager : MonoBehaviour {
             toSpawn.InitEnemy(path, wave, unitsStatistics[unit]);
         
         enemiesInMap.Add(toSpawn.instanceID, toSpawn);
-        if (paths[path].type == 0) {
+        if (paths[path].type == PathsTotalManager.BASE_PATH) {
             enemiesTotalOnStandardPaths[path]++;
         }
     }

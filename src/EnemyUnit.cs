@@ -597,15 +597,15 @@ public class EnemyUnit : MonoBehaviour
         spriteSizes = unitSpriteTransform.localScale.x;
         
 
-        if (pathType == 2)
+        if (pathType == PathsTotalManager.TUNNEL_PATH)
         {
             tunnelPath = (TunnelPathClass)EnemiesManager._enemiesManager.paths[path];
         }
-        else if(pathType == 3)
+        else if(pathType == PathsTotalManager.FOREST_PATH)
         {
             specialSegmentsPath = (SpecialSegmentsPathClass)EnemiesManager._enemiesManager.paths[path];
         }
-        else if (pathType == 5)
+        else if (pathType == PathsTotalManager.AMPH_PATH)
         {
             waterEntryPoints = ((AmphibianPathClass)EnemiesManager._enemiesManager.paths[path]).enterWaterPoints;
             waterExitPoints = ((AmphibianPathClass)EnemiesManager._enemiesManager.paths[path]).exitWaterPoints;
@@ -790,11 +790,11 @@ public class EnemyUnit : MonoBehaviour
         numberOfWaypoints = EnemiesManager._enemiesManager.paths[path].waypoints.Count;
 
 
-        if (pathType == 2)
+        if (pathType == PathsTotalManager.TUNNEL_PATH)
         {
             tunnelPath = (TunnelPathClass)EnemiesManager._enemiesManager.paths[path];
         }
-        else if (pathType == 3)
+        else if (pathType == PathsTotalManager.FOREST_PATH)
         {
             specialSegmentsPath = (SpecialSegmentsPathClass)EnemiesManager._enemiesManager.paths[path];
         }
@@ -1486,7 +1486,7 @@ public class EnemyUnit : MonoBehaviour
             // units check only on path types 2 and 3.
             if(unitType != 'S')
             {
-                if (pathType == 2 || pathType == 3)
+                if (pathType == PathsTotalManager.TUNNEL_PATH || pathType == PathsTotalManager.FOREST_PATH)
                 {
                     CheckNewSegmentForSpecial();
                 }
@@ -1514,12 +1514,12 @@ public class EnemyUnit : MonoBehaviour
     /// </summary>
     public void CheckNewSegmentForSpecial()
     {
-        if (pathType == 2)
+        if (pathType == PathsTotalManager.TUNNEL_PATH)
         {
             indexStartSpecialPath = tunnelPath.tunnelsEntrances.IndexOf(waypoint + 1);
             indexEndSpecialPath = tunnelPath.tunnelsExits.IndexOf(waypoint + 1);
         }
-        else if (pathType == 3)
+        else if (pathType == PathsTotalManager.FOREST_PATH)
         {
             indexStartSpecialPath = specialSegmentsPath.specialSegmentsEntrances.IndexOf(waypoint + 1);
             indexEndSpecialPath = specialSegmentsPath.specialSegmentsExits.IndexOf(waypoint + 1);
@@ -1543,13 +1543,13 @@ public class EnemyUnit : MonoBehaviour
     /// </summary>
     public void EnterSpecialSegment()
     {
-        if (pathType == 2)
+        if (pathType == PathsTotalManager.TUNNEL_PATH)
         {
             UnderGround(true);
             isUnderCover = true;
 
         }
-        else if (pathType == 3)
+        else if (pathType == PathsTotalManager.FOREST_PATH)
         {
             if (unitType != 'S')
             {
@@ -1567,7 +1567,7 @@ public class EnemyUnit : MonoBehaviour
     /// </summary>
     public void ExitSpecialSegment()
     {
-        if (pathType == 2)
+        if (pathType == PathsTotalManager.TUNNEL_PATH)
         {
             UnderGround(false);
             isUnderCover = false;
@@ -1611,7 +1611,7 @@ public class EnemyUnit : MonoBehaviour
         }
         EnemiesManager._enemiesManager.DecreaseStillOnPathPerWave(wave);
         // Only standard paths (type 0) keep a per-path enemy total.
-        if (EnemiesManager._enemiesManager.paths[path].type == 0)
+        if (EnemiesManager._enemiesManager.paths[path].type == PathsTotalManager.BASE_PATH)
         {
             EnemiesManager._enemiesManager.enemiesTotalOnStandardPaths[path] -= 1;
         }

@@ -195,7 +195,7 @@ public class Sapper : MonoBehaviour
         }
         
         // if there is no path going on
-        if (pathType == 0)
+        if (pathType == PathsTotalManager.BASE_PATH)
         {
             // pathType 0 means there is nothing to open, so the unit behaves as a normal walker.
             return false;
@@ -203,12 +203,12 @@ public class Sapper : MonoBehaviour
         else
         {
             // if the path has bomb paths
-            if (pathType == 1)
+            if (pathType == PathsTotalManager.BLOW_PATH)
             {
                 return BlowingObstacle();
             }
             // if the path has tunnels
-            else if (pathType == 2)
+            else if (pathType == PathsTotalManager.TUNNEL_PATH)
             {
                 return DiggingTunnel();
             }

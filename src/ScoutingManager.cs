@@ -122,7 +122,7 @@ public class ScoutingManager : MonoBehaviour
             int pathType = EnemiesManager._enemiesManager.paths[path].type;
             // Types 2 and 3 are folded into 1 so the report counts them together, matching the
             // shared yellow arrow colour.
-            if (pathType == 2 || pathType == 3)
+            if (pathType == PathsTotalManager.TUNNEL_PATH || pathType == PathsTotalManager.FOREST_PATH)
             {
                 pathType = 1; // sides and ground are the same for scouting report
             }
