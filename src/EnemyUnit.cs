@@ -1101,7 +1101,7 @@ public class EnemyUnit : MonoBehaviour
 
         if (shootingBuilding == true)
         {
-            if (targetTower == null || targetTower.towerState == 3)
+            if (targetTower == null || targetTower.towerState == TowerStates.TOWERSTATE_INACTIVE)
             {
                 InterruptEngagement();
                 return;
@@ -2610,7 +2610,7 @@ public class EnemyUnit : MonoBehaviour
             }
             else if (shootingBuilding == true)
             {
-                if (targetTower == null || targetTower.towerState == 3)
+                if (targetTower == null || targetTower.towerState == TowerStates.TOWERSTATE_INACTIVE)
                 {                  
                     InterruptEngagement();
                 }
@@ -3068,7 +3068,7 @@ public class EnemyUnit : MonoBehaviour
                     {
                         if(targetTower != null)
                         {
-                            if (targetTower.towerState != 3)
+                            if (targetTower.towerState != TowerStates.TOWERSTATE_INACTIVE)
                             {
                                 if (unitType != 'S')
                                 {

@@ -223,7 +223,7 @@ public class Glider : MonoBehaviour
 				}
 				else if (this.towerTargets[0] != null)
 				{
-					if (this.towerTargets[0].towerState != 3)
+					if (this.towerTargets[0].towerState != TowerStates.TOWERSTATE_INACTIVE)
 					{
 						this.bombingReady = false;
 						this.hasThrown = true;

@@ -20,7 +20,7 @@ public class HussarCollider : MonoBehaviour
 				{
 					// Every tagged collider is assumed to have the matching component on a parent.
 					// Without it, this dereference fails.
-					if (collider.gameObject.GetComponentInParent<TowerManager>().towerState != 3 || collider.gameObject.GetComponentInParent<TowerManager>().towerBeingRepaired)
+					if (collider.gameObject.GetComponentInParent<TowerManager>().towerState != TowerStates.TOWERSTATE_INACTIVE || collider.gameObject.GetComponentInParent<TowerManager>().towerBeingRepaired)
 					{
 						TowerManager component = collider.gameObject.GetComponentInParent<TowerManager>();
 						this.unit.hussarScript.SwitchToPistol(component);

@@ -47,7 +47,7 @@ public class Marauder : MonoBehaviour
 	{
 		// Triggers only while the skill is ready, the unit is neither waiting already (a second
 		// tower's area met at once) nor inside any tower area, and the tower is not in state 3.
-		if (this.elusive.skillReady && !this.waiting && this.unit.towersInAreaOf.Count <= 0 && tower.towerState != 3)
+		if (this.elusive.skillReady && !this.waiting && this.unit.towersInAreaOf.Count <= 0 && tower.towerState != TowerStates.TOWERSTATE_INACTIVE)
 		{
 			this.MarauderEnterElusive(true);
 			this.observedTower = tower;

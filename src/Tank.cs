@@ -132,7 +132,7 @@ public class Tank : MonoBehaviour
         for (int i = towerTargets.Count - 1; i >= 0; i--)
         {
             // towerState 3 is treated as a tower that can no longer be targeted.
-            if (towerTargets[i] == null || towerTargets[i].towerState == 3)
+            if (towerTargets[i] == null || towerTargets[i].towerState == TowerStates.TOWERSTATE_INACTIVE)
                 towerTargets.RemoveAt(i);
         }
 
@@ -302,7 +302,7 @@ public class Tank : MonoBehaviour
             if (towerTargets[0] != null)
             {
                 // A tower in state 3 is still shot while it is being repaired.
-                if (towerTargets[0].towerState != 3 || towerTargets[0].towerBeingRepaired)
+                if (towerTargets[0].towerState != TowerStates.TOWERSTATE_INACTIVE || towerTargets[0].towerBeingRepaired)
                 {
                     GameObject shot = Instantiate(thisEnemy.bullet, shootingPoint.position, Quaternion.identity);
                     // Cannon shots deal double the unit's base damage.

@@ -527,7 +527,7 @@ public class TowerManager : MonoBehaviour
         }
         // This must run before towerState is set to 1. Otherwise the neighbours would keep the
         // ruins morale penalty forever.
-        if (towerState == 3)
+        if (towerState == TowerStates.TOWERSTATE_INACTIVE)
         {
             RemoveRuinsEffectOnNeighbors();
         }
@@ -536,7 +536,7 @@ public class TowerManager : MonoBehaviour
         towerCollider.gameObject.SetActive(true);
         // towerState has just been set to 1, so only the category decides whether artillery is
         // brought back. A Bombardier gets its balloon back if it lost it.
-        if (category == "Artillery" && towerState != 3)
+        if (category == "Artillery" && towerState != TowerStates.TOWERSTATE_INACTIVE)
         {
             if (towerName == "Bombardier" && bombardierManager == null)
             {
@@ -1766,7 +1766,7 @@ public class TowerManager : MonoBehaviour
             ability.ShowArea();
         }
         // A ruined magic tower keeps its aura hidden even when selected.
-        if (magicManager != null && towerState!=3)
+        if (magicManager != null && towerState!=TowerStates.TOWERSTATE_INACTIVE)
         {
             magicManager.ToggleAura(true);
         }
@@ -1780,7 +1780,7 @@ public class TowerManager : MonoBehaviour
         {
             ability.HideArea();
         }
-        if (magicManager != null && towerState != 3)
+        if (magicManager != null && towerState != TowerStates.TOWERSTATE_INACTIVE)
         {
             magicManager.ToggleAura(false);
         }
@@ -2761,7 +2761,7 @@ public class TowerManager : MonoBehaviour
         }
         MapManager.mm.towersInMap.Remove(this);
         //remove towers in neighbors effect if ruined
-        if (towerState == 3)
+        if (towerState == TowerStates.TOWERSTATE_INACTIVE)
         {
             // A ruined tower still gives its neighbours a morale penalty, so that penalty must be
             // lifted when the tower is removed.
@@ -2898,7 +2898,7 @@ public class TowerManager : MonoBehaviour
             towerSite.CancelWork();
         }
         // Ruins take no further damage. The state logic below still runs.
-        if (!MapManager.mm.TowersThorMode && towerState != 3)
+        if (!MapManager.mm.TowersThorMode && towerState != TowerStates.TOWERSTATE_INACTIVE)
         {
             int d = 0;
             switch (damageType)
@@ -3252,7 +3252,7 @@ public class TowerManager : MonoBehaviour
             towersInSightOf.Add(tower);
             // A neighbour that comes into sight of ruins gets the penalty at once, matching those
             // already in the list.
-            if (towerState == 3)
+            if (towerState == TowerStates.TOWERSTATE_INACTIVE)
             {
                 tower.AddNewModifier("morale", "Neighbor tower in Ruins", -0.15f);
             }
@@ -3261,7 +3261,7 @@ public class TowerManager : MonoBehaviour
 
     public void RemoveTowerInSightOf(TowerManager tower)
     {
-        if (tower.towerState != 3)//If in ruins it's already removed the negative modifier, and this is to remove the positive from this tower
+        if (tower.towerState != TowerStates.TOWERSTATE_INACTIVE)//If in ruins it's already removed the negative modifier, and this is to remove the positive from this tower
         {
             towersInSightOf.Remove(tower);
         }
@@ -3272,7 +3272,7 @@ public class TowerManager : MonoBehaviour
         if (!soldiersInSightOf.Contains(soldier))
         {
             soldiersInSightOf.Add(soldier);
-            if (towerState == 3)
+            if (towerState == TowerStates.TOWERSTATE_INACTIVE)
             {
                 soldier.SetMoralModifier(-0.15f);
             }
@@ -3281,7 +3281,7 @@ public class TowerManager : MonoBehaviour
 
     public void RemoveSoldierInSightOf(SoldierManager soldier)
     {
-        if (towerState != 3)//If in ruins it's already removed the negative modifier, and this is to remove the positive from this tower
+        if (towerState != TowerStates.TOWERSTATE_INACTIVE)//If in ruins it's already removed the negative modifier, and this is to remove the positive from this tower
         {
             soldiersInSightOf.Remove(soldier);
         }
@@ -3333,7 +3333,7 @@ public class TowerManager : MonoBehaviour
         // Paused games skip all combat, including balloon respawn and reloading.
         if (!SpeedManager._sm.isPaused)
         {
-            if (towerState != 3 && towerEnabled == true)//Both active and damaged towers can shoot, WHEN ENABLED
+            if (towerState != TowerStates.TOWERSTATE_INACTIVE && towerEnabled == true)//Both active and damaged towers can shoot, WHEN ENABLED
             {
                 if(towerName=="Bombardier")
                 {

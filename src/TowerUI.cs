@@ -1053,7 +1053,7 @@ public class TowerUI : MonoBehaviour
             ownerTower.towerSite.CancelWork();
             cancelWorkButton.gameObject.SetActive(false);
 
-            if (ownerTower.towerState != 3) //3 is Broken 
+            if (ownerTower.towerState != TowerStates.TOWERSTATE_INACTIVE) //3 is Broken 
                 Standby(false);
             else
                 Standby(true);
@@ -1702,7 +1702,7 @@ public class TowerUI : MonoBehaviour
                         default:
                             if (GUIManager.GUIMain.tooltipsEnabled)
                             {
-                                if (ownerTower.towerState == 3)
+                                if (ownerTower.towerState == TowerStates.TOWERSTATE_INACTIVE)
                                     GUIManager.GUIMain.ttp.SetTooltip("Tower in ruins." +
                                                                       "Repair first.");
                                 else

@@ -31,7 +31,7 @@ public class UnitAbilityAreaCollider : MonoBehaviour
                 // are never added.
                 if (tower.category != "Scout" || ability.affectsScouts)
                 {
-                    if (tower.towerState != 3)
+                    if (tower.towerState != TowerStates.TOWERSTATE_INACTIVE)
                     {
                         ability.TowerInArea(tower);
                     }

@@ -25,7 +25,7 @@ public class UnitRangeCollider : MonoBehaviour
             {
                 TowerManager tower = collider.gameObject.GetComponentInParent<TowerManager>();
                 // Towers in state 3 are added only while being repaired.
-                if (tower.towerState != 3 || tower.towerBeingRepaired)
+                if (tower.towerState != TowerStates.TOWERSTATE_INACTIVE || tower.towerBeingRepaired)
                     unit.AddTargetTower(collider.transform.parent.GetComponent<TowerManager>());
             }
             else if (collider.gameObject.tag == "bombardierCollider")

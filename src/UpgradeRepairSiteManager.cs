@@ -283,7 +283,7 @@ public class UpgradeRepairSiteManager : Site {
         this.worker = worker;
 
         if (isRepair) {
-            if (tower.towerState == 3) {
+            if (tower.towerState == TowerStates.TOWERSTATE_INACTIVE) {
                 buildingAnimator.SetTrigger("3steps");
                 ToggleScaffolding(true);
             }
@@ -349,7 +349,7 @@ public class UpgradeRepairSiteManager : Site {
 
             // Ruined artillery (state 3) stays inactive. A Bombardier without its manager needs
             // its balloon spawned again.
-            if (tower.category == "Artillery" && tower.towerState != 3) {
+            if (tower.category == "Artillery" && tower.towerState != TowerStates.TOWERSTATE_INACTIVE) {
                 if (tower.towerName == "Bombardier" && tower.bombardierManager == null) {
                     tower.SpawnBalloon();
                 }
@@ -395,7 +395,7 @@ public class UpgradeRepairSiteManager : Site {
 
                 // Example: max health 401 gives a threshold of ceil(200.5) = 201.
                 if (tower.currentHealth <= Mathf.CeilToInt(tower.towerHealth / 2.0f)) {
-                    if (tower.towerState == 3) {
+                    if (tower.towerState == TowerStates.TOWERSTATE_INACTIVE) {
                         // Leaving ruins must undo the ruin effect on neighbouring towers and
                         // re-enable abilities before the state changes.
                         tower.RemoveRuinsEffectOnNeighbors();
@@ -409,7 +409,7 @@ public class UpgradeRepairSiteManager : Site {
                     tower.UpdateHealthBar();
                 }
                 else {
-                    if (tower.towerState == 3) {
+                    if (tower.towerState == TowerStates.TOWERSTATE_INACTIVE) {
                         tower.RemoveRuinsEffectOnNeighbors();
                         tower.ToggleActiveAbilities(true);
                     }
@@ -426,7 +426,7 @@ public class UpgradeRepairSiteManager : Site {
 
                 tower.towerCollider.gameObject.SetActive(true);
 
-                if (tower.category == "Artillery" && tower.towerState != 3) {
+                if (tower.category == "Artillery" && tower.towerState != TowerStates.TOWERSTATE_INACTIVE) {
                     if (tower.towerName == "Bombardier" && tower.bombardierManager == null) {
                         tower.SpawnBalloon();
                     }
@@ -452,7 +452,7 @@ public class UpgradeRepairSiteManager : Site {
             MapManager.mm.Stone(stoneCost);
             MapManager.mm.Iron(ironCost);
 
-            if (tower.category == "Artillery" && tower.towerState != 3) {
+            if (tower.category == "Artillery" && tower.towerState != TowerStates.TOWERSTATE_INACTIVE) {
                 if (tower.bombardierManager != null) {
                     tower.SpawnBalloon();
                 }
@@ -497,7 +497,7 @@ public class UpgradeRepairSiteManager : Site {
         coords = coord;
 
 
-        if (tower.towerState == 3) {
+        if (tower.towerState == TowerStates.TOWERSTATE_INACTIVE) {
             RepairFromRuins();
         }
         else if (tower.towerState == 2) {
@@ -590,7 +590,7 @@ public class UpgradeRepairSiteManager : Site {
         float constructionTime = (ArcadeTechManager._atm == null) ? TechnologyManager.techCtrl.BuildingSpeedModifier() : ArcadeTechManager._atm.BuildingSpeedModifier();
 
         if (isRepair) {
-            if (tower.towerState == 3) {
+            if (tower.towerState == TowerStates.TOWERSTATE_INACTIVE) {
                 workTime = 5 * tower.constructionTimeModifier * (1 + constructionTime);
                 valuePerBarSlice = Mathf.CeilToInt((float)tower.towerHealth / 16);
             }
