@@ -225,7 +225,7 @@ public class AttackScoutingManager : MonoBehaviour
 		scoutAction.isRiot = true;
 		scoutAction.sourceProvince = province;
 		scoutAction.targetProvince = province;
-		scoutAction.type = 1;
+		scoutAction.type = ScoutModel.ActionType.MILITARY;
 		scoutAction.percentage = RiotPercentageCalculator(province);
 
 		if (GameDataManager._gm.GetProvince(province).attacking)
@@ -257,7 +257,7 @@ public class AttackScoutingManager : MonoBehaviour
 		scoutAction.hostile = true;
 		scoutAction.sourceProvince = province;
 		scoutAction.targetProvince = province;
-		scoutAction.type = 1;
+		scoutAction.type = ScoutModel.ActionType.MILITARY;
 		scoutAction.voluntary = true;
 		scoutAction.toPreventEvent = eventPrevention;
 
@@ -374,11 +374,11 @@ public class AttackScoutingManager : MonoBehaviour
 
 			if (attack)
 			{
-					scoutAction.type = 1;
+					scoutAction.type = ScoutModel.ActionType.MILITARY;
 			}
 			else
 			{
-					scoutAction.type = 0;
+					scoutAction.type = ScoutModel.ActionType.SCOUTING;
 			}
 
 			if (attack)
@@ -435,7 +435,7 @@ public class AttackScoutingManager : MonoBehaviour
 			scoutAction.percentage = -(at - de);
 			scoutAction.voluntary = false;
 
-			scoutAction.type = 1;
+			scoutAction.type = ScoutModel.ActionType.MILITARY;
 
 			GameDataManager._gm.GetProvince(sourceID).attacking = true;
 			GameDataManager._gm.GetProvince(sourceID).SetHalvedMilitary(scoutAction);
@@ -469,7 +469,7 @@ public class AttackScoutingManager : MonoBehaviour
 				bool hasEnemyAttacks = false;
 				// A hostile attack that is already ready is aborted when its source is now owned
 				// by 1, or when a source owned by 2 targets a province owned by 2 or 0.
-				if (GameDataManager._gm.Actions()[action].type == 1 && GameDataManager._gm.Actions()[action].hostile)
+				if (GameDataManager._gm.Actions()[action].type == ScoutModel.ActionType.MILITARY && GameDataManager._gm.Actions()[action].hostile)
 				{
 					if (ProvinceAccess.pa.GetOwner(GameDataManager._gm.Actions()[action].sourceProvince) == 1)
 					{
@@ -581,7 +581,7 @@ public class AttackScoutingManager : MonoBehaviour
 				}
 			}
 
-			if (elem.type == 1 && elem.hostile)
+			if (elem.type == ScoutModel.ActionType.MILITARY && elem.hostile)
 			{
 				if (ProvinceAccess.pa.GetOwner(elem.sourceProvince) == 1)
 				{
@@ -619,7 +619,7 @@ public class AttackScoutingManager : MonoBehaviour
 				{
 					// A ready non-attack action is marked old here. RemoveOldAction can clear it
 					// once it is processed as ready in a later pass.
-					if (elem.type != 1)
+					if (elem.type != ScoutModel.ActionType.MILITARY)
 					{
 						if (!elem.isOld)
 						{
@@ -658,7 +658,7 @@ public class AttackScoutingManager : MonoBehaviour
 	public void RemoveOldAction(AttackScoutAction thisAction)
 	{
 		if (thisAction.movingHQ || thisAction.sendingReinforcements || 
-			thisAction.type == 0)
+			thisAction.type == ScoutModel.ActionType.SCOUTING)
         {
 			GameDataManager._gm.RemoveAction(thisAction.actionID);
 			GameDataManager._gm.GetProvince(thisAction.sourceProvince).RemoveAction(thisAction);
@@ -676,12 +676,12 @@ public class AttackScoutingManager : MonoBehaviour
 		GameDataManager._gm.Stone(Mathf.CeilToInt(action.costs[2] * (Difficulty.diff.mods.battleCostsRefunds / 100f)));
 		GameDataManager._gm.Iron(Mathf.CeilToInt(action.costs[3] * (Difficulty.diff.mods.battleCostsRefunds / 100f)));
 		TacticalGUIManager.tgm.UpdateResources();
-		if (action.type == 1)
+		if (action.type == ScoutModel.ActionType.MILITARY)
 		{
 			GameDataManager._gm.GetProvince(action.sourceProvince).RestoreMilitary(action);
 			GameDataManager._gm.GetProvince(action.sourceProvince).attacking = false;
 		}
-		else if (action.type == 0)
+		else if (action.type == ScoutModel.ActionType.SCOUTING)
 		{
 			GameDataManager._gm.GetProvince(action.sourceProvince).RestoreEspionage(action);
 			GameDataManager._gm.GetProvince(action.sourceProvince).scouting = false;

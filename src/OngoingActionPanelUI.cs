@@ -84,8 +84,8 @@ public class OngoingActionPanelUI : MonoBehaviour
         foreach(AttackScoutAction a in GameDataManager._gm.Actions().Values)
         {
             // Hidden action types are left out of both the list and the count.
-            if (a.type == 0 && scoutsVisible) { acts.Add(a.actionID); elemToDisplay++; }
-            if (a.type == 1 && attacksVisible) { acts.Add(a.actionID); elemToDisplay++; }
+            if (a.type == ScoutModel.ActionType.SCOUTING && scoutsVisible) { acts.Add(a.actionID); elemToDisplay++; }
+            if (a.type == ScoutModel.ActionType.MILITARY && attacksVisible) { acts.Add(a.actionID); elemToDisplay++; }
    
         }
         

@@ -874,7 +874,7 @@ public class Province
         ongoingActions.Add(input.actionID);
         if (input.sourceProvince == this.provinceID)
         {
-            if (input.type == 1)
+            if (input.type == ScoutModel.ActionType.MILITARY)
             {
                 outgoingAttack.Add(input.targetProvince);
             }
@@ -885,7 +885,7 @@ public class Province
         }
         else
         {
-            if (input.type == 1)
+            if (input.type == ScoutModel.ActionType.MILITARY)
             {
                 incomingAttack.Add(input.sourceProvince);
             }
@@ -910,7 +910,7 @@ public class Province
 
         if (input.sourceProvince == this.provinceID)
         {
-            if (input.type == 1)
+            if (input.type == ScoutModel.ActionType.MILITARY)
             {
                 outgoingAttack.Remove(input.targetProvince);
             }
@@ -925,7 +925,7 @@ public class Province
         }
         else
         {
-            if (input.type == 1)
+            if (input.type == ScoutModel.ActionType.MILITARY)
             {
                 incomingAttack.Remove(input.sourceProvince);
             }

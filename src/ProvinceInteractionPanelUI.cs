@@ -129,7 +129,7 @@ public class ProvinceInteractionPanelUI: MonoBehaviour
         AttackScoutAction asa = GameDataManager._gm.GetAction(TacticalMapManager.tmm.asm.HasActionReady(provinceID));
         // Opens the intelligence view with a ready scout action only if the province is not owned
         // by faction 1 and the action's type is 0.
-        if(ProvinceAccess.pa.GetOwner(provinceID) != 1 && asa!=null && asa.type == 0)
+        if(ProvinceAccess.pa.GetOwner(provinceID) != 1 && asa!=null && asa.type == ScoutModel.ActionType.SCOUTING)
         {
             TacticalGUIManager.tgm.scoutUI.OpenPanel(provinceID, true, asa);
         }

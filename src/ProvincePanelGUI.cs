@@ -1827,7 +1827,7 @@ public class ProvincePanelGUI : MonoBehaviour
 
 				// Only non-hostile type 1 actions that are not ready can be aborted. If several
 				// match, each opens a dialog, and toBeRecalled keeps the last one.
-				if (a.type == 1 &&!a.hostile && !a.ready )
+				if (a.type == ScoutModel.ActionType.MILITARY &&!a.hostile && !a.ready )
                 {
 					found = true;
 					attackingTroops = true;

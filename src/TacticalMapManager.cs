@@ -664,7 +664,7 @@ public class TacticalMapManager : MonoBehaviour
         if (!elem.movingHQ && !elem.sendingReinforcements)
         {
 
-            if (elem.type == 1)
+            if (elem.type == ScoutModel.ActionType.MILITARY)
             {
                 GameDataManager._gm.AllActionsSolved(false);
             }
@@ -692,7 +692,7 @@ public class TacticalMapManager : MonoBehaviour
         elem.ready = true;
 
         // Attack actions stay not-old, so they remain listed until resolved elsewhere.
-        if (elem.type != 1)
+        if (elem.type != ScoutModel.ActionType.MILITARY)
         {
             elem.isOld = true;
         }
@@ -3888,7 +3888,7 @@ public class TacticalMapManager : MonoBehaviour
 
                         try
                         {
-                            if (act.type == 1 && !act.hostile && !act.ready)
+                            if (act.type == ScoutModel.ActionType.MILITARY && !act.hostile && !act.ready)
                             {
                                 keepChecking = true;
                             }
@@ -3924,7 +3924,7 @@ public class TacticalMapManager : MonoBehaviour
 
                         try
                         {
-                            if (act.type == 0)
+                            if (act.type == ScoutModel.ActionType.SCOUTING)
                             {
                                 keepChecking = true;
 
