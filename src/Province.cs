@@ -1057,8 +1057,8 @@ public class Province
                         teamsToRemove.Add(kvp.Key);
                         // The row names must match the ones used when the reinforcement modifiers
                         // were added, or nothing is removed.
-                        RemoveModifier(4, "Reinforcements from " + ProvinceAccess.pa.GetName(kvp.Key));
-                        RemoveModifier(5, "Reinforcements from " + ProvinceAccess.pa.GetName(kvp.Key));
+                        RemoveModifier(PropertyType.LandAttackPercentModifier, "Reinforcements from " + ProvinceAccess.pa.GetName(kvp.Key));
+                        RemoveModifier(PropertyType.LandDefensePercentModifier, "Reinforcements from " + ProvinceAccess.pa.GetName(kvp.Key));
                         GameDataManager._gm.Provinces()[kvp.Key].RestoreTroopsOut();
                     }
                     catch (System.Exception)
