@@ -70,7 +70,7 @@ public class ArtilleryManager : MonoBehaviour
         //Flags
         fixedTargetMode = false;
         // State 0 means idle, and CheckArtilleryState only picks new work in state 0.
-        state = 0;
+        state = TowerState.Ready;
         rotating = reloading = shooting = false;
 
         // -1 means no locked target.
@@ -148,7 +148,7 @@ public class ArtilleryManager : MonoBehaviour
         {
             //Nothing is going on
             //Check surrendering
-            case 0:
+            case TowerState.Ready:
                 //If in fixed target mode, the artillery has to maintain its direction
                 if (fixedTargetMode)
                 {
@@ -233,13 +233,13 @@ public class ArtilleryManager : MonoBehaviour
                     if (facingDirection == targetDirection && !hasReachedFixedTarget)
                     {
                         hasReachedFixedTarget = true;
-                        state = 0;
+                        state = TowerState.Ready;
                         artilleryAnimator.SetBool("rotating", false);
                     }
                 }
                 else if (tower.targetEnemy == null)
                 {
-                    state = 0;
+                    state = TowerState.Ready;
                     artilleryAnimator.SetBool("rotating", false);
                 }
                 break;
@@ -419,7 +419,7 @@ public class ArtilleryManager : MonoBehaviour
     public void PositionReached()
     {
         artilleryAnimator.SetInteger("direction", facingDirection);
-        state = 0;
+        state = TowerState.Ready;
         artilleryAnimator.SetBool("rotating", false);
 
         //Keep track if the artillery has reached fixed position direction
