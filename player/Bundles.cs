@@ -102,7 +102,7 @@ public static class Bundles
 
     static string PlaceHolder(string tower) => tower == "Shrine" ? "ShrinePlaceHolder" : tower + "TowerPlaceHolder";
 
-    /// <summary>The map file of a bundle path StreamingAssets/Maps/&lt;id&gt; (the code writes both "maps" and "Maps").</summary>
+    /// <summary>The map file of a bundle path StreamingAssets/maps/&lt;id&gt; (the folder's name is compared ignoring case).</summary>
     static string Map(string bundlePath)
     {
         string folder = Path.Combine(EngineHost.StreamingAssetsPath, "maps");
