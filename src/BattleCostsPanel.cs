@@ -39,9 +39,8 @@ public class BattleCostsPanel : MonoBehaviour
         int[] costs = TacticalMapManager.tmm.battleCosts[province].CostsPerDuration( dur, attacking);
         TacticalMapManager.tmm.currentBattleCosts = costs;
 
-        // True only if every resource can be paid; despite its name it does not mean the costs are
-        // zero.
-        bool costsZero = true;
+        // True only if every resource can be paid.
+        bool canPay = true;
 
         goldCost.text = costs[0].ToString();
         woodCost.text = costs[1].ToString();
@@ -52,32 +51,32 @@ public class BattleCostsPanel : MonoBehaviour
         {
             // The red tint goes on the parent image, so each cost text must sit under an Image.
             goldCost.transform.parent.GetComponent<Image>().color = Color.red;
-            costsZero = false;
+            canPay = false;
         }
         else { goldCost.transform.parent.GetComponent<Image>().color = Color.white; }
 
         if (!TacticalMapManager.tmm.CheckWood(costs[1]))
         {
             woodCost.transform.parent.GetComponent<Image>().color = Color.red;
-            costsZero = false;
+            canPay = false;
         }
         else { woodCost.transform.parent.GetComponent<Image>().color = Color.white; }
 
         if (!TacticalMapManager.tmm.CheckStone(costs[2]))
         {
             stoneCost.transform.parent.GetComponent<Image>().color = Color.red;
-            costsZero = false;
+            canPay = false;
         }
         else { stoneCost.transform.parent.GetComponent<Image>().color = Color.white; }
 
         if (!TacticalMapManager.tmm.CheckIron(costs[3]))
         {
             ironCost.transform.parent.GetComponent<Image>().color = Color.red;
-            costsZero = false;
+            canPay = false;
         }
         else { ironCost.transform.parent.GetComponent<Image>().color = Color.white; }
 
-        if (costsZero)
+        if (canPay)
         {
             // Costs are passed negated to preview the spend; ClosePanel resets them.
             TacticalGUIManager.tgm.SetTempCosts(-costs[0], -costs[1], -costs[2], -costs[3]);
