@@ -470,9 +470,9 @@ public class BombardierManager : MonoBehaviour
 	{
 		// The explosion is spawned 100 units nearer the camera on z so it draws in front of the
 		// balloon.
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bombPrefab_01, this.ballonHolder.position - new Vector3(0f, 0f, 100f), Quaternion.identity);
-		gameObject.GetComponent<BombardierBomb>().InstantExplosion(this, this.ballonHolder.position);
-		gameObject.GetComponent<BombardierBomb>().Explode();
+		GameObject bomb = UnityEngine.Object.Instantiate<GameObject>(this.bombPrefab_01, this.ballonHolder.position - new Vector3(0f, 0f, 100f), Quaternion.identity);
+		bomb.GetComponent<BombardierBomb>().InstantExplosion(this, this.ballonHolder.position);
+		bomb.GetComponent<BombardierBomb>().Explode();
 		if (this.ownerTower != null)
 		{
 			this.ownerTower.StartRespawnBalloon();
@@ -528,8 +528,8 @@ public class BombardierManager : MonoBehaviour
 		this.wanderingTimer -= Time.fixedDeltaTime;
 		if (this.wanderingTimer <= 0f)
 		{
-			int num = UnityEngine.Random.Range(-25, 26);
-			this.wanderingDirection = Quaternion.AngleAxis((float)num, new Vector3(0f, 0f, 1f)) * this.wanderingDirection;
+			int angle = UnityEngine.Random.Range(-25, 26);
+			this.wanderingDirection = Quaternion.AngleAxis((float)angle, new Vector3(0f, 0f, 1f)) * this.wanderingDirection;
 			this.wanderingTimer = 5f;
 			return;
 		}
@@ -684,17 +684,17 @@ public class BombardierManager : MonoBehaviour
 	{
 		if (this.remainingBombs > 0)
 		{
-			GameObject gameObject = null;
+			GameObject bomb = null;
 			if (UnityEngine.Random.Range(0, 2) == 0)
 			{
-				gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bombPrefab_01, this.balloonTransform.position, Quaternion.identity);
+				bomb = UnityEngine.Object.Instantiate<GameObject>(this.bombPrefab_01, this.balloonTransform.position, Quaternion.identity);
 			}
 			else
 			{
-				gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bombPrefab_02, this.balloonTransform.position, Quaternion.identity);
+				bomb = UnityEngine.Object.Instantiate<GameObject>(this.bombPrefab_02, this.balloonTransform.position, Quaternion.identity);
 			}
-			gameObject.GetComponent<BombardierBomb>().Init(this);
-			gameObject.GetComponent<BombardierBomb>().DropBomb(this.bombTarget.TransformPoint(Vector3.zero));
+			bomb.GetComponent<BombardierBomb>().Init(this);
+			bomb.GetComponent<BombardierBomb>().DropBomb(this.bombTarget.TransformPoint(Vector3.zero));
 			AudioController.Play("BalloonShot", this.balloonTransform.position, null);
 			this.remainingBombs--;
 			// After the decrement, remainingBombs indexes the icon for the bomb just spent.
@@ -709,21 +709,21 @@ public class BombardierManager : MonoBehaviour
 	/// </summary>
 	public void TakeDamage(int damage, int damageType)
 	{
-		int num = 0;
+		int finalDamage = 0;
 		if (damageType != 0)
 		{
 			if (damageType == 1)
 			{
-				num = Mathf.Clamp(damage - this.GetFireResistance(), 0, int.MaxValue);
+				finalDamage = Mathf.Clamp(damage - this.GetFireResistance(), 0, int.MaxValue);
 			}
 		}
 		else
 		{
-			num = Mathf.Clamp(damage - this.GetArmor(), 0, int.MaxValue);
+			finalDamage = Mathf.Clamp(damage - this.GetArmor(), 0, int.MaxValue);
 		}
-		if (num > 0)
+		if (finalDamage > 0)
 		{
-			this.balloonHealth -= num;
+			this.balloonHealth -= finalDamage;
 			this.balloonHealthBar.UpdateBar((float)this.balloonHealth / (float)this.maxHealth);
 			if (this.balloonTransform != null)
 			{
@@ -803,17 +803,17 @@ public class BombardierManager : MonoBehaviour
 	/// </summary>
 	private EnemyUnit PickFirstInPaths()
 	{
-		float num = 100000f;
-		int num2 = 0;
+		float minDist = 100000f;
+		int modIndex = 0;
 		for (int i = this.targetsInArrowRange.Count - 1; i >= 0; i--)
 		{
 			if (this.targetsInArrowRange[i] != null)
 			{
-				float num3 = this.targetsInArrowRange[i].totalDist;
-				if (num3 < num)
+				float dist = this.targetsInArrowRange[i].totalDist;
+				if (dist < minDist)
 				{
-					num = num3;
-					num2 = i;
+					minDist = dist;
+					modIndex = i;
 				}
 			}
 			else
@@ -821,15 +821,15 @@ public class BombardierManager : MonoBehaviour
 				Debug.Log("Not found, removed");
 				this.targetsInArrowRange.RemoveAt(i);
 				this.targetsInArrowRange.TrimExcess();
-				if (num2 > i)
+				if (modIndex > i)
 				{
-					num2--;
+					modIndex--;
 				}
 			}
 		}
 		if (this.targetsInArrowRange.Count > 0)
 		{
-			return this.targetsInArrowRange[num2];
+			return this.targetsInArrowRange[modIndex];
 		}
 		return null;
 	}
