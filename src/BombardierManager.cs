@@ -58,9 +58,9 @@ public class BombardierManager : MonoBehaviour
 	{
 		if (this.ownerTower != null)
 		{
-			return Mathf.RoundToInt((float)this.bombingDamage * (1f + this.ownerTower.damageModifier));
+			return Mathf.RoundToInt(this.bombingDamage * (1f + this.ownerTower.damageModifier));
 		}
-		return Mathf.RoundToInt((float)this.bombingDamage);
+		return Mathf.RoundToInt(this.bombingDamage);
 	}
 
 	/// <summary>
@@ -71,9 +71,9 @@ public class BombardierManager : MonoBehaviour
 	{
 		if (this.ownerTower != null)
 		{
-			return Mathf.RoundToInt((float)this.bombingDamage * (1f + this.ownerTower.damageModifier) + (float)this.bombingDamage);
+			return Mathf.RoundToInt(this.bombingDamage * (1f + this.ownerTower.damageModifier) + this.bombingDamage);
 		}
-		return Mathf.RoundToInt((float)this.bombingDamage * 2f);
+		return Mathf.RoundToInt(this.bombingDamage * 2f);
 	}
 
 	/// <summary>
@@ -84,9 +84,9 @@ public class BombardierManager : MonoBehaviour
 	{
 		if (this.ownerTower != null)
 		{
-			return Mathf.RoundToInt((float)this.bombingDamage * (1f + this.ownerTower.damageModifier) - (float)this.bombingDamage / 2f);
+			return Mathf.RoundToInt(this.bombingDamage * (1f + this.ownerTower.damageModifier) - this.bombingDamage / 2f);
 		}
-		return Mathf.RoundToInt((float)this.bombingDamage / 2f);
+		return Mathf.RoundToInt(this.bombingDamage / 2f);
 	}
 
 	/// <summary>
@@ -96,9 +96,9 @@ public class BombardierManager : MonoBehaviour
 	{
 		if (this.ownerTower != null)
 		{
-			return (float)Mathf.RoundToInt((float)this.shootingRange * (1f + this.ownerTower.rangeModifier));
+			return (float)Mathf.RoundToInt(this.shootingRange * (1f + this.ownerTower.rangeModifier));
 		}
-		return (float)Mathf.RoundToInt((float)this.shootingRange);
+		return (float)Mathf.RoundToInt(this.shootingRange);
 	}
 
 	public int GetArrowDamage()
@@ -187,11 +187,11 @@ public class BombardierManager : MonoBehaviour
 		float z = MapManager.mm.rangeReference.z;
 		// The arrow range includes the tower's range modifier. The bomb range below uses raw
 		// bombingRange.
-		this.arrowsAreaOfEffectPreview.localScale = new Vector3((float)this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), (float)this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), 1f);
-		this.arrowsAreaOfEffectSprite.localScale = new Vector3((float)this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), (float)this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), 1f);
+		this.arrowsAreaOfEffectPreview.localScale = new Vector3(this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), 1f);
+		this.arrowsAreaOfEffectSprite.localScale = new Vector3(this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), this.ownerTower.baseRangeAreaSpriteRadius * this.GetArrowsRange(), 1f);
 		this.arrowsAreaOfEffectCollider.localScale = new Vector3(x * this.GetArrowsRange(), 40f, z * this.GetArrowsRange());
-		this.bombsAreaOfEffectPreview.localScale = new Vector3((float)this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, (float)this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, 1f);
-		this.bombsAreaOfEffectSprite.localScale = new Vector3((float)this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, (float)this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, 1f);
+		this.bombsAreaOfEffectPreview.localScale = new Vector3(this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, 1f);
+		this.bombsAreaOfEffectSprite.localScale = new Vector3(this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, this.ownerTower.baseRangeAreaSpriteRadius * this.bombingRange, 1f);
 		this.bombsAreaOfEffectCollider.localScale = new Vector3(x * this.bombingRange, 40f, z * this.bombingRange);
 		this.arrowsAreaOfEffectPreview.GetComponent<SpriteRenderer>().color = new Color(0.4117647f, 0.8f, 0f, 0.7f);
 		this.arrowsAreaOfEffectPreview.gameObject.SetActive(false);
@@ -948,7 +948,7 @@ public class BombardierManager : MonoBehaviour
 
 	public void PreviewAreaUpdate()
 	{
-		this.arrowsAreaOfEffectPreview.localScale = new Vector3((float)this.ownerTower.baseRangeAreaSpriteRadius * this.shootingRange * (1f + this.ownerTower.rangeModifier + 0.01f), (float)this.ownerTower.baseRangeAreaSpriteRadius * this.shootingRange * (1f + this.ownerTower.rangeModifier + 0.01f), 1f);
+		this.arrowsAreaOfEffectPreview.localScale = new Vector3(this.ownerTower.baseRangeAreaSpriteRadius * this.shootingRange * (1f + this.ownerTower.rangeModifier + 0.01f), this.ownerTower.baseRangeAreaSpriteRadius * this.shootingRange * (1f + this.ownerTower.rangeModifier + 0.01f), 1f);
 		this.arrowsAreaOfEffectPreview.gameObject.SetActive(true);
 	}
 
