@@ -426,7 +426,7 @@ public class BombardierManager : MonoBehaviour
 		this.balloonCollider.gameObject.SetActive(true);
 		this.canShootArrows = true;
 		this.canDropBombs = true;
-		if (this.ownerTower.towerState == 3)
+		if (this.ownerTower.towerState == TowerStates.TOWERSTATE_INACTIVE)
 		{
 			this.TowerDestroyed();
 		}
@@ -449,7 +449,7 @@ public class BombardierManager : MonoBehaviour
 		this.SpritePosition();
 		if (this.ownerTower != null)
 		{
-			if (this.ownerTower.towerState == 3)
+			if (this.ownerTower.towerState == TowerStates.TOWERSTATE_INACTIVE)
 			{
 				this.TowerDestroyed();
 				return;
@@ -501,7 +501,7 @@ public class BombardierManager : MonoBehaviour
 		if (this.ownerTower != null)
 		{
 			this.ownerTower.bombardierManager = null;
-			if (this.ownerTower.towerState != 3)
+			if (this.ownerTower.towerState != TowerStates.TOWERSTATE_INACTIVE)
 			{
 				this.ownerTower.StartRespawnBalloon();
 			}

@@ -441,7 +441,7 @@ public class EffectOnUnit : MonoBehaviour {
 			}else{
 				
 				// Tower state 3 ends the effect, as does losing the tower or the unit dying.
-				if(castingTower == null || castingTower.towerState == 3|| affectedUnit.isDead){
+				if(castingTower == null || castingTower.towerState == TowerStates.TOWERSTATE_INACTIVE|| affectedUnit.isDead){
 					RemoveModifiers();
 					RemoveEffect();
 					return;

@@ -1093,7 +1093,7 @@ public class EnemyUnitAbility : MonoBehaviour
 
         foreach (TowerManager tower in towersInArea)
         {
-            if (tower != null && tower.towerState != 3)
+            if (tower != null && tower.towerState != TowerStates.TOWERSTATE_INACTIVE)
             {
                 return true;
             }
