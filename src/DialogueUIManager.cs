@@ -772,14 +772,14 @@ public class DialogueUIManager : MonoBehaviour
                         leftOpt4.gameObject.SetActive(false);
                         opt1Next = opt2Next = opt3Next = opt4Next = -1;
 
-                        foreach (KeyValuePair<string, int> kpss in de.possibleChoices)
+                        foreach (KeyValuePair<string, int> choice in de.possibleChoices)
                         {
-                            switch (kpss.Value)
+                            switch (choice.Value)
                             {
                                 case 1:
                                     leftOpt1.gameObject.SetActive(true);
                                     leftOpt1.GetComponent<Button>().enabled = true;
-                                    leftOpt1.text = kpss.Key;
+                                    leftOpt1.text = choice.Key;
                                     leftOpt1.GetComponent<Button>().onClick.RemoveAllListeners();
                                     // The delegate captures this entry, so a click applies the
                                     // consequences of the entry that was shown, not whatever
@@ -796,7 +796,7 @@ public class DialogueUIManager : MonoBehaviour
                                 case 2:
                                     leftOpt2.gameObject.SetActive(true);
                                     leftOpt2.GetComponent<Button>().enabled = true;
-                                    leftOpt2.text = kpss.Key;
+                                    leftOpt2.text = choice.Key;
                                     leftOpt2.GetComponent<Button>().onClick.RemoveAllListeners();
                                     leftOpt2.GetComponent<Button>().onClick.AddListener(delegate { PickOption(2, de); });
                                     opt2Next = de.nextForChoices[2];
@@ -818,7 +818,7 @@ public class DialogueUIManager : MonoBehaviour
                                 case 3:
                                     leftOpt3.gameObject.SetActive(true);
                                     leftOpt3.GetComponent<Button>().enabled = true;
-                                    leftOpt3.text = kpss.Key;
+                                    leftOpt3.text = choice.Key;
                                     leftOpt3.GetComponent<Button>().onClick.RemoveAllListeners();
                                     leftOpt3.GetComponent<Button>().onClick.AddListener(delegate { PickOption(3, de); });
                                     opt3Next = de.nextForChoices[3];
@@ -833,7 +833,7 @@ public class DialogueUIManager : MonoBehaviour
                                 case 4:
                                     leftOpt4.gameObject.SetActive(true);
                                     leftOpt4.GetComponent<Button>().enabled = true;
-                                    leftOpt4.text = kpss.Key;
+                                    leftOpt4.text = choice.Key;
                                     leftOpt4.GetComponent<Button>().onClick.RemoveAllListeners();
                                     leftOpt4.GetComponent<Button>().onClick.AddListener(delegate { PickOption(4, de); });
                                     opt4Next = de.nextForChoices[4];
@@ -986,14 +986,14 @@ public class DialogueUIManager : MonoBehaviour
                         rightOpt4.gameObject.SetActive(false);
                         opt1Next = opt2Next = opt3Next = opt4Next = -1;
 
-                        foreach (KeyValuePair<string, int> kpss in de.possibleChoices)
+                        foreach (KeyValuePair<string, int> choice in de.possibleChoices)
                         {
-                            switch (kpss.Value)
+                            switch (choice.Value)
                             {
                                 case 1:
                                     rightOpt1.gameObject.SetActive(true);
                                     rightOpt1.GetComponent<Button>().enabled = true;
-                                    rightOpt1.text = kpss.Key;
+                                    rightOpt1.text = choice.Key;
                                     rightOpt1.GetComponent<Button>().onClick.RemoveAllListeners();
                                     // The delegate captures this entry, so a click applies the
                                     // consequences of the entry that was shown. RemoveAllListeners
@@ -1007,7 +1007,7 @@ public class DialogueUIManager : MonoBehaviour
                                 case 2:
                                     rightOpt2.gameObject.SetActive(true);
                                     rightOpt2.GetComponent<Button>().enabled = true;
-                                    rightOpt2.text = kpss.Key;
+                                    rightOpt2.text = choice.Key;
                                     rightOpt2.GetComponent<Button>().onClick.RemoveAllListeners();
                                     rightOpt2.GetComponent<Button>().onClick.AddListener(delegate { PickOption(2, de); });
                                     opt2Next = de.nextForChoices[2];
@@ -1022,7 +1022,7 @@ public class DialogueUIManager : MonoBehaviour
                                 case 3:
                                     rightOpt3.gameObject.SetActive(true);
                                     rightOpt3.GetComponent<Button>().enabled = true;
-                                    rightOpt3.text = kpss.Key;
+                                    rightOpt3.text = choice.Key;
                                     rightOpt3.GetComponent<Button>().onClick.RemoveAllListeners();
                                     rightOpt3.GetComponent<Button>().onClick.AddListener(delegate { PickOption(3, de); });
                                     opt3Next = de.nextForChoices[3];
@@ -1037,7 +1037,7 @@ public class DialogueUIManager : MonoBehaviour
                                 case 4:
                                     rightOpt4.gameObject.SetActive(true);
                                     rightOpt4.GetComponent<Button>().enabled = true;
-                                    rightOpt4.text = kpss.Key;
+                                    rightOpt4.text = choice.Key;
                                     rightOpt4.GetComponent<Button>().onClick.RemoveAllListeners();
                                     rightOpt4.GetComponent<Button>().onClick.AddListener(delegate { PickOption(4, de); });
                                     opt4Next = de.nextForChoices[4];
