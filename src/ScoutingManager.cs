@@ -124,7 +124,7 @@ public class ScoutingManager : MonoBehaviour
             // shared yellow arrow colour.
             if (pathType == PathsTotalManager.TUNNEL_PATH || pathType == PathsTotalManager.FOREST_PATH)
             {
-                pathType = 1; // sides and ground are the same for scouting report
+                pathType = PathsTotalManager.BLOW_PATH; // sides and ground are the same for scouting report
             }
             if (totalPathsDetected.ContainsKey(pathType))
             {
