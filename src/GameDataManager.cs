@@ -91,7 +91,7 @@ public class GameDataManager : MonoBehaviour
     private void InitCall(InitCompletedEvent e)
     {
         // Only builds new data when none exists or the stored flag still marks a first load. The
-        // flag is then cleared so a later InitCompletedEvent does not reset progress.
+        // flag then marks a first load, which the tactical map reads to set up its provinces.
         if (data == null || FirstLoading())
         {
             data = new GameData();
