@@ -87,7 +87,8 @@ public class RuinsManager : MonoBehaviour
         switch (towerType)
         {
             case "Scouts":
-                // Scouts cover a 3 by 3 block; other types cover 6 wide by 3 tall around gridPos.
+                // Scouts cover a 3 by 3 block; other types cover 6 cells along the first grid index
+                // (the rows) by 3 along the second around gridPos.
                 yBottom = gridPos[1] - 1;
                 yTop = gridPos[1] + 2;
                 xLeft = gridPos[0] - 1;
