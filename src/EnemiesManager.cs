@@ -649,6 +649,13 @@ public class EnemiesManager : MonoBehaviour {
         return workingSappers.ContainsKey(path);
     }
 
+    // Only the slot's own holder frees it.
+    public void FreeWorkingSlot(int path, Sapper sapper) {
+        if (workingSappers.ContainsKey(path) && workingSappers[path] == sapper) {
+            workingSappers.Remove(path);
+        }
+    }
+
     public void AddSapperToPath(int path, Sapper sapper) {
         sappersOnPaths[path].Add(sapper);
     }

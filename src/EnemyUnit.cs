@@ -1605,9 +1605,9 @@ public class EnemyUnit : MonoBehaviour
         }
 
 
-        if (unitType == 'S' && EnemiesManager._enemiesManager.workingSappers.ContainsKey(path) && EnemiesManager._enemiesManager.workingSappers[path] == sapperScript)
+        if (unitType == 'S')
         {
-            EnemiesManager._enemiesManager.workingSappers.Remove(path);
+            EnemiesManager._enemiesManager.FreeWorkingSlot(path, sapperScript);
         }
         EnemiesManager._enemiesManager.DecreaseStillOnPathPerWave(wave);
         // Only standard paths (type 0) keep a per-path enemy total.

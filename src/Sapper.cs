@@ -301,9 +301,8 @@ public class Sapper : MonoBehaviour
     public void DeathDetails()
     {
         // Freeing the path's worker slot lets the next sapper to arrive become the main worker
-        // instead of waiting on a dead one; only the slot's own holder frees it.
-        if (EnemiesManager._enemiesManager.workingSappers.ContainsKey(path) && EnemiesManager._enemiesManager.workingSappers[path] == this)
-            EnemiesManager._enemiesManager.workingSappers.Remove(path);
+        // instead of waiting on a dead one.
+        EnemiesManager._enemiesManager.FreeWorkingSlot(path, this);
 
         // Remove this unit from the group of working units
         EnemiesManager._enemiesManager.RemoveSapperFromPath(path, this);
