@@ -1571,15 +1571,12 @@ public class TowerManager : MonoBehaviour
         {
             return;
         }
-        if (modifiersExpanded[name].ContainsKey(source))
+        modifiersExpanded[name][source] -= value;
+        // Exact float comparison. A sum such as 0.1 + 0.2 - 0.3 can leave a tiny leftover, and
+        // the entry then stays in the dictionary.
+        if (modifiersExpanded[name][source] == 0)
         {
-            modifiersExpanded[name][source] -= value;
-            // Exact float comparison. A sum such as 0.1 + 0.2 - 0.3 can leave a tiny leftover, and
-            // the entry then stays in the dictionary.
-            if (modifiersExpanded[name][source] == 0)
-            {
-                modifiersExpanded[name].Remove(source);
-            }
+            modifiersExpanded[name].Remove(source);
         }
         switch (name)
         {
