@@ -87,8 +87,8 @@ public class ArcadeMenuManager : MonoBehaviour
             int mapCounter = 0;
             foreach(MapInfo infoMap in list)
             {
-                // Maps in infoMapping that are not available are skipped, and they do not advance
-                // mapCounter.
+                // Maps in infoMapping that are not available are skipped. mapCounter still advances
+                // for them, as it is the map's index in its region's list.
                 if (availableMaps.Contains(infoMap.mapID))
                 {
                     if (DemoManager.demo != null) {
@@ -112,7 +112,7 @@ public class ArcadeMenuManager : MonoBehaviour
                             // element mapListLenght is the one just activated.
                             if (mapListLenght > 0)
                             {
-                                if (availableMaps.Contains(AssetsBundleManager._abm.infoMapping[prevMap.Key][prevMap.Value].mapID))
+                                if (availableMaps.Contains(AssetsBundleManager._abm.infoMapping[prevMap.Key][prevMap.Value].mapID) && IsDemo(AssetsBundleManager._abm.infoMapping[prevMap.Key][prevMap.Value].mapID))
                                 {
                                     ArcadeUIManager._manager.mapElements[mapListLenght].Unlock(ArcadeManager._manager.IsMapWon(AssetsBundleManager._abm.infoMapping[prevMap.Key][prevMap.Value].mapID) || ArcadeManager._manager.IsMapUnlocked(infoMap.mapID));
                                     previousMap = new KeyValuePair<int, int>(regionCounter, mapCounter);
@@ -132,7 +132,6 @@ public class ArcadeMenuManager : MonoBehaviour
                                 previousMap = new KeyValuePair<int, int>(regionCounter, mapCounter);
                             }
                             mapListLenght++;
-                            mapCounter++;
                         }
                     } else {
                         ArcadeUIManager._manager.ActivateMapElement(infoMap);
@@ -168,9 +167,9 @@ public class ArcadeMenuManager : MonoBehaviour
                             previousMap = new KeyValuePair<int, int>(regionCounter, mapCounter);
                         }
                         mapListLenght++;
-                        mapCounter++;
                     }
                 }
+                mapCounter++;
             }
 
             // Region index used to find the previous region's last map. It counts every list,
