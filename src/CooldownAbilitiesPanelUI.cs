@@ -271,14 +271,12 @@ public class CooldownAbilitiesPanelUI : MonoBehaviour
                 GUIManager.GUIMain.attp.SetTooltip(_manager.cooldownAbilities["Double shifts"], false);
                 break;
 
-            // Info1 and Info2 look up "Pocket money" and "Shouting and bullying", while buttons 1
-            // and 2 use those names the other way round.
             case "Info1":
-                GUIManager.GUIMain.attp.SetTooltip(_manager.cooldownAbilities["Pocket money"], false);
+                GUIManager.GUIMain.attp.SetTooltip(_manager.cooldownAbilities["Shouting and bullying"], false);
                 break;
 
             case "Info2":
-                GUIManager.GUIMain.attp.SetTooltip(_manager.cooldownAbilities["Shouting and bullying"], false);
+                GUIManager.GUIMain.attp.SetTooltip(_manager.cooldownAbilities["Pocket money"], false);
                 break;
 
             case "Info3":
