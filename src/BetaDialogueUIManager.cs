@@ -1192,6 +1192,7 @@ public class BetaDialogueUIManager : MonoBehaviour
                         Notification(statSprite, "Authority: " + amount + conseq.Value + "%");
                         break;
                     case "attack":
+                        ProvinceAccess.pa.AddToAttack(provinceID, conseq.Value);
                         statSprite = Resources.Load<Sprite>("UI/Stats/Attack");
                         Notification(statSprite, "Attack: " + amount + conseq.Value + "%");
                         break;

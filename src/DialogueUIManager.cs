@@ -335,8 +335,6 @@ public class DialogueUIManager : MonoBehaviour
             // destroyed, matching the notification text.
             TacticalMapManager.tmm.Province(GameDataManager._gm.CurrentBattle().defendingProvince)
                 .DestroyRandomAssets(UnityEngine.Random.Range(1, 4));
-
-            MainCharacterManager._mcm.ModifyRelationsFolks(-5);
         }
     }
     public IEnumerator DelayedCloseDialog()
@@ -1695,8 +1693,7 @@ public class DialogueUIManager : MonoBehaviour
                             LocalizationManager.GetTranslation("Authority", true) + ": " + sign + kvp.Value + "%");
                         break;
                     case "attack":
-                        // The attack notification is shown without any matching change to a
-                        // province value.
+                        ProvinceAccess.pa.AddToAttack(provinceID, kvp.Value);
                         Notification(Ico._i.provinceStats["Attack"],
                             LocalizationManager.GetTranslation("Attack", true) + ": " + sign + kvp.Value + "%");
                         break;
