@@ -896,7 +896,8 @@ public class EnemyUnit : MonoBehaviour
                 return;
             }
 
-            // Runs even while paused, so a long pause counts toward the 20-second stuck timer.
+            // Runs outside the pause check below, but a pause sets timeScale to 0, which stops the
+            // fixed steps, so a pause does not count toward the 20-second stuck timer.
             FrozenSafetyCheck();
          
 
