@@ -518,12 +518,11 @@ public class ModifierToStatistic
                 {
                     GameDataManager._gm.GetProvince(provinceID).happinessEv = false;
                 }
-
-                // Unlike ApplyEffects, this also subtracts from the happiness totals for Asset
-                // modifiers, so an Asset happiness modifier that ends here lowers totals it never
-                // raised.
-                GameDataManager._gm.GetProvince(provinceID).happinessModifier -= modifier;
-                GameDataManager._gm.GetProvince(provinceID).turnHapMod -= modifier;
+                else
+                {
+                    GameDataManager._gm.GetProvince(provinceID).happinessModifier -= modifier;
+                    GameDataManager._gm.GetProvince(provinceID).turnHapMod -= modifier;
+                }
 
                 break;
 
@@ -589,8 +588,8 @@ public class ModifierToStatistic
                         changedRecoverable = true;
                         // Overshoot case: the step went past zero. Example: modifier 5, recovery 3
                         // takes 3 on the first turn, leaving 2; next turn 2 - 3 = -1, so recover
-                        // is -1 and the total drops by 1 here.
-                        recover = modifier;
+                        // is -2 and the total drops by the 2 that were left.
+                        recover = -(modifier + recoveryModifier);
                     }
                     else if(modifier == 0)
                     {
@@ -610,9 +609,9 @@ public class ModifierToStatistic
                     if (modifier > 0)
                     {
                         changedRecoverable = true;
-                        // Mirror for negative modifiers: recover comes out as a negative number,
-                        // and subtracting it below raises the total.
-                        recover = -modifier;
+                        // Mirror for negative modifiers: recover is what was left, a negative
+                        // number, and subtracting it below raises the total.
+                        recover = modifier - recoveryModifier;
                     }
                     else if (modifier == 0)
                     {
@@ -739,10 +738,15 @@ public class ModifierToStatistic
                             }
                             break;
 
-                        // Population gets no recovery adjustment in either branch; only its entry
-                        // is removed.
                         case ((int)AccessData.ModifierCategory.Population):
-
+                            if (isPositive)
+                            {
+                                GameDataManager._gm.GetProvince(provinceID).populationModifier += recover;
+                            }
+                            else
+                            {
+                                GameDataManager._gm.GetProvince(provinceID).populationModifier -= recover;
+                            }
                             break;
                         case ((int) AccessData.ModifierCategory.Food):
                             if (isPositive)
@@ -888,7 +892,14 @@ public class ModifierToStatistic
                             }
                             break;
                         case ((int)AccessData.ModifierCategory.Population):
-                            
+                            if (isPositive)
+                            {
+                                GameDataManager._gm.GetProvince(provinceID).populationModifier -= recoveryModifier;
+                            }
+                            else
+                            {
+                                GameDataManager._gm.GetProvince(provinceID).populationModifier += recoveryModifier;
+                            }
                             break;
                         case ((int) AccessData.ModifierCategory.Food):
                             if (isPositive)
