@@ -402,6 +402,7 @@ public class PathsShower : MonoBehaviour
     {
         typesAmounts = new Dictionary<int, int>();
         pathIndicesPerType = new Dictionary<int, List<int>>();
+        amountOfUnitsPerPath = EnemiesManager._enemiesManager.amountOfUnitsPerPath;
         foreach (int pID in detectedPaths.Keys)
         {
             if (!detectedPaths[pID])
@@ -448,10 +449,6 @@ public class PathsShower : MonoBehaviour
                     pathIndicesPerType.Add(pathTypes[pID], new List<int> { pID });
                 }
             }
-
-            // Set inside the loop, so it stays null when no paths are detected and
-            // BuildTotalWaveUnits then throws.
-            amountOfUnitsPerPath = EnemiesManager._enemiesManager.amountOfUnitsPerPath;
         }
         BuildTotalWaveUnits();
         DisplayMarkers();
