@@ -13,7 +13,10 @@ public static partial class Scenes
         SceneFiller.Panels.Add("SettingsMenuManager.battleSettings");
         foreach (string button in new[] { "continueButton", "modifiersButton", "encyclopediaButton", "loadButton", "soundMusicButton", "settingsButton", "leaveButton" })
             SceneFiller.Outside.Add("SettingsMenuManager." + button);
-        Add("SettingsMenuManager", typeof(RectTransform), typeof(SettingsMenuManager));
+        var settings = Add("SettingsMenuManager", typeof(RectTransform), typeof(SettingsMenuManager)).GetComponent<SettingsMenuManager>();
+        // The camera shake's option, whose button the scene wires to its toggle.
+        settings.b4 = UI(settings, "b4", typeof(Button)).GetComponent<Button>();
+        settings.b4.onClick.AddListener(settings.ToggleCamshake);
         // The modifiers panel: its toggle button, and its frame (which its animator's "open" and "close" bring on and off the
         // screen) with the battle's description, each value in its named row, and the close button.
         var modifiers = Add("ModifiersPanel", typeof(RectTransform), typeof(ModifiersPanel)).GetComponent<ModifiersPanel>();

@@ -144,21 +144,20 @@ public class SettingsMenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This reads and writes the reset speed setting, not a camera shake one, and only b4_ticker is
-    /// changed; no listener is attached in Start.
+    /// No listener is attached in Start.
     /// </summary>
     public void ToggleCamshake()
     {
-        if (GameSettings.settings.GetResetSpeed())
+        if (GameSettings.settings.GetCamshake())
         {
 
             b4_ticker.SetActive(false);
-            GameSettings.settings.SetResetSpeed(false);
+            GameSettings.settings.SetCamshake(false);
         }
         else
         {
             b4_ticker.SetActive(true);
-            GameSettings.settings.SetResetSpeed(true);
+            GameSettings.settings.SetCamshake(true);
         }
     }
 

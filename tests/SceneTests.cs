@@ -35,6 +35,11 @@ public class SceneTests
         Build("towers0", "180 40");
         var towers = MapManager.mm.towersInMap;
         Assert.Equal(new[] { true, false }, towers.Select(t => t.healthBarScript.gameObject.activeSelf));
+        // The camera shake's option switches the camera shake, and leaves the wave's speed reset as it is.
+        var settings = GameSettings.settings;
+        var (shake, reset) = (settings.GetCamshake(), settings.GetResetSpeed());
+        Player.Run(new[] { "click SettingsMenuManager/b4" });
+        Assert.Equal((!shake, reset), (settings.GetCamshake(), settings.GetResetSpeed()));
         Player.Run(new[] { "click SettingsMenuManager/b2", "click LowerRightUI/fightButton" });
         var enemies = EnemiesManager._enemiesManager.enemiesInMap.Values;
         for (int i = 0; i < 60 && enemies.Count == 0; i++)
