@@ -1492,17 +1492,16 @@ public class TacticalMapManager : MonoBehaviour
                 int h = ProvinceAccess.pa.GetHappiness(province);
                 int happToIncrease = 0;
 
-                // Happiness gained from food aims at 50, never at 100. The step is 3 until the gap
-                // to 50 is smaller than that.
+                // Happiness gained from food is up to 3, never more than the room left to 100.
                 if (h < 100)
                 {
-                    if (3 <= 50 - h)
+                    if (3 <= 100 - h)
                     {
                         happToIncrease = 3;
                     }
                     else
                     {
-                        happToIncrease = 50 - h;
+                        happToIncrease = 100 - h;
                     }
 
                     happinessIncrease = Random.Range(1, happToIncrease);
@@ -2165,7 +2164,7 @@ public class TacticalMapManager : MonoBehaviour
             foreach (KeyValuePair<int, List<SettlementLight>> provinceLight in settlementsLights)
             {
 
-                if (!ProvinceAccess.pa.IsExposed(provinceLight.Key))
+                if (ProvinceAccess.pa.IsExposed(provinceLight.Key))
                 {
 
                     if ((CampaignManager.campaign.IsCampaignActive()) ? (CampaignManager.campaign.ProvinceUnlocked(provinceLight.Key)) : true)
@@ -2188,7 +2187,7 @@ public class TacticalMapManager : MonoBehaviour
         foreach (KeyValuePair<int, List<SettlementLight>> provinceLight in settlementsLights)
         {
 
-            if (!ProvinceAccess.pa.IsExposed(provinceLight.Key))
+            if (ProvinceAccess.pa.IsExposed(provinceLight.Key))
             {
                 if ((CampaignManager.campaign.IsCampaignActive()) ? (CampaignManager.campaign.ProvinceUnlocked(provinceLight.Key)) : true)
                 {
@@ -4091,7 +4090,10 @@ public class TacticalMapManager : MonoBehaviour
                 // and victory adds the extra achievements.
                 if (GameDataManager._gm.CurrentBattle().defendingProvince == 25)
                 {
-                    AchievementsManager._manager.FinishCampaign(Difficulty.diff.chosenDifficulty);
+                    if ((AchievementsManager._manager != null))
+                    {
+                        AchievementsManager._manager.FinishCampaign(Difficulty.diff.chosenDifficulty);
+                    }
 
                     if (GameDataManager._gm.CurrentBattle().victory == (int)BattleOutcome.PLAYERVICTORY)
                     {

@@ -87,6 +87,9 @@ public class AttackTests
         for (int i = 0; i < 10 && gm.GetReadyActions().Count == 0; i++)
             EndTurn();
         Assert.Equal(2, gm.GetProvince(target).scoutingResults.scoutedStatus);
+        // The settlements' lights shine by night in the provinces the player sees, the scouted one too, and only there.
+        Assert.All(TacticalMapManager.tmm.settlementsLights, lights => Assert.All(lights.Value,
+            light => Assert.Equal(!gm.IsDay() && ProvinceAccess.pa.IsExposed(lights.Key), light.pointLight.gameObject.activeSelf)));
         TacticalGUIManager.tgm.ongoingUI.actions.First(a => a.isActive && a.thisAction.type == 0).resolveButton.onClick.Invoke();
         Assert.Equal(ProvinceAccess.pa.GetDefense(target) + "%", report.defense.text);
         Assert.Equal("100%", report.effect.text);
