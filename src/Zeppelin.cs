@@ -147,6 +147,7 @@ public class Zeppelin : MonoBehaviour
         GameObject expl = Instantiate(bombPrefab, baseEnemy.unitTransform.position, Quaternion.identity);
         expl.GetComponent<ZeppelinBomb>().Init(this);
         expl.GetComponent<ZeppelinBomb>().Explode();
+        expl.GetComponent<ZeppelinBomb>().exploded = true;
         Destroy(gameObject);
     }
 

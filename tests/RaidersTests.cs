@@ -67,13 +67,29 @@ public class RaidersTests
         Assert.NotNull(GameObject.Find("tunnel02(Clone)") ?? GameObject.Find("tunnel00(Clone)"));
     }
 
-    /// <summary>The zeppelin, flying the air path, drops its bombs as it goes; shot down, it crashes and blows up.</summary>
+    /// <summary>The zeppelin, flying the air path, drops its bombs as it goes; shot down, it crashes and blows up where it fell.</summary>
     [Fact]
     public void TheZeppelinDropsBombs()
     {
         int bombs = 0;
-        Raid("Zeppelin", zeppelin => bombs += zeppelin.zeppelinScript.bomb0.isActive || zeppelin.zeppelinScript.bomb1.isActive ? 1 : 0);
+        Zeppelin ship = null;
+        Raid("Zeppelin", zeppelin =>
+        {
+            ship = zeppelin.zeppelinScript;
+            bombs += ship.bomb0.isActive || ship.bomb1.isActive ? 1 : 0;
+        });
         Assert.True(bombs > 0);
+        // The wreck's blast: a bomb of its own, beside the two it drops.
+        ZeppelinBomb blast = null;
+        for (int i = 0; i < 180 && blast == null; i++)
+        {
+            Player.Frames(1);
+            blast = GameObject.FindGameObjectsWithTag("Untagged").Select(go => go.GetComponent<ZeppelinBomb>())
+                .FirstOrDefault(bomb => bomb != null && bomb != ship.bomb0 && bomb != ship.bomb1);
+        }
+        Vector3 wreck = blast.transform.position;
+        Player.Frames(20);
+        Assert.Equal(wreck, blast.transform.position);
     }
 
     /// <summary>The diver comes by the amphibians' path: under the water between its entry and exit points, out of the archers' sight; the towers shoot it.</summary>
