@@ -178,10 +178,8 @@ public class MedicBolt : MonoBehaviour {
                 // The heal uses the source unit's first ally ability. The healingAmount passed to
                 // Init is stored but not used here.
                 targetAlly.Heal(sourceUnit.onAlliesInRangeAbilities[0].healingAmount);
-                // If the ally is already dead, the bolt stays active and keeps homing on the
-                // ally's transform.
-                Deactivate();
             }
+            Deactivate();
         }
         // This is a separate if, not else-if, so the healing branch does not block the others.
         // Only one flag is ever set anyway.
