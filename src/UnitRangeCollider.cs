@@ -53,5 +53,9 @@ public class UnitRangeCollider : MonoBehaviour
         {
             unit.RemoveRangedTarget(collider.gameObject.GetComponentInParent<Builder>());
         }
+        else if (collider.gameObject.tag == "bombardierCollider")
+        {
+            unit.RemoveTargetBalloon(collider.transform.root.GetComponentInChildren<BombardierManager>());
+        }
     }
 }
