@@ -254,6 +254,7 @@ public class EnemiesManager : MonoBehaviour {
         if (!usedPaths.Contains(pathVal)) {
             usedPaths.Add(pathVal);
             pathApp = new HashSet<string>();
+            unitsPerPath.Add(pathVal, pathApp);
             amountOfUnitsPerPath.Add(pathVal, new Dictionary<string, int>());
         }
 
@@ -274,10 +275,11 @@ public class EnemiesManager : MonoBehaviour {
                 pathVal = enemy.Key.Value;
                 if (!usedPaths.Contains(pathVal)) {
                     usedPaths.Add(pathVal);
-                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
                     pathApp = new HashSet<string>();
+                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
                     amountOfUnitsPerPath.Add(pathVal, new Dictionary<string, int>());
                 }
+                pathApp = unitsPerPath[pathVal];
                 path.Add(newWave[c].Value);
                 AddUnitsToPath(pathVal, newWave[c].Value);
                 if (!pathApp.Contains(newWave[c].Value)) pathApp.Add(newWave[c].Value);
@@ -290,10 +292,11 @@ public class EnemiesManager : MonoBehaviour {
                 pathVal = enemy.Key.Value;
                 if (!usedPaths.Contains(pathVal)) {
                     usedPaths.Add(pathVal);
-                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
                     pathApp = new HashSet<string>();
+                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
                     amountOfUnitsPerPath.Add(pathVal, new Dictionary<string, int>());
                 }
+                pathApp = unitsPerPath[pathVal];
                 path.Add(newWave[c].Value);
                 AddUnitsToPath(pathVal, newWave[c].Value);
                 if (!pathApp.Contains(newWave[c].Value)) pathApp.Add(newWave[c].Value);
@@ -308,10 +311,11 @@ public class EnemiesManager : MonoBehaviour {
                 waveVal = enemy.Key.Key;
                 if (!usedPaths.Contains(pathVal)) {
                     usedPaths.Add(pathVal);
-                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
                     pathApp = new HashSet<string>();
+                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
                     amountOfUnitsPerPath.Add(pathVal, new Dictionary<string, int>());
                 }
+                pathApp = unitsPerPath[pathVal];
                 path.Add(newWave[c].Value);
                 AddUnitsToPath(pathVal, newWave[c].Value);
                 if (!pathApp.Contains(newWave[c].Value)) pathApp.Add(newWave[c].Value);
