@@ -303,6 +303,25 @@ public class ProvinceTests
         Game.NoErrors();
     }
 
+    /// <summary>
+    /// A province's modifiers take back what they added: a recovering one, -7 on espionage taking back 3 a turn, gives back the 1
+    /// left of it on its last turn; a rebel event's happiness, which stays out of the totals, takes nothing back as it ends.
+    /// </summary>
+    [Fact]
+    public void ModifiersTakeBackWhatTheyAdded()
+    {
+        int hq = NewCampaign();
+        var province = gm.GetProvince(hq);
+        var (espionage, happiness) = (province.espionageModifier, province.happinessModifier);
+        province.AddModifier(hq, 6, 2, 0, -7, "Scouting failed", 0, 3);
+        EndTurns(3);
+        Assert.Equal(espionage, province.espionageModifier);
+        province.AddModifier(hq, 9, 0, 0, 10, "Riots", 1);
+        province.RemoveModifier(9, 0, 0);
+        Assert.Equal(happiness, province.happinessModifier);
+        Game.NoErrors();
+    }
+
     /// <summary>A new campaign on normal difficulty; returns the headquarters' province.</summary>
     static int NewCampaign()
     {
