@@ -275,8 +275,7 @@ public class EnemiesManager : MonoBehaviour {
                 pathVal = enemy.Key.Value;
                 if (!usedPaths.Contains(pathVal)) {
                     usedPaths.Add(pathVal);
-                    pathApp = new HashSet<string>();
-                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
+                    unitsPerPath.Add(pathVal, new HashSet<string>());
                     amountOfUnitsPerPath.Add(pathVal, new Dictionary<string, int>());
                 }
                 pathApp = unitsPerPath[pathVal];
@@ -292,8 +291,7 @@ public class EnemiesManager : MonoBehaviour {
                 pathVal = enemy.Key.Value;
                 if (!usedPaths.Contains(pathVal)) {
                     usedPaths.Add(pathVal);
-                    pathApp = new HashSet<string>();
-                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
+                    unitsPerPath.Add(pathVal, new HashSet<string>());
                     amountOfUnitsPerPath.Add(pathVal, new Dictionary<string, int>());
                 }
                 pathApp = unitsPerPath[pathVal];
@@ -311,8 +309,7 @@ public class EnemiesManager : MonoBehaviour {
                 waveVal = enemy.Key.Key;
                 if (!usedPaths.Contains(pathVal)) {
                     usedPaths.Add(pathVal);
-                    pathApp = new HashSet<string>();
-                    if (!unitsPerPath.ContainsKey(pathVal)) unitsPerPath.Add(pathVal, pathApp);
+                    unitsPerPath.Add(pathVal, new HashSet<string>());
                     amountOfUnitsPerPath.Add(pathVal, new Dictionary<string, int>());
                 }
                 pathApp = unitsPerPath[pathVal];
