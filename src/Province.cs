@@ -157,6 +157,11 @@ public class Province
     public int buildingTime = 0;
 
     /// <summary>
+    /// Settlement type being built
+    /// </summary>
+    public int settlementTypeUnderConstruction = 0;
+
+    /// <summary>
     /// Whether the settlement is a new self-built one
     /// </summary>
     public bool newSettlement = false;

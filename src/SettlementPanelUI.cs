@@ -173,9 +173,9 @@ public class SettlementPanelUI : MonoBehaviour
 			if (ProvinceAccess.pa.SettlementUnderConstruction(province))
 			{
 				// While a build is running the panel shows the level being built, so
-				// settlementType is moved one step up. The field keeps this raised value until the
-				// next OpenPanel call, and the hover handlers read it too.
-				settlementType += 1;
+				// settlementType is set to it. The field keeps this value until the next OpenPanel
+				// call, and the hover handlers read it too.
+				settlementType = GameDataManager._gm.GetProvince(province).settlementTypeUnderConstruction;
 				settlementPortrait.sprite = Ico._i.settlementSprites[(SettlementType)settlementType];
 			}
 			else

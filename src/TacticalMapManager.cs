@@ -774,12 +774,12 @@ public class TacticalMapManager : MonoBehaviour
                     if (prov.settlementUnderConstruction)
                     {
                         // Construction finishes when the counter reaches 0. The settlement then
-                        // advances exactly one type up, whatever was paid for.
+                        // becomes the type that was paid for.
                         prov.buildingTime = prov.buildingTime - 1;
                         if (prov.buildingTime <= 0)
                         {
                             prov.settlementUnderConstruction = false;
-                            BuildSettlement(prov.provinceID, prov.settlementType + 1);
+                            BuildSettlement(prov.provinceID, prov.settlementTypeUnderConstruction);
                         }
                     }
 
@@ -2441,6 +2441,7 @@ public class TacticalMapManager : MonoBehaviour
         {
             GameDataManager._gm.Provinces()[province].buildingTime = settlementsStats[type].buildingTime;
             GameDataManager._gm.Provinces()[province].settlementUnderConstruction = true;
+            GameDataManager._gm.Provinces()[province].settlementTypeUnderConstruction = type;
             GameDataManager._gm.Gold(-settlementsStats[type].goldCost);
             GameDataManager._gm.Wood(-settlementsStats[type].woodCost);
             GameDataManager._gm.Stone(-settlementsStats[type].stoneCost);

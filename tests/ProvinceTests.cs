@@ -100,10 +100,14 @@ public class ProvinceTests
         Click(gui.settlementUI.confirmUpgrade);
         Assert.True(ProvinceAccess.pa.SettlementUnderConstruction(hamlet));
         Assert.True(gm.Gold() < gold);
+        // Starvation takes the hamlet down a level during the build; the village paid for is built all the same,
+        // and the settlement's panel, left open over the turns, shows it.
+        TacticalMapManager.tmm.InitSettlement(hamlet, type - 1, false);
         for (int turn = 0; turn < 10 && ProvinceAccess.pa.SettlementUnderConstruction(hamlet); turn++)
             EndTurns(1);
         Assert.Equal(type + 1, ProvinceAccess.pa.GetSettlementType(hamlet));
         string settlement = TacticalMapManager.tmm.settlementsStats[type + 1].name;
+        Assert.Equal("Upgrade to " + settlement, gui.settlementUI.settlementName.text);
         Assert.Equal(settlement, ProvinceAccess.pa.GetSettlementName(hamlet));
         Assert.Contains(gm.GetProvince(hamlet).modifiers.GetModifiers(0).Values, m => m.modifierText == settlement);
         Assert.True(ProvinceAccess.pa.GetMaxPopulation(hamlet) > maxPopulation);
