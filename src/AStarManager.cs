@@ -803,8 +803,8 @@ public class AStarManager : MonoBehaviour
 
 
     /// <summary>
-    /// Resets the open and closed sets for both searches and clears toTower. Score and parent
-    /// dictionaries are kept, and new searches add fresh instances to them.
+    /// Resets the open and closed sets, the score and parent dictionaries for both searches and
+    /// clears toTower.
     /// </summary>
     public void DestroyPath() {
         pathToTarget.Clear();
@@ -816,6 +816,12 @@ public class AStarManager : MonoBehaviour
         openSetBIds.Clear();
         closedSetB.Clear();
         closedSetBIds.Clear();
+        gScore.Clear();
+        fScore.Clear();
+        comeFrom.Clear();
+        gScoreB.Clear();
+        fScoreB.Clear();
+        comeFromB.Clear();
         if(pathVis != null) {
             Destroy(pathVis);
         }

@@ -32,6 +32,16 @@ public class UnitsTests
         var path = AStarManager.asm.BuildPath(cell, cell, new System.Collections.Generic.HashSet<int>(MouseManager.mm.terrainsForSoldier));
         Assert.Single(path);
         Assert.Equal((10, 10), (path[0].Y, path[0].X));
+        // A new search forgets the last one's scores: the same search again leaves no more of them behind.
+        int Scores() => ((System.Collections.IDictionary)typeof(AStarManager).GetField("gScore", System.Reflection.BindingFlags.NonPublic
+            | System.Reflection.BindingFlags.Instance).GetValue(AStarManager.asm)).Count;
+        int[] far = { 10, 16 };
+        AStarManager.asm.DestroyPath();
+        Assert.NotNull(AStarManager.asm.BuildPath(cell, far, new System.Collections.Generic.HashSet<int>(MouseManager.mm.terrainsForSoldier)));
+        int scores = Scores();
+        AStarManager.asm.DestroyPath();
+        AStarManager.asm.BuildPath(cell, far, new System.Collections.Generic.HashSet<int>(MouseManager.mm.terrainsForSoldier));
+        Assert.Equal(scores, Scores());
         Game.NoErrors();
     }
 
