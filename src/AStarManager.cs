@@ -789,6 +789,9 @@ public class AStarManager : MonoBehaviour
 
         List<CellGrid> reversePath = new List<CellGrid>();
         reversePath.Add(lastElem);
+        if (!comeFromB.ContainsKey(lastElem)) {
+            return reversePath;
+        }
         CellGrid current = comeFromB[lastElem];
 
         while (true) {
